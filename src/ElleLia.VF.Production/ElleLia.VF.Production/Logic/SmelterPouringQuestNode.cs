@@ -1,0 +1,51 @@
+namespace ElleLia.VF.Production.Logic
+{
+    using ElleLia.Core.Quests.Logic;
+
+    [NodeGroup("Production")]
+    public class SmelterPouringQuestNode : ProductionQuestNode<PouringStageManager>
+    {
+        #region CONSTANTS
+
+        private static readonly string _key = "smelter_pouring";
+
+        #endregion CONSTANTS
+
+        #region QUEST
+
+        protected override void SubscribeEvents(PouringStageManager p_stageManager)
+        {
+            p_stageManager.OnExited += ExitedHandler;
+        }
+
+        protected override void UnsubscribeEvents(PouringStageManager p_stageManager)
+        {
+            p_stageManager.OnExited -= ExitedHandler;
+        }
+
+        public override string GetObjectiveText()
+        {
+            return LocalizationManager.GetLocalizedText("Quests", _key);
+        }
+
+        #endregion QUEST
+
+        #region EVENTS
+
+        private void ExitedHandler(ElleLia.VF.Settlement.Logic.IWorkStationStageManager x)
+        {
+            PublishOnProcess();
+        }
+
+        #endregion EVENTS
+
+        #region SAVE
+
+        protected override string SaveRegisterGuid()
+        {
+            return null;
+        }
+
+        #endregion SAVE
+    }
+}

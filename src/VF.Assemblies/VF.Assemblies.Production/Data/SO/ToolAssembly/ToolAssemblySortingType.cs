@@ -1,0 +1,11 @@
+namespace ElleLia.VF.Production
+{
+    public enum ToolAssemblySortingType
+    {
+        Name,
+        Type,
+        Weight,
+        Value,
+        Default
+    }
+}

@@ -1,0 +1,21 @@
+namespace ElleLia.VF.Production.Data
+{
+    public enum SmelterMaterialSortingType
+    {
+        Name = 0,
+        Cost = 1,
+        Time = 2,
+        Default = 3
+    }
+}
+
+namespace ElleLia.VF.Production
+{
+    public enum WorkbenchSortingType
+    {
+        Name,
+        Weight,
+        Value,
+        Default
+    }
+}
