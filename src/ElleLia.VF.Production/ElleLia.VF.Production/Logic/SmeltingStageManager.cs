@@ -255,7 +255,11 @@ namespace ElleLia.VF.Production.Logic
             });
 
             if (timerGuid != Guid.Empty)
-                p_register.SubscribeRuntimeRegisterLoadCallback(timerGuid, _smeltingTimer.Load);
+                p_register.SubscribeRuntimeRegisterLoadCallback(timerGuid, r =>
+                {
+                    _smeltingTimer = FuelControllerTimer.CreateAndLoad(r, FuelController, _dateTimeSceneManager);
+                    _smeltingTimer.OnFinish += ExitProcess;
+                });
 
             _cacheOrders = null;
             if (amounts.Length > 0)

@@ -13,6 +13,7 @@ using ElleLia.VF.Items.Inventory.Equipment.Logic;
 using ElleLia.VF.Items.Inventory.Logic;
 using ElleLia.VF.Production.Data;
 using ElleLia.VF.Production.Forge.Data;
+using ElleLia.VF.Production.Logic;
 using ElleLia.VF.Save.Logic;
 using ElleLia.VF.Settlement.Data;
 using ElleLia.VF.Settlement.Logic;

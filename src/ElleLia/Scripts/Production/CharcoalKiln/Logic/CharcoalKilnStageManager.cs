@@ -117,6 +117,7 @@ namespace ElleLia.VF.Production.CharcoalKiln.Logic
             }
             
             ExitInteraction();
+            OnSlotsChanged?.Invoke();
         }
 
         private void PutResourceInteraction()

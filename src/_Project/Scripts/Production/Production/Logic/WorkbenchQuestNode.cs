@@ -2,7 +2,6 @@ using ElleLia.Core.Quests.Logic;
 using ElleLia.Core.Save.Logic;
 using ElleLia.VF.Production.Workbench.Logic;
 using ElleLia.VF.Settlement.Data;
-using Shared.Runtime;
 using UnityEngine;
 using UnityEngine.Serialization;
 

@@ -71,7 +71,7 @@ namespace ElleLia.VF.Production.Workbench.Presentation
         public override void DeactivationLogic()
         {
             base.DeactivationLogic();
-            _requirementsController.ToggleTooltip(false);
+            _requirementsController.ToggleTooltip(false, null);
             _requirementsController.CurrentScheme = null;
         }
 

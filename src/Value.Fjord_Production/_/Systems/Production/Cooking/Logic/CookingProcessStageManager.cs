@@ -82,7 +82,7 @@ namespace ElleLia.VF.Production.Cooking.Logic
                 ? new CookingProcessSlotController(FuelController, Container.Scene, p_recipe, p_ingredients, false)
                 : new CookingProcessSlotController(_dateTimeManager, Container.Scene, p_recipe, p_ingredients, false);
 
-            slotController.OnCooked += p_slot => { PublishOnCooked(p_slot.Recipe); };
+            slotController.OnCooked += p_slot => { if (_processingSlots.Contains(p_slot)) PublishOnCooked(p_slot.Recipe); };
             
             _processingSlots.Add(slotController);
         }
@@ -224,6 +224,7 @@ namespace ElleLia.VF.Production.Cooking.Logic
 
                     if (slot != null)
                     {
+                        slot.OnCooked += p_slot => { if (_processingSlots.Contains(p_slot)) PublishOnCooked(p_slot.Recipe); };
                         _processingSlots.Add(slot);
                     }
                 });

@@ -1,0 +1,135 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using ElleLia.Core.Input.Logic;
+using ElleLia.VF.Extraction.Logic;
+using ElleLia.VF.Items.Data;
+using ElleLia.VF.LargeResources.Logic;
+using ElleLia.VF.Settlement.Logic;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace ElleLia.VF.Production.Example
+{
+    /// <summary>
+    /// The start: builds the world from the game data and plays a scenario file, the player's inputs in order,
+    /// printing after each step what the player holds, the stations' stages and the quests' and achievements' progress.
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] p_args)
+        {
+            if (p_args.Length != 1)
+            {
+                Console.Error.WriteLine("usage: dotnet run --project example -- example/scenarios/all.json");
+                return 2;
+            }
+
+            var world = new World();
+            var scenario = JsonDocument.Parse(File.ReadAllText(p_args[0]), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true });
+            int notifications = 0;
+            foreach (var step in scenario.RootElement.GetProperty("steps").EnumerateArray())
+            {
+                Console.WriteLine($"> {step.GetRawText()}");
+                bool done = Run(world, step);
+                if (!done)
+                {
+                    Console.WriteLine("  (refused)");
+                }
+
+                foreach (var notification in world.Notifications.Printed.Skip(notifications))
+                {
+                    Console.WriteLine($"  notification: {notification.Text}");
+                }
+
+                notifications = world.Notifications.Printed.Count;
+                if (!step.TryGetProperty("quiet", out var quiet) || !quiet.GetBoolean())
+                {
+                    Print(world);
+                }
+            }
+
+            return 0;
+        }
+
+        public static bool Run(World p_world, JsonElement p_step)
+        {
+            string Text(string p_name) => p_step.TryGetProperty(p_name, out var value) ? value.GetString() : null;
+            int Number(string p_name, int p_default) => p_step.TryGetProperty(p_name, out var value) ? value.GetInt32() : p_default;
+
+            switch (Text("do"))
+            {
+                case "give":
+                    return p_world.Give(Text("item"), Number("amount", 1));
+                case "equip":
+                    return p_world.Equipment.EquipWithAnimation(p_world.Inventory.GetStack(p_world.Get<ItemSchemeSO>(Text("item"))), Text("hand") == "second");
+                case "unequip":
+                    return p_world.Equipment.UnEquipWithAnimation(p_world.Inventory.GetStack(p_world.Get<ItemSchemeSO>(Text("item"))));
+                case "interact":
+                    return p_world.Interact(Text("target"), Number("command", 0), p_step.TryGetProperty("holding", out var holding) && holding.GetBoolean());
+                case "animation":
+                    var user = p_world.User;
+                    Action raise = Text("event") switch
+                    {
+                        "start-ended" => user.RaiseStartAnimationEnded,
+                        "action" => user.RaiseActionEvent,
+                        "vfx" => user.RaiseVfxAnimationEvent,
+                        "action-ended" => user.RaiseActionAnimationEnded,
+                        "finish-ended" => user.RaiseFinishAnimationEnded,
+                        "cameras-blended" => () => user.RaiseCamerasBlended(false),
+                        _ => throw new InvalidDataException($"unknown animation event {Text("event")}")
+                    };
+                    raise();
+                    return true;
+                case "click":
+                    var button = p_world.Get<GameObject>(Text("view")).GetComponentsInChildren<Button>()
+                        .Where(x => x.gameObject.name == Text("name")).ElementAtOrDefault(Number("index", 0));
+                    if (button == null)
+                    {
+                        return false;
+                    }
+
+                    button.Click();
+                    return true;
+                case "close":
+                    p_world.Scene.GetElement<IInputSceneManager>().UiInputLayout.ClosePanel.Perform();
+                    return true;
+                case "tick":
+                    p_world.Tick((float)p_step.GetProperty("seconds").GetDouble());
+                    return true;
+                case "pick":
+                    var pickable = p_world.Scene.GetElement<PickableSceneManager>().Pickables.FirstOrDefault(x => !x.IsPicked);
+                    return pickable != null && pickable.Pick(p_world.Player);
+                case "carry":
+                    var resource = p_world.Scene.InstantiatePrefabForManager<ILargeResourceInteractableManager>(p_world.Get<GameObject>(Text("prefab")));
+                    return p_world.LargeResources.TakeResource(resource);
+                default:
+                    throw new InvalidDataException($"unknown step {Text("do")}");
+            }
+        }
+
+        public static void Print(World p_world)
+        {
+            var stacks = p_world.Inventory.ItemStacksLookup.Values.SelectMany(x => x.Values).Where(x => x.Amount > 0);
+            Console.WriteLine($"  inventory: {string.Join(", ", stacks.Select(x => $"{x.Item.Name} x{x.Amount}"))}");
+            var hand = p_world.Equipment.GetItemInHand<Item>();
+            var secondHand = p_world.Equipment.GetItemInSecondHand();
+            Console.WriteLine($"  hands: {hand?.Name ?? "-"} / {secondHand?.Name ?? "-"}{(p_world.LargeResources.IsCarrying ? $", carrying {p_world.LargeResources.CurrentType.Name}" : "")}");
+            foreach (var stage in p_world.Scene.GetElement<WorkStationsSceneManager>().GetStages<IWorkStationStageManager>().Where(x => x.IsProcessing))
+            {
+                Console.WriteLine($"  working: {stage.GetType().Name}");
+            }
+
+            foreach (var quest in p_world.Quests)
+            {
+                Console.WriteLine($"  quest {quest.name}: {(quest.IsCompleted ? "completed" : quest.GetObjectiveText())}");
+            }
+
+            foreach (var achievement in p_world.Achievements)
+            {
+                Console.WriteLine($"  achievement {achievement.Scheme.name}: {(achievement.IsUnlocked ? "unlocked" : "locked")}");
+            }
+        }
+    }
+}

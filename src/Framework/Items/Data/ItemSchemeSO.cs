@@ -1,0 +1,147 @@
+using System;
+using ElleLia.Core.Architecture.Data;
+using ElleLia.VF.Items.Logic;
+using UnityEngine;
+using UnityEngine.Localization;
+
+namespace ElleLia.VF.Items.Data
+{
+    [Serializable]
+    public class ItemData
+    {
+        [SerializeField] private string _name;
+        [SerializeField] private LocalizedString _localizedName = new LocalizedString();
+        [SerializeField] private string _description;
+        [SerializeField] private LocalizedString _localizedDescription = new LocalizedString();
+        [SerializeField] private Sprite _icon;
+        [SerializeField] private float _weight;
+        [SerializeField] private int _baseValue;
+        [SerializeField] private ItemCategorySO _category;
+        [SerializeField] private bool _isStackable = true;
+        [SerializeField] private ItemValueModifierSO[] _valueModifiers = new ItemValueModifierSO[0];
+
+        public string Name => _name;
+        public LocalizedString LocalizedName => _localizedName;
+        public string Description => _description;
+        public LocalizedString LocalizedDescription => _localizedDescription;
+        public Sprite Icon => _icon;
+        public float Weight => _weight;
+        public int BaseValue => _baseValue;
+        public ItemCategorySO Category => _category;
+        public virtual bool IsStackable => _isStackable;
+        public ItemValueModifierSO[] ValueModifiers => _valueModifiers;
+    }
+
+    /// <summary>The definition of an item kind; creates its instances.</summary>
+    public abstract class ItemSchemeSO : DatabaseElementSO
+    {
+        public abstract ItemData Data { get; }
+
+        public string HexID => ElementID.ToHex();
+
+        /// <summary>
+        /// Creates an instance. A non-stackable item without an instance number gets the next free one of the scene
+        /// (stackable items keep Uint2 = 0 and share the scheme's ID). An empty guid is a new one if p_generateGuid.
+        /// </summary>
+        public Item CreateEntityInstance(ISceneContainer p_scene, uint p_instanceNumber = 0, string p_guid = "", bool p_generateGuid = false)
+        {
+            if (!Data.IsStackable && p_instanceNumber == 0 && p_scene != null)
+            {
+                p_instanceNumber = ItemInstanceCounter.Get(p_scene).Next(ElementID);
+            }
+
+            Guid guid = !string.IsNullOrEmpty(p_guid) ? Guid.Parse(p_guid) : p_generateGuid ? Guid.NewGuid() : Guid.Empty;
+            return CreateItem(new UlongID(ElementID.Value, Data.IsStackable ? 0u : p_instanceNumber), guid);
+        }
+
+        /// <summary>Water schemes are the buffer schemes (a waterskin holding water).</summary>
+        public bool IsWaterScheme() => this is BufferSchemeSO;
+
+        public int GetValue()
+        {
+            float value = Data.BaseValue;
+            foreach (var modifier in Data.ValueModifiers)
+            {
+                if (modifier != null && modifier.IsValid)
+                {
+                    value *= modifier.GetModifier(this);
+                }
+            }
+
+            return Mathf.RoundToInt(value);
+        }
+
+        protected abstract Item CreateItem(UlongID p_id, Guid p_guid);
+    }
+
+    /// <summary>A factor applied to the base value of an item (see ItemSchemeSO.GetValue and Item.GetValue).</summary>
+    public abstract class ItemValueModifierSO : ScriptableObject
+    {
+        public abstract bool IsValid { get; }
+
+        public abstract float GetModifier(Item p_item);
+
+        public abstract float GetModifier(ItemSchemeSO p_scheme);
+    }
+
+    [CreateAssetMenu(menuName = "Definitions/Items/Item Category")]
+    public class ItemCategorySO : DatabaseElementSO
+    {
+        [SerializeField] private string _localizedName;
+        [SerializeField] private ElleLia.Core.Animator.Data.AnimationSetSO _itemAnimationSet;
+
+        public string LocalizedName => _localizedName;
+        public ElleLia.Core.Animator.Data.AnimationSetSO ItemAnimationSet => _itemAnimationSet;
+    }
+
+    [CreateAssetMenu(menuName = "Definitions/Items/Item Categories Group")]
+    public class ItemCategoriesGroupSO : ScriptableObject
+    {
+        [SerializeField] private ItemCategorySO[] _categories = new ItemCategorySO[0];
+
+        public bool CheckCategory(ItemCategorySO p_category) => p_category != null && Array.IndexOf(_categories, p_category) >= 0;
+    }
+
+    [CreateAssetMenu(menuName = "Databases/Items Database")]
+    public class ItemsDatabaseSO : DatabaseSO<ItemSchemeSO>
+    {
+        public Item CreateEntityInstance(ISceneContainer p_scene, ItemSchemeSO p_scheme)
+        {
+            return p_scheme.CreateEntityInstance(p_scene);
+        }
+
+        public Item CreateEntityInstance(ISceneContainer p_scene, UintID p_schemeID)
+        {
+            return GetElementByID(p_schemeID)?.CreateEntityInstance(p_scene);
+        }
+
+        public Item CreateEntityInstance(ISceneContainer p_scene, UlongID p_id, string p_guid = "")
+        {
+            return GetElementByID(p_id.GetUintID())?.CreateEntityInstance(p_scene, p_id.Uint2, p_guid);
+        }
+    }
+}
+
+namespace ElleLia.VF.Items.Logic
+{
+    using System.Collections.Generic;
+    using ElleLia.Core.Architecture.Data;
+
+    /// <summary>Per-scene source of instance numbers of non-stackable items.</summary>
+    internal class ItemInstanceCounter
+    {
+        private readonly Dictionary<UintID, uint> _last = new();
+
+        public static ItemInstanceCounter Get(ISceneContainer p_scene)
+        {
+            return p_scene.GetElement<ItemInstanceCounter>() ?? p_scene.AddElement(new ItemInstanceCounter());
+        }
+
+        public uint Next(UintID p_schemeID)
+        {
+            _last.TryGetValue(p_schemeID, out uint last);
+            _last[p_schemeID] = last + 1;
+            return last + 1;
+        }
+    }
+}

@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using ElleLia.Core.Architecture.Data;
+using ElleLia.Core.Save.Logic;
+using UnityEngine;
+using UnityEngine.Localization;
+
+namespace ElleLia.Core.Quests.Logic
+{
+    /// <summary>The group a quest node is listed under in the quest editor.</summary>
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public class NodeGroupAttribute : Attribute
+    {
+        public string Group { get; }
+
+        public NodeGroupAttribute(string p_group)
+        {
+            Group = p_group;
+        }
+    }
+
+    /// <summary>Values the quest nodes share (e.g. the foods cooked for a later "eat it" objective).</summary>
+    public static class VariablesController
+    {
+        private static readonly Dictionary<string, object> _variables = new Dictionary<string, object>();
+
+        public static bool Exists(string p_name) => _variables.ContainsKey(p_name);
+
+        public static void Add(string p_name, object p_value) => _variables[p_name] = p_value;
+
+        public static T Get<T>(string p_name) => _variables.TryGetValue(p_name, out object value) && value is T typed ? typed : default;
+
+        public static void Remove(string p_name) => _variables.Remove(p_name);
+    }
+
+    /// <summary>
+    /// One objective of a quest. The host initializes it with the player's container, enables it while the
+    /// objective is current, and reads its progress (OnUpdated) and completion (IsCompleted, OnCompleted).
+    /// A node whose SaveRegisterGuid is not null is saved in a register of that definition.
+    /// </summary>
+    public abstract class QuestNode : ScriptableObject
+    {
+        // The objective's text; its arguments come from GetLocalizedArgs.
+        [SerializeField] private LocalizedString _objectiveText;
+
+        public bool IsEnabled { get; private set; }
+        public bool IsCompleted { get; private set; }
+        public string SaveRegisterID => SaveRegisterGuid();
+
+        public event Action<QuestNode> OnUpdated;
+        public event Action<QuestNode> OnCompleted;
+
+        protected IObjectContainer PlayerContainer { get; private set; }
+
+        public void Initialize(IObjectContainer p_playerContainer)
+        {
+            PlayerContainer = p_playerContainer;
+            OnInitialize(p_playerContainer);
+        }
+
+        // Starts the objective from zero (a loaded node is enabled without it).
+        public void ResetProgress()
+        {
+            IsCompleted = false;
+            ResetData();
+        }
+
+        public void Enable()
+        {
+            if (IsEnabled || IsCompleted)
+            {
+                return;
+            }
+
+            IsEnabled = true;
+            OnEnabled(PlayerContainer);
+        }
+
+        public void Disable()
+        {
+            if (!IsEnabled)
+            {
+                return;
+            }
+
+            IsEnabled = false;
+            OnDisabled(PlayerContainer);
+        }
+
+        public void Save(ISaveRegisterController p_register) => OnSave(p_register);
+
+        public void Load(ILoadRegisterController p_register) => OnLoad(p_register);
+
+        public virtual string GetObjectiveText()
+        {
+            if (_objectiveText == null)
+            {
+                return name;
+            }
+
+            return string.Format(_objectiveText.GetLocalizedString(), GetLocalizedArgs());
+        }
+
+        protected virtual object[] GetLocalizedArgs() => Array.Empty<object>();
+
+        protected virtual void OnInitialize(IObjectContainer p_playerContainer)
+        {
+        }
+
+        protected virtual void OnEnabled(IObjectContainer p_playerContainer)
+        {
+        }
+
+        protected virtual void OnDisabled(IObjectContainer p_playerContainer)
+        {
+        }
+
+        protected virtual void ResetData()
+        {
+        }
+
+        protected virtual string SaveRegisterGuid() => null;
+
+        protected virtual void OnSave(ISaveRegisterController p_register)
+        {
+        }
+
+        protected virtual void OnLoad(ILoadRegisterController p_register)
+        {
+        }
+
+        protected void PublishOnUpdate()
+        {
+            OnUpdated?.Invoke(this);
+        }
+
+        // The objective is met: the node stops listening and tells the host.
+        protected void PublishOnProcess()
+        {
+            if (IsCompleted)
+            {
+                return;
+            }
+
+            IsCompleted = true;
+            Disable();
+            OnCompleted?.Invoke(this);
+        }
+    }
+}

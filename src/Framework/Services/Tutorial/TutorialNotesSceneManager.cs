@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using ElleLia.Core.Architecture.Data;
+using ElleLia.Core.Architecture.Logic;
+using UnityEngine;
+
+namespace ElleLia.VF.Tutorial.Notes.Logic
+{
+    public class TutorialNoteSO : ScriptableObject
+    {
+    }
+
+    public interface ITutorialNotesSceneManager : ILogicManager<ISceneContainer>
+    {
+        void EnableSpecialNote(TutorialNoteSO p_note);
+        void DisableSpecialNote(TutorialNoteSO p_note);
+    }
+
+    /// <summary>Keeps the special notes currently shown.</summary>
+    public class TutorialNotesSceneManager : LogicManager<ISceneContainer>, ITutorialNotesSceneManager
+    {
+        private readonly List<TutorialNoteSO> _enabledNotes = new();
+
+        public IReadOnlyList<TutorialNoteSO> EnabledNotes => _enabledNotes;
+
+        public TutorialNotesSceneManager(ISceneContainer p_container) : base(p_container)
+        {
+        }
+
+        public void EnableSpecialNote(TutorialNoteSO p_note)
+        {
+            if (!_enabledNotes.Contains(p_note))
+            {
+                _enabledNotes.Add(p_note);
+            }
+        }
+
+        public void DisableSpecialNote(TutorialNoteSO p_note)
+        {
+            _enabledNotes.Remove(p_note);
+        }
+    }
+}
+
+namespace ElleLia.Tutorial.Notes.Logic
+{
+    // Named by a using in the first commit; nothing is used from it.
+}

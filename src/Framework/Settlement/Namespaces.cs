@@ -1,0 +1,5 @@
+// Namespaces named by usings of the first commit from which nothing is used.
+namespace ElleLia.VF.Settlement.UI.Data { }
+namespace ElleLia.VF.Settlement.Presentation { }
+namespace ElleLia.VF.Features.Interaction.Data { }
+namespace ElleLia.Features.Interaction.Data.Elements { }

@@ -1,0 +1,49 @@
+// Stand-in for Unity UI's pointer event data and handler interfaces (the engine is not rebuilt): what the handlers read.
+namespace UnityEngine.EventSystems
+{
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem p_eventSystem)
+        {
+        }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton
+        {
+            Left = 0,
+            Right = 1,
+            Middle = 2
+        }
+
+        public PointerEventData(EventSystem p_eventSystem) : base(p_eventSystem)
+        {
+        }
+
+        public Vector2 position { get; set; }
+
+        public InputButton button { get; set; }
+
+        public int clickCount { get; set; }
+    }
+
+    public interface IEventSystemHandler
+    {
+    }
+
+    public interface IPointerEnterHandler : IEventSystemHandler
+    {
+        void OnPointerEnter(PointerEventData p_eventData);
+    }
+
+    public interface IPointerExitHandler : IEventSystemHandler
+    {
+        void OnPointerExit(PointerEventData p_eventData);
+    }
+
+    public interface IPointerClickHandler : IEventSystemHandler
+    {
+        void OnPointerClick(PointerEventData p_eventData);
+    }
+}

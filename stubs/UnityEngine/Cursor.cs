@@ -1,0 +1,17 @@
+// Stand-in for UnityEngine's Cursor (the engine is not rebuilt): visibility and lock state are only stored.
+namespace UnityEngine
+{
+    public enum CursorLockMode
+    {
+        None,
+        Locked,
+        Confined
+    }
+
+    public static class Cursor
+    {
+        public static bool visible { get; set; } = true;
+
+        public static CursorLockMode lockState { get; set; }
+    }
+}
