@@ -2,12 +2,14 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using ElleLia.Core.Animator.Data;
 using ElleLia.Core.Input.Logic;
 using ElleLia.VF.Extraction.Logic;
 using ElleLia.VF.Items.Data;
 using ElleLia.VF.LargeResources.Logic;
 using ElleLia.VF.Settlement.Logic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace ElleLia.VF.Production.Example
@@ -78,20 +80,42 @@ namespace ElleLia.VF.Production.Example
                         "action-ended" => user.RaiseActionAnimationEnded,
                         "finish-ended" => user.RaiseFinishAnimationEnded,
                         "cameras-blended" => () => user.RaiseCamerasBlended(false),
+                        "play" => () => user.StageAnimatorManager.Play(p_world.Get<AnimationDataSO>(Text("animation"))),
                         _ => throw new InvalidDataException($"unknown animation event {Text("event")}")
                     };
                     raise();
                     return true;
                 case "click":
-                    var button = p_world.Get<GameObject>(Text("view")).GetComponentsInChildren<Button>()
-                        .Where(x => x.gameObject.name == Text("name")).ElementAtOrDefault(Number("index", 0));
-                    if (button == null)
+                    var target = p_world.Get<GameObject>(Text("view")).GetComponentsInChildren<Transform>()
+                        .Select(x => x.gameObject)
+                        .Where(x => x.name == Text("name") && (x.GetComponent<Button>() != null || x.GetComponent<IPointerClickHandler>() != null))
+                        .ElementAtOrDefault(Number("index", 0));
+                    if (target == null)
                     {
                         return false;
                     }
 
-                    button.Click();
+                    var button = target.GetComponent<Button>();
+                    if (button != null && (!button.isActiveAndEnabled || !button.IsInteractable()))
+                    {
+                        return false;
+                    }
+
+                    button?.Click();
+                    var pointer = new PointerEventData(EventSystem.current) { button = Text("button") == "right" ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left };
+                    foreach (var handler in target.GetComponents<IPointerClickHandler>())
+                    {
+                        handler.OnPointerClick(pointer);
+                    }
+
                     return true;
+                case "call":
+                    // A method that the view's event trigger calls in the game (e.g. on pointer enter).
+                    var view = p_world.Get<GameObject>(Text("view")).GetComponentsInChildren<Transform>()
+                        .Select(x => x.gameObject).Where(x => x.name == Text("name")).ElementAtOrDefault(Number("index", 0));
+                    var component = view?.GetComponents<MonoBehaviour>().FirstOrDefault(x => x.GetType().GetMethod(Text("method"), Type.EmptyTypes) != null);
+                    component?.GetType().GetMethod(Text("method"), Type.EmptyTypes).Invoke(component, null);
+                    return component != null;
                 case "close":
                     p_world.Scene.GetElement<IInputSceneManager>().UiInputLayout.ClosePanel.Perform();
                     return true;

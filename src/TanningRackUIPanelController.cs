@@ -323,8 +323,6 @@ namespace ElleLia.VF.Production.Presentation
             _backgroundElement.alpha = 0;
             _progressElement.alpha = 0;
 
-            ShowHidePanel(false);
-
             _playerMovementManager.ToggleFreeze(false);
             _hudController.ShowHidePanel();
 
@@ -337,6 +335,7 @@ namespace ElleLia.VF.Production.Presentation
             _tanningRackManager.OnBroken -= BrokenHandler;
             _tanningRackManager.ExitInteraction();
             _tanningRackManager = null;
+            ShowHidePanel(false);
         }
 
         private void InputEscapeHandler()
@@ -348,6 +347,7 @@ namespace ElleLia.VF.Production.Presentation
             else
             {
                 _tanningRackManager.ExitProcess();
+                ExitProductionStation();
             }
         }
     }

@@ -112,16 +112,17 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        private void CollectInChildren<T>(List<T> p_result, bool p_includeInactive)
+        // As in Unity, the object it is called on is always searched, whatever its active state.
+        private void CollectInChildren<T>(List<T> p_result, bool p_includeInactive, bool p_isRoot = true)
         {
-            if (!p_includeInactive && !activeInHierarchy)
+            if (!p_isRoot && !p_includeInactive && !activeInHierarchy)
             {
                 return;
             }
             p_result.AddRange(_components.OfType<T>());
             foreach (Transform child in _transform.Children)
             {
-                child.gameObject.CollectInChildren(p_result, p_includeInactive);
+                child.gameObject.CollectInChildren(p_result, p_includeInactive, false);
             }
         }
 

@@ -217,7 +217,7 @@ namespace UnityEngine
                 }
                 return listCopy;
             }
-            if (!type.IsDefined(typeof(SerializableAttribute), false) || type.Namespace != null && (type.Namespace.StartsWith("System") || type.Namespace.StartsWith("UnityEngine")))
+            if (!type.IsDefined(typeof(SerializableAttribute), false) || type.Namespace != null && type.Namespace.StartsWith("System"))
             {
                 return p_value;
             }

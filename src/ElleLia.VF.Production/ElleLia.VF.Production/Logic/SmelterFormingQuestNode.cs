@@ -3,7 +3,7 @@ namespace ElleLia.VF.Production.Logic
     using ElleLia.Core.Quests.Logic;
 
     [NodeGroup("Production")]
-    public class SmelterFormingQuestNode : ProductionQuestNode<FormingStageManager>
+    public class SmelterFormingQuestNode : ProductionQuestNode<PouringStageManager>
     {
         #region CONSTANTS
 
@@ -13,14 +13,14 @@ namespace ElleLia.VF.Production.Logic
 
         #region QUEST
 
-        protected override void SubscribeEvents(FormingStageManager p_stageManager)
+        protected override void SubscribeEvents(PouringStageManager p_stageManager)
         {
-            p_stageManager.OnExited += ExitedHandler;
+            p_stageManager.Station.GetStage<FormingStageManager>().OnExited += ExitedHandler;
         }
 
-        protected override void UnsubscribeEvents(FormingStageManager p_stageManager)
+        protected override void UnsubscribeEvents(PouringStageManager p_stageManager)
         {
-            p_stageManager.OnExited -= ExitedHandler;
+            p_stageManager.Station.GetStage<FormingStageManager>().OnExited -= ExitedHandler;
         }
 
         public override string GetObjectiveText()

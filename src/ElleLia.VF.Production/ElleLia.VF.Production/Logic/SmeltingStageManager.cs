@@ -115,6 +115,7 @@ namespace ElleLia.VF.Production.Logic
         protected override void OnBreakProcess()
         {
             StopVfxs();
+            _smeltingTimer.OnFinish -= ExitProcess;
 
             _cacheOrders = null;
         }
@@ -140,7 +141,7 @@ namespace ElleLia.VF.Production.Logic
             foreach (var order in p_orders)
                 foreach (var resource in order.Scheme.NeededMaterials)
                 {
-                    int resourceAmount = resource.ItemReference.GetAmount() * order.Amount;
+                    int resourceAmount = resource.ItemReference.GetAmount();
                     if (neededResources.ContainsKey(resource.ItemReference.ItemScheme))
                         neededResources[resource.ItemReference.ItemScheme] += resourceAmount;
                     else
@@ -254,7 +255,7 @@ namespace ElleLia.VF.Production.Logic
                 PublishOnProcessing();
             });
 
-            if (timerGuid != Guid.Empty)
+            if (isProcessing && timerGuid != Guid.Empty)
                 p_register.SubscribeRuntimeRegisterLoadCallback(timerGuid, r =>
                 {
                     _smeltingTimer = FuelControllerTimer.CreateAndLoad(r, FuelController, _dateTimeSceneManager);

@@ -26,7 +26,7 @@ namespace ElleLia.Core.Architecture.Data
         public static bool operator !=(UintID p_a, UintID p_b) => p_a.Value != p_b.Value;
     }
 
-    /// <summary>ID of an item: the scheme's ID in the upper half (Uint1), an instance number in the lower (Uint2).</summary>
+    /// <summary>ID of an item: the scheme's ID in the upper half (Uint1), an instance number in the lower (Uint2, 0 for new items).</summary>
     [Serializable]
     public struct UlongID : IEquatable<UlongID>
     {

@@ -40,16 +40,12 @@ namespace ElleLia.VF.Items.Data
         public string HexID => ElementID.ToHex();
 
         /// <summary>
-        /// Creates an instance. A non-stackable item without an instance number gets the next free one of the scene
-        /// (stackable items keep Uint2 = 0 and share the scheme's ID). An empty guid is a new one if p_generateGuid.
+        /// Creates an instance. Its ID is the scheme's (Uint2 = p_instanceNumber, 0 unless a save gave one: the game
+        /// compares tools to the scheme's ID, e.g. the pliers 0x6003200000000); instances differ by their guid.
+        /// An empty guid is a new one if p_generateGuid.
         /// </summary>
         public Item CreateEntityInstance(ISceneContainer p_scene, uint p_instanceNumber = 0, string p_guid = "", bool p_generateGuid = false)
         {
-            if (!Data.IsStackable && p_instanceNumber == 0 && p_scene != null)
-            {
-                p_instanceNumber = ItemInstanceCounter.Get(p_scene).Next(ElementID);
-            }
-
             Guid guid = !string.IsNullOrEmpty(p_guid) ? Guid.Parse(p_guid) : p_generateGuid ? Guid.NewGuid() : Guid.Empty;
             return CreateItem(new UlongID(ElementID.Value, Data.IsStackable ? 0u : p_instanceNumber), guid);
         }
@@ -122,26 +118,3 @@ namespace ElleLia.VF.Items.Data
     }
 }
 
-namespace ElleLia.VF.Items.Logic
-{
-    using System.Collections.Generic;
-    using ElleLia.Core.Architecture.Data;
-
-    /// <summary>Per-scene source of instance numbers of non-stackable items.</summary>
-    internal class ItemInstanceCounter
-    {
-        private readonly Dictionary<UintID, uint> _last = new();
-
-        public static ItemInstanceCounter Get(ISceneContainer p_scene)
-        {
-            return p_scene.GetElement<ItemInstanceCounter>() ?? p_scene.AddElement(new ItemInstanceCounter());
-        }
-
-        public uint Next(UintID p_schemeID)
-        {
-            _last.TryGetValue(p_schemeID, out uint last);
-            _last[p_schemeID] = last + 1;
-            return last + 1;
-        }
-    }
-}

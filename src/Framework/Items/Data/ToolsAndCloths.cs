@@ -121,7 +121,10 @@ namespace ElleLia.VF.Construction.Data
             _toolData = p_data;
         }
 
-        /// <summary>For p_usages uses: max durability +p_durabilityBonus %, the sharpened statistic +p_damageBonus %.</summary>
+        /// <summary>
+        /// For p_usages uses: max durability +p_durabilityBonus %, the sharpened statistic +p_damageBonus % (added as
+        /// its value, as the grindstone panel sums the statistic's modifier values).
+        /// </summary>
         public void Sharpen(int p_usages, int p_durabilityBonus, int p_damageBonus)
         {
             _sharpenUses = p_usages;
@@ -129,7 +132,20 @@ namespace ElleLia.VF.Construction.Data
             float durabilityFactor = (100f + p_durabilityBonus) / 100f;
             SetMaxDurability((ushort)Mathf.FloorToInt(MaxDurability * durabilityFactor));
             SetDurability(Durability * durabilityFactor);
-            AddStatisticModifierValue(_toolData.SharpenStatID, new StatisticModifier(p_damageBonus, true));
+
+            float statValue = 0f;
+            foreach (var reference in StatModifiers)
+            {
+                if (reference.StatID == _toolData.SharpenStatID)
+                {
+                    foreach (var modifier in reference.Modifiers)
+                    {
+                        statValue += modifier.Value;
+                    }
+                }
+            }
+
+            AddStatisticModifierValue(_toolData.SharpenStatID, new StatisticModifier(statValue * p_damageBonus / 100f, false));
         }
     }
 

@@ -7,8 +7,11 @@ using ElleLia.Core.Save.Logic;
 
 namespace ElleLia.VF.Save.Logic
 {
-    /// <summary>A manager whose state is written to a register and read back from it.</summary>
-    public interface ISavableObjectManager
+    /// <summary>
+    /// A manager whose state is written to a register and read back from it. It is an element of its container
+    /// (initialized and disposed with it), as the forge's bar slots rely on.
+    /// </summary>
+    public interface ISavableObjectManager : IInitializeElement, IDisposeElement
     {
         string SaveRegisterID { get; }
         bool CanSaveObject { get; }

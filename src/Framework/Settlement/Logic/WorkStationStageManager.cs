@@ -152,9 +152,15 @@ namespace ElleLia.VF.Settlement.Logic
                 return false;
             }
 
-            _createdInteraction = new Interaction.Logic.Interaction(p_instigator, this);
+            _createdInteraction = CreateInteraction(p_instigator);
             p_interaction = _createdInteraction;
             return true;
+        }
+
+        /// <summary>The interaction a user starts with this stage; a stage may bring its own kind.</summary>
+        protected virtual Interaction.Logic.Interaction CreateInteraction(IInteractionObjectManager p_instigator)
+        {
+            return new Interaction.Logic.Interaction(p_instigator, this);
         }
 
         public void AssignToInteraction()

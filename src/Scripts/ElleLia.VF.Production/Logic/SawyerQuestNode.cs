@@ -21,12 +21,15 @@ namespace ElleLia.VF.Production.Logic
 
         protected override void SubscribeEvents(SawyerBeltStageManager p_beltManager)
         {
+            p_beltManager.OnStopped -= BeltStoppedHandler;
             p_beltManager.OnStopped += BeltStoppedHandler;
             _cacheBeltManager = p_beltManager;
         }
 
         protected override void UnsubscribeEvents(SawyerBeltStageManager p_beltManager)
         {
+            // The player leaves the belt loaded and starts it from the reel: keep counting while enabled.
+            if (IsEnabled && p_beltManager.HasLargeResource) return;
             p_beltManager.OnStopped -= BeltStoppedHandler;
         }
 

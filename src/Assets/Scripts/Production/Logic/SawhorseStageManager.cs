@@ -110,6 +110,14 @@ namespace ElleLia.VF.Production.Logic
             equipmentPlayerManager.ToggleToolsInHands(true, true);
         }
 
+        protected override Interaction.Logic.Interaction CreateInteraction(IInteractionObjectManager p_instigator)
+        {
+            return new SawhorseInteraction(p_instigator, this)
+            {
+                LargeResourceObjectManager = p_instigator.Container.GetElement<ILargeResourceObjectManager>(false)
+            };
+        }
+
         /*
          * Logic
          */

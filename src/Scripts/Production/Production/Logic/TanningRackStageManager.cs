@@ -106,7 +106,7 @@ namespace ElleLia.VF.Production.Logic
             }
         }
 
-        internal (TanningRackWorkstationItemSchemeSO, bool)[] GetAvailableToProcess()
+        internal (TanningRackWorkstationItemSchemeSO Scheme, bool Availability)[] GetAvailableToProcess()
         {
             var inventory = User.Container.GetElement<IInventoryObjectManager>();
 

@@ -116,7 +116,7 @@ namespace ElleLia.VF.Production.Presentation
 
             public AnvilItemSchemeSO GetFirstElement()
             {
-                return _schemes.First();
+                return _schemes.FirstOrDefault();
             }
 
             public void Dispose()

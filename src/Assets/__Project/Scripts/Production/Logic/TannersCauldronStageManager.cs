@@ -27,7 +27,7 @@ using ElleLia.VF.Extraction.Logic;
 
 namespace ElleLia.VF.Production.Logic
 {
-	public sealed class TannersCauldronStageManager : WorkStationStageManager, ISavableObjectManager
+	public sealed class TannersCauldronStageManager : WorkStationStageManager, ISavableObjectManager, IWorkStationStageFuelable
 	{
 		private readonly TannersCauldronConfigSO _config;
 		private readonly TannersCauldronStageData _data;

@@ -110,7 +110,7 @@ namespace ElleLia.VF.Production.Data
         private bool TickCool()
         {
             float value = _timer / _time;
-            SetHeat(value);
+            SetHeat(Mathf.Min(_heat, value));
             
             if(_timer <= 0)
             {

@@ -81,6 +81,7 @@ namespace ElleLia.VF.Production.Logic
                 return;
             }
 
+            _cacheItem ??= GetAllowedItems().Find(x => x is ToolItem) as ToolItem;
             SharpCacheItem();
             ExitProcess();
         }

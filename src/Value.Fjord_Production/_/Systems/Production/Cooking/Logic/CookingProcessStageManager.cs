@@ -70,6 +70,10 @@ namespace ElleLia.VF.Production.Cooking.Logic
         protected override void OnExitProcess()
         {
         }
+
+        protected override void OnEndInteract()
+        {
+        }
         
         #endregion
 

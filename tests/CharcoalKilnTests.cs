@@ -1,0 +1,93 @@
+using ElleLia.Core.UI.Data;
+using ElleLia.VF.Items.Data;
+using ElleLia.VF.LargeResources.Logic;
+using ElleLia.VF.Production.CharcoalKiln.Logic;
+using ElleLia.VF.Production.CharcoalKiln.Presentation;
+using ElleLia.VF.Production.Example;
+using ElleLia.VF.Save.Logic;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace ElleLia.VF.Production.Tests
+{
+    public class CharcoalKilnTests
+    {
+        private const int PUT = 0;
+        private const int TAKE = 1;
+
+        private static void Carry(World p_world, string p_prefab)
+        {
+            var resource = p_world.Scene.InstantiatePrefabForManager<ILargeResourceInteractableManager>(p_world.Get<GameObject>(p_prefab));
+            Assert.True(p_world.LargeResources.TakeResource(resource));
+        }
+
+        private static int Charcoal(World p_world) => p_world.Inventory.GetItemAmount(p_world.Get<ItemSchemeSO>("charcoal"));
+
+        // A log burns for 30 game minutes (one per second) into 3 charcoal.
+        [Fact]
+        public void KilnBurnsACarriedLogIntoCharcoal()
+        {
+            var world = new World();
+            var kiln = world.Element<CharcoalKilnStageManager>("charcoal_kiln");
+            var hint = new CharcoalKilnUiSubcontroller();
+            hint.Initialize(world.Get<GameObject>("kiln_hint").GetComponent<UiElement>(), world.Scene);
+            hint.Setup(kiln, default);
+
+            Carry(world, "kiln_log");
+            Assert.True(world.Interact("charcoal_kiln", PUT));
+            Assert.False(world.LargeResources.IsCarrying);
+            Assert.True(kiln.IsProcessing);
+            Assert.Equal("<color=white>1/2</color>", world.Get<TextMeshProUGUI>("kh_slots").text);
+
+            world.Tick(10f);
+            Assert.False(world.Interact("charcoal_kiln", TAKE));
+
+            world.Tick(21f);
+            Assert.False(kiln.IsProcessing);
+            Assert.Equal("3", world.Get<TextMeshProUGUI>("kh_output_amount").text);
+            Assert.True(world.Interact("charcoal_kiln", TAKE));
+            Assert.Equal(3, Charcoal(world));
+            Assert.Equal("<color=white>0/2</color>", world.Get<TextMeshProUGUI>("kh_slots").text);
+        }
+
+        [Fact]
+        public void KilnRefusesAWrongResourceAndALogWhenFull()
+        {
+            var world = new World();
+            Carry(world, "kiln_stone");
+            Assert.False(world.Interact("charcoal_kiln", PUT));
+            world.LargeResources.DropAllResources();
+
+            for (int i = 0; i < 2; i++)
+            {
+                Carry(world, "kiln_log");
+                Assert.True(world.Interact("charcoal_kiln", PUT));
+            }
+
+            Carry(world, "kiln_log");
+            Assert.False(world.Interact("charcoal_kiln", PUT));
+            Assert.True(world.LargeResources.IsCarrying);
+        }
+
+        [Fact]
+        public void BurningSlotIsSavedAndLoaded()
+        {
+            var world = new World();
+            Carry(world, "kiln_log");
+            world.Interact("charcoal_kiln", PUT);
+            world.Tick(10f);
+            var register = world.Project.GetElement<SaveProjectManager>().Save(world.Element<CharcoalKilnStageManager>("charcoal_kiln"));
+
+            var loaded = new World();
+            var kiln = loaded.Element<CharcoalKilnStageManager>("charcoal_kiln");
+            loaded.Project.GetElement<SaveProjectManager>().Load(kiln, register);
+            Assert.True(kiln.IsProcessing);
+            Assert.False(loaded.Interact("charcoal_kiln", TAKE));
+
+            loaded.Tick(31f);
+            Assert.True(loaded.Interact("charcoal_kiln", TAKE));
+            Assert.Equal(3, Charcoal(loaded));
+        }
+    }
+}

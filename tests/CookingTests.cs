@@ -1,0 +1,145 @@
+using System.Linq;
+using ElleLia.Core.Input.Logic;
+using ElleLia.Core.UI.Data;
+using ElleLia.VF.Items.Data;
+using ElleLia.VF.Production.Cooking.Presentation;
+using TMPro;
+using ElleLia.VF.Production.Example;
+using ElleLia.VF.Production.Presentation;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace ElleLia.VF.Production.Tests
+{
+    public class CookingTests
+    {
+        // One game minute per second: a pot of soup cooks in 10 minutes and burns 20 minutes later.
+        private static World Campfire(bool p_withMeat = true)
+        {
+            var world = new World();
+            world.Give("firewood", 2);
+            world.Give("waterskin");
+            if (p_withMeat)
+            {
+                world.Give("raw_meat");
+            }
+
+            Assert.True(world.Interact("campfire"));
+            Assert.True(world.Ui.GetPanel<CookingUiPanel>().IsActive);
+            return world;
+        }
+
+        private static UiElement Element(World p_world, int p_index) => p_world.Ui.GetPanel<CookingUiPanel>().PanelReferences.PanelElements[p_index];
+
+        private static void AddFuel(World p_world)
+        {
+            Element(p_world, 5).GetReference<Button>("Fuel_Button").Click();
+            Element(p_world, 6).RuntimeElements[0].GetComponent<FuelUiItem>().PlusButton.Click();
+            Element(p_world, 6).GetReference<Button>("Confirm_Button").Click();
+        }
+
+        private static Button Button(UiElement p_element, string p_name) =>
+            p_element.Transform.GetComponentsInChildren<Button>().First(x => x.gameObject.name == p_name);
+
+        private static Transform Child(Component p_root, string p_name) =>
+            p_root.GetComponentsInChildren<Transform>(true).First(x => x.gameObject.name == p_name);
+
+        private static RectTransform SoupRecipe(World p_world) =>
+            Element(p_world, 1).RuntimeElements.Single(x => x.GetComponentInChildren<TextMeshProUGUI>().text == "Meat soup");
+
+        // Selects the soup and picks the first alternative offered for each ingredient slot.
+        private static void ChooseSoup(World p_world)
+        {
+            SoupRecipe(p_world).GetComponent<Button>().Click();
+            for (int i = 0; i < 2; i++)
+            {
+                Button(Element(p_world, 2), $"Ingredient_{i}").Click();
+                Element(p_world, 3).RuntimeElements[0].GetComponent<Button>().Click();
+            }
+        }
+
+        // The panel enables the process button on its next frame.
+        private static void Process(World p_world)
+        {
+            p_world.Tick(0.1f);
+            Element(p_world, 5).GetReference<Button>("Process_Button").Click();
+        }
+
+        private static Button Pot(World p_world) => Button(Element(p_world, 4), "Pot_0");
+
+        private static int Amount(World p_world, string p_scheme) => p_world.Inventory.GetItemAmount(p_world.Get<ItemSchemeSO>(p_scheme));
+
+        [Fact]
+        public void CampfireCooksASoupAndTheFoodQuestsAndAchievementCount()
+        {
+            var world = Campfire();
+            AddFuel(world);
+            Assert.Equal(1, Amount(world, "firewood"));
+            Assert.True(world.Get<GameObject>("campfire_fire").activeSelf);
+
+            ChooseSoup(world);
+            Process(world);
+            Assert.Equal(0, Amount(world, "raw_meat"));
+            Assert.Equal(80f, ((BufferItem)world.Inventory.GetStacks(world.Get<ItemSchemeSO>("waterskin"))[0].Item).UsageValue);
+
+            world.Tick(12f);
+            Pot(world).Click();
+            Assert.Equal(1, Amount(world, "meat_soup"));
+            Assert.All(new[] { "Fuel the campfire", "Cook a meat soup", "Prepare any food" }, x => Assert.True(world.Quests.Single(q => q.name == x).IsCompleted, x));
+            Assert.True(world.Achievements.Single(x => x.Scheme.name == "Cook").IsUnlocked);
+
+            world.Player.GetElement<ElleLia.VF.Items.Inventory.Logic.ItemUsageObjectManager>()
+                .Use((UsableItem)world.Inventory.GetStacks(world.Get<ItemSchemeSO>("meat_soup"))[0].Item);
+            Assert.True(world.Quests.Single(x => x.name == "Eat prepared food").IsCompleted);
+        }
+
+        [Fact]
+        public void PotLeftOnTheFireTooLongGivesBurntFood()
+        {
+            var world = Campfire();
+            AddFuel(world);
+            ChooseSoup(world);
+            Process(world);
+
+            // The pot keeps cooking (and counts) while the player is away.
+            world.Scene.GetElement<IInputSceneManager>().UiInputLayout.ClosePanel.Perform();
+            world.Tick(32f);
+            Assert.True(world.Quests.Single(x => x.name == "Prepare any food").IsCompleted);
+
+            world.Interact("campfire");
+            Pot(world).Click();
+            Assert.Equal(0, Amount(world, "meat_soup"));
+            Assert.Equal(1, Amount(world, "burnt_food"));
+        }
+
+        [Fact]
+        public void PotTakenWhileCookingGivesTheIngredientsBackAndCountsNothing()
+        {
+            var world = Campfire();
+            AddFuel(world);
+            ChooseSoup(world);
+            Process(world);
+
+            world.Tick(5f);
+            Pot(world).Click();
+            Assert.Equal(1, Amount(world, "raw_meat"));
+            Assert.Equal(100f, ((BufferItem)world.Inventory.GetStacks(world.Get<ItemSchemeSO>("waterskin"))[0].Item).UsageValue);
+
+            world.Tick(10f);
+            Assert.False(world.Quests.Single(x => x.name == "Prepare any food").IsCompleted);
+        }
+
+        [Fact]
+        public void RecipeWithoutAnIngredientIsRefused()
+        {
+            var world = Campfire(p_withMeat: false);
+            Assert.Equal(1f, Child(SoupRecipe(world), "Disabled").GetComponent<CanvasGroup>().alpha);
+
+            ChooseSoup(world);
+            Process(world);
+            Assert.False(Child(Pot(world), "Item_Icon").gameObject.activeSelf);
+            Assert.Equal(100f, ((BufferItem)world.Inventory.GetStacks(world.Get<ItemSchemeSO>("waterskin"))[0].Item).UsageValue);
+        }
+    }
+}
