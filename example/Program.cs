@@ -1,11 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
 using ElleLia.Core.Animator.Data;
 using ElleLia.Core.Input.Logic;
 using ElleLia.VF.Extraction.Logic;
+using ElleLia.VF.Construction.Presentation;
 using ElleLia.VF.Items.Data;
+using ElleLia.VF.Production.Data;
+using ElleLia.VF.Production.Forge.Logic;
 using ElleLia.VF.LargeResources.Logic;
 using ElleLia.VF.Settlement.Logic;
 using UnityEngine;
@@ -29,13 +33,11 @@ namespace ElleLia.VF.Production.Example
             }
 
             var world = new World();
-            var scenario = JsonDocument.Parse(File.ReadAllText(p_args[0]), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true });
             int notifications = 0;
-            foreach (var step in scenario.RootElement.GetProperty("steps").EnumerateArray())
+            foreach (var step in Steps(p_args[0]))
             {
                 Console.WriteLine($"> {step.GetRawText()}");
-                bool done = Run(world, step);
-                if (!done)
+                if (!Run(world, step))
                 {
                     Console.WriteLine("  (refused)");
                 }
@@ -53,6 +55,18 @@ namespace ElleLia.VF.Production.Example
             }
 
             return 0;
+        }
+
+        // A scenario's steps, or those of the scenarios it includes, in order.
+        private static IEnumerable<JsonElement> Steps(string p_path)
+        {
+            var scenario = JsonDocument.Parse(File.ReadAllText(p_path), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }).RootElement;
+            if (scenario.TryGetProperty("include", out var includes))
+            {
+                return includes.EnumerateArray().SelectMany(x => Steps(Path.Combine(Path.GetDirectoryName(p_path), x.GetString())));
+            }
+
+            return scenario.GetProperty("steps").EnumerateArray();
         }
 
         public static bool Run(World p_world, JsonElement p_step)
@@ -116,6 +130,15 @@ namespace ElleLia.VF.Production.Example
                     var component = view?.GetComponents<MonoBehaviour>().FirstOrDefault(x => x.GetType().GetMethod(Text("method"), Type.EmptyTypes) != null);
                     component?.GetType().GetMethod(Text("method"), Type.EmptyTypes).Invoke(component, null);
                     return component != null;
+                case "use":
+                    // A stage the player works without selecting it (the bellows' pump).
+                    p_world.Element<WorkStationStageManager>(Text("target")).Process();
+                    return true;
+                case "radial":
+                    var radial = p_world.Ui.GetPanel<ConstructionUIController>();
+                    radial.ShowHidePanel(true);
+                    radial.SelectElement(radial.CurrentGroup.Elements[Number("index", 0)]);
+                    return true;
                 case "close":
                     p_world.Scene.GetElement<IInputSceneManager>().UiInputLayout.ClosePanel.Perform();
                     return true;
@@ -140,6 +163,16 @@ namespace ElleLia.VF.Production.Example
             var hand = p_world.Equipment.GetItemInHand<Item>();
             var secondHand = p_world.Equipment.GetItemInSecondHand();
             Console.WriteLine($"  hands: {hand?.Name ?? "-"} / {secondHand?.Name ?? "-"}{(p_world.LargeResources.IsCarrying ? $", carrying {p_world.LargeResources.CurrentType.Name}" : "")}");
+            foreach (var slot in p_world.Scene.Objects.Select(x => x.GetElement<IForgeStageBarManager>()).Where(x => x?.Bar != null))
+            {
+                Console.WriteLine($"  forge slot: {slot.Bar.Name} at {slot.Bar.Heat:P0} heat");
+            }
+
+            if (secondHand is BarItem bar)
+            {
+                Console.WriteLine($"  bar in hand at {bar.Heat:P0} heat{(bar.IsCooling ? ", cooling" : "")}");
+            }
+
             foreach (var stage in p_world.Scene.GetElement<WorkStationsSceneManager>().GetStages<IWorkStationStageManager>().Where(x => x.IsProcessing))
             {
                 Console.WriteLine($"  working: {stage.GetType().Name}");

@@ -88,6 +88,7 @@ namespace ElleLia.VF.Production.Example
             }
 
             diContainer.ResolveRoots();
+            AddInputControllers();
 
             var playerObject = CreatePlayer();
             Player = Scene.AddObject(playerObject);
@@ -142,12 +143,26 @@ namespace ElleLia.VF.Production.Example
         /// <summary>The player looks at an object and uses its command, as the interaction input does.</summary>
         public bool Interact(string p_objectId, int p_commandIndex = 0, bool p_isHolding = false)
         {
-            Interaction.Select(Element<IInteractableObjectManager>(p_objectId));
-            return Interaction.Interact(p_commandIndex, p_isHolding);
+            return Interaction.Select(Element<IInteractableObjectManager>(p_objectId)) && Interaction.Interact(p_commandIndex, p_isHolding);
         }
 
         /// <summary>Gives the player items of a scheme, as a save or a pickup would.</summary>
         public bool Give(string p_schemeId, int p_amount = 1) => Inventory.Add(Get<ElleLia.VF.Items.Data.ItemSchemeSO>(p_schemeId), "", p_amount);
+
+        // The game's input bindings: a controller for each input of the interactions ("Hold ..." bindings are held).
+        private void AddInputControllers()
+        {
+            var interactions = Scene.GetElement<InteractionSceneManager>();
+            foreach (var definition in Project.Databases.GetElement<InteractionsDatabaseSO>().Elements)
+            {
+                foreach (var input in definition.Inputs)
+                {
+                    interactions.AddInputController(input.GetBindingDisplayString().StartsWith("Hold")
+                        ? new HoldInputController(input, 1f)
+                        : new InputController(input));
+                }
+            }
+        }
 
         // The player object, with the framework's managers and the module's own installer on it.
         private static GameObject CreatePlayer()

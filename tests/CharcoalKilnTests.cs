@@ -34,7 +34,7 @@ namespace ElleLia.VF.Production.Tests
             hint.Initialize(world.Get<GameObject>("kiln_hint").GetComponent<UiElement>(), world.Scene);
             hint.Setup(kiln, default);
 
-            Carry(world, "kiln_log");
+            Carry(world, "log_prefab");
             Assert.True(world.Interact("charcoal_kiln", PUT));
             Assert.False(world.LargeResources.IsCarrying);
             Assert.True(kiln.IsProcessing);
@@ -61,11 +61,11 @@ namespace ElleLia.VF.Production.Tests
 
             for (int i = 0; i < 2; i++)
             {
-                Carry(world, "kiln_log");
+                Carry(world, "log_prefab");
                 Assert.True(world.Interact("charcoal_kiln", PUT));
             }
 
-            Carry(world, "kiln_log");
+            Carry(world, "log_prefab");
             Assert.False(world.Interact("charcoal_kiln", PUT));
             Assert.True(world.LargeResources.IsCarrying);
         }
@@ -74,7 +74,7 @@ namespace ElleLia.VF.Production.Tests
         public void BurningSlotIsSavedAndLoaded()
         {
             var world = new World();
-            Carry(world, "kiln_log");
+            Carry(world, "log_prefab");
             world.Interact("charcoal_kiln", PUT);
             world.Tick(10f);
             var register = world.Project.GetElement<SaveProjectManager>().Save(world.Element<CharcoalKilnStageManager>("charcoal_kiln"));
