@@ -6,8 +6,10 @@ using System.Text.Json;
 using ElleLia.Core.Animator.Data;
 using ElleLia.Core.Input.Logic;
 using ElleLia.VF.Extraction.Logic;
+using ElleLia.VF.Construction.Data;
 using ElleLia.VF.Construction.Presentation;
 using ElleLia.VF.Items.Data;
+using ElleLia.VF.Items.Inventory.Logic;
 using ElleLia.VF.Production.Data;
 using ElleLia.VF.Production.Forge.Logic;
 using ElleLia.VF.LargeResources.Logic;
@@ -139,6 +141,11 @@ namespace ElleLia.VF.Production.Example
                     radial.ShowHidePanel(true);
                     radial.SelectElement(radial.CurrentGroup.Elements[Number("index", 0)]);
                     return true;
+                case "storage":
+                    // A settlement storage holding the items; the stations draw from storages too.
+                    var storage = p_world.Scene.AddObject(new GameObject("Storage", typeof(StorageHostInstaller)));
+                    p_world.Scene.GetElement<StorageSceneManager>().AddStorage(storage);
+                    return storage.GetElement<IInventoryObjectManager>().Add(p_world.Get<ItemSchemeSO>(Text("item")), "", Number("amount", 1));
                 case "close":
                     p_world.Scene.GetElement<IInputSceneManager>().UiInputLayout.ClosePanel.Perform();
                     return true;
@@ -163,6 +170,12 @@ namespace ElleLia.VF.Production.Example
             var hand = p_world.Equipment.GetItemInHand<Item>();
             var secondHand = p_world.Equipment.GetItemInSecondHand();
             Console.WriteLine($"  hands: {hand?.Name ?? "-"} / {secondHand?.Name ?? "-"}{(p_world.LargeResources.IsCarrying ? $", carrying {p_world.LargeResources.CurrentType.Name}" : "")}");
+            foreach (var tool in stacks.Select(x => x.Item).OfType<ToolItem>().Where(x => x.StatModifiers?.Length > 0))
+            {
+                float damage = tool.StatModifiers.Where(x => x.StatID.Value == 0x3001A).SelectMany(x => x.Modifiers).Sum(x => x.Value);
+                Console.WriteLine($"  tool: {tool.Name} damage {damage:0.#}, durability {tool.Durability:0.#}/{tool.MaxDurability}{(tool.IsSharpened ? ", sharpened" : "")}");
+            }
+
             foreach (var slot in p_world.Scene.Objects.Select(x => x.GetElement<IForgeStageBarManager>()).Where(x => x?.Bar != null))
             {
                 Console.WriteLine($"  forge slot: {slot.Bar.Name} at {slot.Bar.Heat:P0} heat");

@@ -206,7 +206,11 @@ namespace ElleLia.VF.Production.Example
                 var merged = group.SelectMany(x => ((Array)elements.GetValue(x) ?? Array.Empty<object>()).Cast<object>()).ToArray();
                 var array = Array.CreateInstance(elements.PropertyType.GetElementType(), merged.Length);
                 Array.Copy(merged, array, merged.Length);
-                elements.SetValue(first, array);
+                foreach (var database in group)
+                {
+                    elements.SetValue(database, array);
+                }
+
                 databases.Add(first);
             }
 
@@ -232,6 +236,15 @@ namespace ElleLia.VF.Production.Example
             new MovementPlayerManager(Container);
             new AnimatorObjectManager(Container);
             new ItemUsageObjectManager(Container);
+        }
+    }
+
+    /// <summary>The host's installer on a settlement storage: its inventory.</summary>
+    public class StorageHostInstaller : ObjectContainerInstaller
+    {
+        public override void Install()
+        {
+            new InventoryObjectManager(Container, 1000f);
         }
     }
 }
