@@ -132,6 +132,9 @@ namespace ElleLia.VF.Production.Example
                     var component = view?.GetComponents<MonoBehaviour>().FirstOrDefault(x => x.GetType().GetMethod(Text("method"), Type.EmptyTypes) != null);
                     component?.GetType().GetMethod(Text("method"), Type.EmptyTypes).Invoke(component, null);
                     return component != null;
+                case "drop":
+                    p_world.LargeResources.DropAllResources();
+                    return true;
                 case "use":
                     // A stage the player works without selecting it (the bellows' pump).
                     p_world.Element<WorkStationStageManager>(Text("target")).Process();
