@@ -13,7 +13,9 @@ using ElleLia.VF.Items.Inventory.Logic;
 using ElleLia.VF.Production.Data;
 using ElleLia.VF.Production.Forge.Logic;
 using ElleLia.VF.LargeResources.Logic;
+using ElleLia.VF.Movement.Logic;
 using ElleLia.VF.Settlement.Logic;
+using ElleLia.VF.Tutorial.Notes.Logic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -173,6 +175,16 @@ namespace ElleLia.VF.Production.Example
             var hand = p_world.Equipment.GetItemInHand<Item>();
             var secondHand = p_world.Equipment.GetItemInSecondHand();
             Console.WriteLine($"  hands: {hand?.Name ?? "-"} / {secondHand?.Name ?? "-"}{(p_world.LargeResources.IsCarrying ? $", carrying {p_world.LargeResources.CurrentType.Name}" : "")}");
+            if (p_world.Player.GetElement<MovementPlayerManager>().IsFrozen)
+            {
+                Console.WriteLine("  the player is held at a station");
+            }
+
+            foreach (var note in p_world.Scene.GetElement<TutorialNotesSceneManager>().ShownNotes)
+            {
+                Console.WriteLine($"  tutorial note: {note.name}");
+            }
+
             foreach (var tool in stacks.Select(x => x.Item).OfType<ToolItem>().Where(x => x.StatModifiers?.Length > 0))
             {
                 float damage = tool.StatModifiers.Where(x => x.StatID.Value == 0x3001A).SelectMany(x => x.Modifiers).Sum(x => x.Value);

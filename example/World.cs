@@ -47,6 +47,7 @@ namespace ElleLia.VF.Production.Example
         public ProjectContainer Project { get; }
         public SceneContainer Scene { get; }
         public ObjectContainer Player { get; }
+        public ObjectContainer Villager { get; }
         public List<QuestNode> Quests { get; } = new List<QuestNode>();
         public List<AchievementController> Achievements { get; } = new List<AchievementController>();
 
@@ -93,6 +94,7 @@ namespace ElleLia.VF.Production.Example
             var playerObject = CreatePlayer();
             Player = Scene.AddObject(playerObject);
             Project.Player = Player;
+            Villager = Scene.AddObject(CreateVillager());
             new UiSceneManager(Scene, Data.RootObjects.Where(x => x.activeSelf).Select(x => x.GetComponent<PanelReferences>()).Where(x => x != null));
             foreach (var root in Data.RootObjects.Where(x => x.activeSelf))
             {
@@ -181,6 +183,19 @@ namespace ElleLia.VF.Production.Example
             return player;
         }
 
+        // A villager (an AI worker) with the framework's managers and the module's AI installer.
+        private static GameObject CreateVillager()
+        {
+            var villager = new GameObject("Villager");
+            var host = villager.AddComponent<VillagerHostInstaller>();
+            host.Hand = new GameObject("Hand").transform;
+            host.SecondHand = new GameObject("SecondHand").transform;
+            host.Hand.SetParent(villager.transform);
+            host.SecondHand.SetParent(villager.transform);
+            villager.AddComponent<ElleLia.VF.Production.Logic.ProductionAiInstaller>();
+            return villager;
+        }
+
         // Objects with installers get a container, parents before children (a station before its stages).
         private void AddObjects(GameObject p_gameObject)
         {
@@ -245,6 +260,21 @@ namespace ElleLia.VF.Production.Example
         public override void Install()
         {
             new InventoryObjectManager(Container, 1000f);
+        }
+    }
+
+    /// <summary>The host's installer on a villager: the framework's managers an AI worker carries in the game.</summary>
+    public class VillagerHostInstaller : ObjectContainerInstaller
+    {
+        public Transform Hand;
+        public Transform SecondHand;
+
+        public override void Install()
+        {
+            new InventoryObjectManager(Container, 100f);
+            new EquipmentPlayerManager(Container, Hand, SecondHand, Gender.Unknown);
+            new InteractionObjectManager(Container);
+            new WorkStationUserObjectManager(Container);
         }
     }
 }

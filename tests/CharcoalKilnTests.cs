@@ -1,6 +1,5 @@
 using ElleLia.Core.UI.Data;
 using ElleLia.VF.Items.Data;
-using ElleLia.VF.LargeResources.Logic;
 using ElleLia.VF.Production.CharcoalKiln.Logic;
 using ElleLia.VF.Production.CharcoalKiln.Presentation;
 using ElleLia.VF.Production.Example;
@@ -16,12 +15,6 @@ namespace ElleLia.VF.Production.Tests
         private const int PUT = 0;
         private const int TAKE = 1;
 
-        private static void Carry(World p_world, string p_prefab)
-        {
-            var resource = p_world.Scene.InstantiatePrefabForManager<ILargeResourceInteractableManager>(p_world.Get<GameObject>(p_prefab));
-            Assert.True(p_world.LargeResources.TakeResource(resource));
-        }
-
         private static int Charcoal(World p_world) => p_world.Inventory.GetItemAmount(p_world.Get<ItemSchemeSO>("charcoal"));
 
         // A log burns for 30 game minutes (one per second) into 3 charcoal.
@@ -34,7 +27,7 @@ namespace ElleLia.VF.Production.Tests
             hint.Initialize(world.Get<GameObject>("kiln_hint").GetComponent<UiElement>(), world.Scene);
             hint.Setup(kiln, default);
 
-            Carry(world, "log_prefab");
+            SawyerTests.Carry(world, "log_prefab");
             Assert.True(world.Interact("charcoal_kiln", PUT));
             Assert.False(world.LargeResources.IsCarrying);
             Assert.True(kiln.IsProcessing);
@@ -55,17 +48,17 @@ namespace ElleLia.VF.Production.Tests
         public void KilnRefusesAWrongResourceAndALogWhenFull()
         {
             var world = new World();
-            Carry(world, "kiln_stone");
+            SawyerTests.Carry(world, "kiln_stone");
             Assert.False(world.Interact("charcoal_kiln", PUT));
             world.LargeResources.DropAllResources();
 
             for (int i = 0; i < 2; i++)
             {
-                Carry(world, "log_prefab");
+                SawyerTests.Carry(world, "log_prefab");
                 Assert.True(world.Interact("charcoal_kiln", PUT));
             }
 
-            Carry(world, "log_prefab");
+            SawyerTests.Carry(world, "log_prefab");
             Assert.False(world.Interact("charcoal_kiln", PUT));
             Assert.True(world.LargeResources.IsCarrying);
         }
@@ -74,7 +67,7 @@ namespace ElleLia.VF.Production.Tests
         public void BurningSlotIsSavedAndLoaded()
         {
             var world = new World();
-            Carry(world, "log_prefab");
+            SawyerTests.Carry(world, "log_prefab");
             world.Interact("charcoal_kiln", PUT);
             world.Tick(10f);
             var register = world.Project.GetElement<SaveProjectManager>().Save(world.Element<CharcoalKilnStageManager>("charcoal_kiln"));

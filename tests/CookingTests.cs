@@ -66,7 +66,17 @@ namespace ElleLia.VF.Production.Tests
             Element(p_world, 5).GetReference<Button>("Process_Button").Click();
         }
 
+        // Fuel added, the soup chosen and its pot started.
+        private static void StartSoup(World p_world)
+        {
+            AddFuel(p_world);
+            ChooseSoup(p_world);
+            Process(p_world);
+        }
+
         private static Button Pot(World p_world) => Button(Element(p_world, 4), "Pot_0");
+
+        private static float Water(World p_world) => ((BufferItem)p_world.Inventory.GetStacks(p_world.Get<ItemSchemeSO>("waterskin"))[0].Item).UsageValue;
 
         private static int Amount(World p_world, string p_scheme) => p_world.Inventory.GetItemAmount(p_world.Get<ItemSchemeSO>(p_scheme));
 
@@ -74,14 +84,11 @@ namespace ElleLia.VF.Production.Tests
         public void CampfireCooksASoupAndTheFoodQuestsAndAchievementCount()
         {
             var world = Campfire();
-            AddFuel(world);
+            StartSoup(world);
             Assert.Equal(1, Amount(world, "firewood"));
             Assert.True(world.Get<GameObject>("campfire_fire").activeSelf);
-
-            ChooseSoup(world);
-            Process(world);
             Assert.Equal(0, Amount(world, "raw_meat"));
-            Assert.Equal(80f, ((BufferItem)world.Inventory.GetStacks(world.Get<ItemSchemeSO>("waterskin"))[0].Item).UsageValue);
+            Assert.Equal(80f, Water(world));
 
             world.Tick(12f);
             Pot(world).Click();
@@ -98,9 +105,7 @@ namespace ElleLia.VF.Production.Tests
         public void PotLeftOnTheFireTooLongGivesBurntFood()
         {
             var world = Campfire();
-            AddFuel(world);
-            ChooseSoup(world);
-            Process(world);
+            StartSoup(world);
 
             // The pot keeps cooking (and counts) while the player is away.
             world.Scene.GetElement<IInputSceneManager>().UiInputLayout.ClosePanel.Perform();
@@ -117,14 +122,12 @@ namespace ElleLia.VF.Production.Tests
         public void PotTakenWhileCookingGivesTheIngredientsBackAndCountsNothing()
         {
             var world = Campfire();
-            AddFuel(world);
-            ChooseSoup(world);
-            Process(world);
+            StartSoup(world);
 
             world.Tick(5f);
             Pot(world).Click();
             Assert.Equal(1, Amount(world, "raw_meat"));
-            Assert.Equal(100f, ((BufferItem)world.Inventory.GetStacks(world.Get<ItemSchemeSO>("waterskin"))[0].Item).UsageValue);
+            Assert.Equal(100f, Water(world));
 
             world.Tick(10f);
             Assert.False(world.Quests.Single(x => x.name == "Prepare any food").IsCompleted);
@@ -139,7 +142,7 @@ namespace ElleLia.VF.Production.Tests
             ChooseSoup(world);
             Process(world);
             Assert.False(Child(Pot(world), "Item_Icon").gameObject.activeSelf);
-            Assert.Equal(100f, ((BufferItem)world.Inventory.GetStacks(world.Get<ItemSchemeSO>("waterskin"))[0].Item).UsageValue);
+            Assert.Equal(100f, Water(world));
         }
     }
 }

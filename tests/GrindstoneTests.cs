@@ -1,5 +1,4 @@
 using System.Linq;
-using ElleLia.Core.Architecture.Logic;
 using ElleLia.Core.Statistics.Data;
 using ElleLia.VF.Construction.Data;
 using ElleLia.VF.Interaction.Logic;
@@ -18,17 +17,6 @@ namespace ElleLia.VF.Production.Tests
 {
     public class GrindstoneTests
     {
-        // An AI worker: an inventory, hands to interact with and the work-station user.
-        private class WorkerInstaller : ObjectContainerInstaller
-        {
-            public override void Install()
-            {
-                new InventoryObjectManager(Container, 0f);
-                new InteractionObjectManager(Container);
-                new WorkStationUserObjectManager(Container);
-            }
-        }
-
         private static float Damage(ToolItem p_tool) =>
             p_tool.StatModifiers.Where(x => x.StatID.Value == 0x3001A).SelectMany(x => x.Modifiers).Sum(x => x.Value);
 
@@ -73,7 +61,7 @@ namespace ElleLia.VF.Production.Tests
         public void AnAiWorkerSharpensAtOnce()
         {
             var world = new World();
-            var worker = world.Scene.AddObject(new GameObject("Worker", typeof(WorkerInstaller)));
+            var worker = world.Villager;
             worker.GetElement<IInventoryObjectManager>().Add(world.Get<ItemSchemeSO>("iron_axe"), "");
             var axe = (ToolItem)worker.GetElement<IInventoryObjectManager>().GetStack(world.Get<ItemSchemeSO>("iron_axe")).Item;
 

@@ -1,5 +1,4 @@
 using System.Linq;
-using ElleLia.VF.LargeResources.Logic;
 using ElleLia.VF.Production.Example;
 using ElleLia.VF.Production.Logic;
 using UnityEngine;
@@ -37,8 +36,7 @@ namespace ElleLia.VF.Production.Tests
         // Carries a log and puts it on the sawhorse (primary input).
         private static void PutLog(World p_world)
         {
-            var log = p_world.Scene.InstantiatePrefabForManager<ILargeResourceInteractableManager>(p_world.Get<GameObject>("log_prefab"));
-            Assert.True(p_world.LargeResources.TakeResource(log));
+            SawyerTests.Carry(p_world, "log_prefab");
             Assert.True(p_world.Interact("sawhorse", 0));
         }
 

@@ -83,7 +83,8 @@ namespace ElleLia.VF.Production.Tests
             return taken;
         }
 
-        private static void Carry(World p_world, string p_prefab)
+        // The player takes up a new large resource of the prefab.
+        internal static void Carry(World p_world, string p_prefab)
         {
             var log = p_world.Scene.InstantiatePrefabForManager<ILargeResourceInteractableManager>(p_world.Get<GameObject>(p_prefab));
             Assert.True(p_world.LargeResources.TakeResource(log));

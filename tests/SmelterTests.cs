@@ -21,14 +21,7 @@ namespace ElleLia.VF.Production.Tests
         [Fact]
         public void SmeltingPouringAndFormingTurnOreAndFuelIntoIngots()
         {
-            var world = new World();
-            world.Give("iron_ore", 3);
-            world.Give("charcoal", 2);
-
-            Assert.True(world.Interact("smelter_smelting"));
-            PickRecipe(world, "recipe_iron_ingot");
-            AddFuel(world, 2);
-            Click(world, "sm_btn_smelt");
+            var world = SmeltIron(2);
             Assert.Equal(0, Count(world, "iron_ore"));
             Assert.Equal(0, Count(world, "charcoal"));
 
@@ -82,15 +75,8 @@ namespace ElleLia.VF.Production.Tests
         [Fact]
         public void SmeltPausesWhenTheFuelRunsOut()
         {
-            var world = new World();
-            world.Give("iron_ore", 3);
-            world.Give("charcoal", 2);
+            var world = SmeltIron(1);
             var smelting = world.Element<SmeltingStageManager>("smelter_smelting");
-
-            world.Interact("smelter_smelting");
-            PickRecipe(world, "recipe_iron_ingot");
-            AddFuel(world, 1);
-            Click(world, "sm_btn_smelt");
             world.Tick(40);
             Assert.Equal("00:30", world.Get<TextMeshProUGUI>("sm_time").text);
             world.Tick(20);
@@ -105,13 +91,7 @@ namespace ElleLia.VF.Production.Tests
         [Fact]
         public void SmeltingGoesOnAfterASaveIsLoadedMidSmelt()
         {
-            var world = new World();
-            world.Give("iron_ore", 3);
-            world.Give("charcoal", 2);
-            world.Interact("smelter_smelting");
-            PickRecipe(world, "recipe_iron_ingot");
-            AddFuel(world, 2);
-            Click(world, "sm_btn_smelt");
+            var world = SmeltIron(2);
             world.Tick(10);
             var save = world.Project.GetElement<SaveProjectManager>().Save(world.Element<SmeltingStageManager>("smelter_smelting"));
 
@@ -125,6 +105,19 @@ namespace ElleLia.VF.Production.Tests
             PickAll(loaded);
 
             Assert.Equal(2, Count(loaded, "iron_ingot"));
+        }
+
+        // Three iron ore and two charcoal given; the iron ingot picked, p_fuel charcoal added and Smelt pressed.
+        private static World SmeltIron(int p_fuel)
+        {
+            var world = new World();
+            world.Give("iron_ore", 3);
+            world.Give("charcoal", 2);
+            Assert.True(world.Interact("smelter_smelting"));
+            PickRecipe(world, "recipe_iron_ingot");
+            AddFuel(world, p_fuel);
+            Click(world, "sm_btn_smelt");
+            return world;
         }
 
         private static int Count(World p_world, string p_item) => p_world.Inventory.GetStack(p_world.Get<ItemSchemeSO>(p_item))?.Amount ?? 0;

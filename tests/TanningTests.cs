@@ -1,4 +1,5 @@
 using System.Linq;
+using ElleLia.Core.Input.Logic;
 using ElleLia.Core.UI.Data;
 using ElleLia.VF.Extraction.Logic;
 using ElleLia.VF.Items.Data;
@@ -66,7 +67,7 @@ namespace ElleLia.VF.Production.Tests
             Assert.Equal(1, Amount(world, "leather"));
             Assert.True(world.Quests.Single(x => x.name == "Tan a hide").IsCompleted);
 
-            world.Scene.GetElement<ElleLia.Core.Input.Logic.IInputSceneManager>().UiInputLayout.ClosePanel.Perform();
+            world.Scene.GetElement<IInputSceneManager>().UiInputLayout.ClosePanel.Perform();
             Assert.False(world.Ui.GetPanel<TannersCauldronUiPanelController>().IsActive);
             Assert.Null(world.User.Stage);
         }
@@ -138,7 +139,7 @@ namespace ElleLia.VF.Production.Tests
 
             Craft(world);
             world.Tick(1f);
-            world.Scene.GetElement<ElleLia.Core.Input.Logic.IInputSceneManager>().UiInputLayout.ClosePanel.Perform();
+            world.Scene.GetElement<IInputSceneManager>().UiInputLayout.ClosePanel.Perform();
             world.Tick(3f);
             Assert.Equal(1, Amount(world, "wolf_pelt"));
             Assert.Equal(0, Amount(world, "fur"));

@@ -1,5 +1,4 @@
 using System.Linq;
-using ElleLia.Core.Architecture.Logic;
 using ElleLia.Core.Input.Logic;
 using ElleLia.VF.Construction.Data;
 using ElleLia.VF.Items.Data;
@@ -18,20 +17,11 @@ namespace ElleLia.VF.Production.Tests
 {
     public class WorkbenchTests
     {
-        // A settlement storage: an object whose inventory the storage scene manager counts.
-        private class StorageInstaller : ObjectContainerInstaller
-        {
-            public override void Install()
-            {
-                new InventoryObjectManager(Container, 1000f);
-            }
-        }
-
         [Fact]
         public void QueuedSchemesAreCraftedFromStorageFirstWithTheDurabilityModifier()
         {
             var world = new World();
-            var storage = world.Scene.AddObject(new GameObject("Storage", typeof(StorageInstaller)));
+            var storage = world.Scene.AddObject(new GameObject("Storage", typeof(StorageHostInstaller)));
             world.Scene.GetElement<StorageSceneManager>().AddStorage(storage);
             storage.GetElement<IInventoryObjectManager>().Add(world.Get<ItemSchemeSO>("wood"), "", 3);
             world.Give("wood", 5);

@@ -28,8 +28,6 @@ namespace UnityEngine
         private readonly List<(object Target, JsonElement Fields)> _pending = new();
         private readonly List<(GameObject GameObject, bool Active)> _roots = new();
 
-        public IReadOnlyDictionary<string, object> Loaded => _byId;
-
         public IEnumerable<GameObject> RootObjects => _roots.Select(x => x.GameObject);
 
         public T Get<T>(string p_id) where T : class => _byId.TryGetValue(p_id, out var value) ? Resolve(value, typeof(T)) as T : null;

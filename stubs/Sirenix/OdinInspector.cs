@@ -25,9 +25,8 @@ namespace Sirenix.OdinInspector
     {
     }
 
-    // Odin's search box asks each element whether it matches the typed text.
+    // Odin's search box (editor only, not rebuilt) asks the elements that implement it whether they match; nothing asks here.
     public interface ISearchFilterable
     {
-        bool IsMatch(string p_searchString);
     }
 }

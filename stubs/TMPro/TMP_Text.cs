@@ -7,7 +7,7 @@ namespace TMPro
     {
         public string text { get; set; } = string.Empty;
 
-        public TMP_StyleSheet styleSheet { get; set; }
+        public TMP_StyleSheet styleSheet { get; }
 
         public TMP_Style textStyle { get; set; }
 

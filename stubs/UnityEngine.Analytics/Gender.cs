@@ -1,10 +1,10 @@
 // Stand-in for UnityEngine.Analytics' Gender (the engine is not rebuilt).
 namespace UnityEngine.Analytics
 {
+    // Unity's values: Male (0) is not used here, and a default Gender is still not Female.
     public enum Gender
     {
-        Male,
-        Female,
-        Unknown
+        Female = 1,
+        Unknown = 2
     }
 }

@@ -13,8 +13,7 @@ namespace UnityEngine.EventSystems
         public enum InputButton
         {
             Left = 0,
-            Right = 1,
-            Middle = 2
+            Right = 1
         }
 
         public PointerEventData(EventSystem p_eventSystem) : base(p_eventSystem)
@@ -25,21 +24,20 @@ namespace UnityEngine.EventSystems
 
         public InputButton button { get; set; }
 
-        public int clickCount { get; set; }
+        public int clickCount { get; }
     }
 
     public interface IEventSystemHandler
     {
     }
 
+    // Only markers here: no pointer enters or leaves anything (nothing is drawn), so nothing calls their handlers.
     public interface IPointerEnterHandler : IEventSystemHandler
     {
-        void OnPointerEnter(PointerEventData p_eventData);
     }
 
     public interface IPointerExitHandler : IEventSystemHandler
     {
-        void OnPointerExit(PointerEventData p_eventData);
     }
 
     public interface IPointerClickHandler : IEventSystemHandler

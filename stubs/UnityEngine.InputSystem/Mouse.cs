@@ -1,11 +1,11 @@
-// Stand-in for the Input System's Mouse (the package is not rebuilt): the current mouse and the pointer position it reports.
+// Stand-in for the Input System's Mouse (the package is not rebuilt): the current mouse and the pointer position it reports; no device moves it.
 using UnityEngine.InputSystem.Controls;
 
 namespace UnityEngine.InputSystem
 {
     public class Mouse
     {
-        public static Mouse current { get; set; } = new Mouse();
+        public static Mouse current { get; } = new Mouse();
 
         public Vector2Control position { get; } = new Vector2Control();
     }
@@ -15,9 +15,7 @@ namespace UnityEngine.InputSystem.Controls
 {
     public class Vector2Control
     {
-        // The host's hook (not Unity API): no device feeds this, so the host sets the value the control reports.
-        public Vector2 Value { get; set; }
-
-        public Vector2 ReadValue() => Value;
+        // No device feeds this control.
+        public Vector2 ReadValue() => default;
     }
 }

@@ -20,11 +20,7 @@ namespace UnityEngine.Localization.Components
             }
         }
 
-        public UnityEventString OnUpdateString
-        {
-            get => _onUpdateString;
-            set => _onUpdateString = value;
-        }
+        public UnityEventString OnUpdateString => _onUpdateString;
 
         // An instantiated component gets its own event: Unity does not copy listeners added at runtime.
         internal override void ResetLifecycle()

@@ -7,16 +7,6 @@ namespace UnityEngine.Localization
     [Serializable]
     public class LocalizedString
     {
-        public LocalizedString()
-        {
-        }
-
-        public LocalizedString(TableReference p_tableReference, TableEntryReference p_entryReference)
-        {
-            TableReference = p_tableReference;
-            TableEntryReference = p_entryReference;
-        }
-
         public TableReference TableReference { get; set; }
 
         public TableEntryReference TableEntryReference { get; set; }
@@ -33,22 +23,12 @@ namespace UnityEngine.Localization.Tables
     [Serializable]
     public struct TableReference
     {
-        public string TableCollectionName { get; private set; }
-
-        public static implicit operator TableReference(string p_tableCollectionName)
-        {
-            return new TableReference { TableCollectionName = p_tableCollectionName };
-        }
+        public string TableCollectionName { get; }
     }
 
     [Serializable]
     public struct TableEntryReference
     {
-        public string Key { get; private set; }
-
-        public static implicit operator TableEntryReference(string p_key)
-        {
-            return new TableEntryReference { Key = p_key };
-        }
+        public string Key { get; }
     }
 }

@@ -10,13 +10,6 @@ namespace UnityEngine.Splines
         public float3 Position;
         public float3 TangentIn;
         public float3 TangentOut;
-
-        public BezierKnot(float3 p_position)
-        {
-            Position = p_position;
-            TangentIn = default;
-            TangentOut = default;
-        }
     }
 
     public class Spline
@@ -26,13 +19,11 @@ namespace UnityEngine.Splines
         public int Count => _knots.Count;
 
         public BezierKnot this[int p_index] => _knots[p_index];
-
-        public void Add(BezierKnot p_knot) => _knots.Add(p_knot);
     }
 
     public sealed class SplineContainer : Component
     {
-        public Spline Spline { get; set; } = new Spline();
+        public Spline Spline { get; } = new Spline();
     }
 
     public static class SplineUtility

@@ -13,11 +13,7 @@ namespace UnityEngine.UI
 
         private ButtonClickedEvent _onClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick
-        {
-            get => _onClick;
-            set => _onClick = value;
-        }
+        public ButtonClickedEvent onClick => _onClick;
 
         // An instantiated button gets its own event: Unity does not copy listeners added at runtime.
         internal override void ResetLifecycle()

@@ -3,7 +3,7 @@ namespace UnityEngine.UI
 {
     public class ScrollRect : MonoBehaviour
     {
-        public RectTransform content { get; set; }
+        public RectTransform content { get; }
 
         // No layout runs here, so the position is kept as set rather than derived from the content's bounds.
         public float verticalNormalizedPosition { get; set; }

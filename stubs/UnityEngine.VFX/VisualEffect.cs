@@ -1,4 +1,4 @@
-// Stand-in for Unity's VFX Graph VisualEffect (the engine is not rebuilt): nothing is rendered; it keeps whether it plays and the exposed bools it is given.
+// Stand-in for Unity's VFX Graph VisualEffect (the engine is not rebuilt): nothing is rendered; it keeps the exposed bools it is given.
 using System;
 using System.Collections.Generic;
 
@@ -16,17 +16,13 @@ namespace UnityEngine.VFX
         // A list (not a dictionary) so that Instantiate gives each copy its own values.
         private List<ExposedBool> _bools = new List<ExposedBool>();
 
-        // The host's hook (not Unity API): whether Play was called last rather than Stop.
-        public bool IsPlaying { get; private set; }
-
+        // Nothing is rendered, so playing has no effect here.
         public void Play()
         {
-            IsPlaying = true;
         }
 
         public void Stop()
         {
-            IsPlaying = false;
         }
 
         // The asset's exposed properties are not loaded: a bool exists once it has been set (by the host when it builds the effect, or by a caller).

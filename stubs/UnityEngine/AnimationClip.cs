@@ -3,6 +3,6 @@ namespace UnityEngine
 {
     public sealed class AnimationClip : Object
     {
-        public float frameRate { get; set; } = 60f;
+        public float frameRate { get; } = 60f;
     }
 }

@@ -19,24 +19,10 @@ namespace UnityEngine
 
         public static Color white => new Color(1f, 1f, 1f);
 
-        public static Color black => new Color(0f, 0f, 0f);
-
         public static Color red => new Color(1f, 0f, 0f);
 
         public static Color green => new Color(0f, 1f, 0f);
 
         public static Color gray => new Color(0.5f, 0.5f, 0.5f);
-
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
-
-        public static bool operator ==(Color p_a, Color p_b) => p_a.r == p_b.r && p_a.g == p_b.g && p_a.b == p_b.b && p_a.a == p_b.a;
-
-        public static bool operator !=(Color p_a, Color p_b) => !(p_a == p_b);
-
-        public override bool Equals(object p_other) => p_other is Color other && this == other;
-
-        public override int GetHashCode() => r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1);
-
-        public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
 }

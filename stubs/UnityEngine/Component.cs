@@ -11,27 +11,7 @@ namespace UnityEngine
 
         public Transform transform => _gameObject?.transform;
 
-        public override string name
-        {
-            get => _gameObject != null ? _gameObject.name : base.name;
-            set
-            {
-                if (_gameObject != null)
-                {
-                    _gameObject.name = value;
-                }
-                else
-                {
-                    base.name = value;
-                }
-            }
-        }
-
-        public string tag
-        {
-            get => _gameObject.tag;
-            set => _gameObject.tag = value;
-        }
+        public override string name => _gameObject != null ? _gameObject.name : base.name;
 
         public bool CompareTag(string p_tag) => _gameObject.CompareTag(p_tag);
 
@@ -39,15 +19,11 @@ namespace UnityEngine
 
         public Component GetComponent(Type p_type) => _gameObject.GetComponent(p_type);
 
-        public bool TryGetComponent<T>(out T p_component) => _gameObject.TryGetComponent(out p_component);
-
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
 
         public T GetComponentInChildren<T>(bool p_includeInactive = false) => _gameObject.GetComponentInChildren<T>(p_includeInactive);
 
         public T[] GetComponentsInChildren<T>(bool p_includeInactive = false) => _gameObject.GetComponentsInChildren<T>(p_includeInactive);
-
-        public T GetComponentInParent<T>(bool p_includeInactive = false) => _gameObject.GetComponentInParent<T>(p_includeInactive);
 
         internal void Bind(GameObject p_gameObject) => _gameObject = p_gameObject;
 

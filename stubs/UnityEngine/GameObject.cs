@@ -11,25 +11,18 @@ namespace UnityEngine
         private bool _activeSelf = true;
         private Transform _transform;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string p_name, params Type[] p_components)
         {
             name = p_name;
-            bool rect = p_components.Contains(typeof(RectTransform));
-            _transform = rect ? new RectTransform() : new Transform();
+            _transform = new Transform();
             Attach(_transform);
-            foreach (Type type in p_components.Where(p_type => !typeof(Transform).IsAssignableFrom(p_type)))
+            foreach (Type type in p_components)
             {
                 AddComponent(type);
             }
         }
 
         public Transform transform => _transform;
-
-        public GameObject gameObject => this;
 
         public string tag { get; set; } = "Untagged";
 
@@ -95,12 +88,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type p_type) => _components.FirstOrDefault(p_type.IsInstanceOfType);
 
-        public bool TryGetComponent<T>(out T p_component)
-        {
-            p_component = GetComponent<T>();
-            return p_component != null;
-        }
-
         public T[] GetComponents<T>() => _components.OfType<T>().ToArray();
 
         public T GetComponentInChildren<T>(bool p_includeInactive = false) => GetComponentsInChildren<T>(p_includeInactive).FirstOrDefault();
@@ -124,23 +111,6 @@ namespace UnityEngine
             {
                 child.gameObject.CollectInChildren(p_result, p_includeInactive, false);
             }
-        }
-
-        public T GetComponentInParent<T>(bool p_includeInactive = false)
-        {
-            for (Transform current = _transform; current != null; current = current.parent)
-            {
-                if (!p_includeInactive && !current.gameObject.activeInHierarchy)
-                {
-                    continue;
-                }
-                T found = current.gameObject.GetComponent<T>();
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return default;
         }
 
         #endregion

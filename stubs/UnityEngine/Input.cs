@@ -1,9 +1,8 @@
-// Stand-in for UnityEngine's legacy Input (the engine is not rebuilt): the pointer position, set by the host.
+// Stand-in for UnityEngine's legacy Input (the engine is not rebuilt): the pointer position; no device moves it.
 namespace UnityEngine
 {
     public static class Input
     {
-        // Read-only in Unity; the setter is the host's hook to place the pointer.
-        public static Vector3 mousePosition { get; set; }
+        public static Vector3 mousePosition { get; }
     }
 }

@@ -19,11 +19,7 @@ namespace UnityEngine
 
         public static float Floor(float p_f) => MathF.Floor(p_f);
 
-        public static float Ceil(float p_f) => MathF.Ceiling(p_f);
-
         public static float Abs(float p_f) => MathF.Abs(p_f);
-
-        public static int Abs(int p_value) => Math.Abs(p_value);
 
         public static float Sqrt(float p_f) => MathF.Sqrt(p_f);
 
@@ -37,10 +33,6 @@ namespace UnityEngine
 
         public static float Clamp(float p_value, float p_min, float p_max) => p_value < p_min ? p_min : p_value > p_max ? p_max : p_value;
 
-        public static int Clamp(int p_value, int p_min, int p_max) => p_value < p_min ? p_min : p_value > p_max ? p_max : p_value;
-
         public static float Clamp01(float p_value) => Clamp(p_value, 0f, 1f);
-
-        public static float Lerp(float p_a, float p_b, float p_t) => p_a + (p_b - p_a) * Clamp01(p_t);
     }
 }

@@ -20,8 +20,6 @@ namespace UnityEngine
             set => _name = value;
         }
 
-        public int GetInstanceID() => _instanceId;
-
         public override string ToString() => $"{name} ({GetType().Name})";
 
         #region Null semantics
@@ -72,43 +70,15 @@ namespace UnityEngine
             }
         }
 
-        public static void DestroyImmediate(Object p_object) => Destroy(p_object);
-
         #endregion
 
         #region Instantiate
 
         public static T Instantiate<T>(T p_original) where T : Object => (T)CloneObject(p_original, null);
 
-        public static T Instantiate<T>(T p_original, Transform p_parent) where T : Object => Instantiate(p_original, p_parent, false);
+        public static T Instantiate<T>(T p_original, Transform p_parent) where T : Object => (T)CloneObject(p_original, p_parent);
 
-        public static T Instantiate<T>(T p_original, Transform p_parent, bool p_worldPositionStays) where T : Object
-        {
-            return (T)CloneObject(p_original, p_parent, p_worldPositionStays);
-        }
-
-        public static T Instantiate<T>(T p_original, Vector3 p_position, Quaternion p_rotation) where T : Object
-        {
-            T clone = (T)CloneObject(p_original, null);
-            RootTransformOf(clone)?.SetPositionAndRotation(p_position, p_rotation);
-            return clone;
-        }
-
-        public static T Instantiate<T>(T p_original, Vector3 p_position, Quaternion p_rotation, Transform p_parent) where T : Object
-        {
-            T clone = (T)CloneObject(p_original, p_parent);
-            RootTransformOf(clone)?.SetPositionAndRotation(p_position, p_rotation);
-            return clone;
-        }
-
-        private static Transform RootTransformOf(Object p_object) => p_object switch
-        {
-            GameObject gameObject => gameObject.transform,
-            Component component => component.transform,
-            _ => null
-        };
-
-        private static Object CloneObject(Object p_original, Transform p_parent, bool p_worldPositionStays = false)
+        private static Object CloneObject(Object p_original, Transform p_parent)
         {
             if (IsNull(p_original))
             {
@@ -145,7 +115,7 @@ namespace UnityEngine
             rootClone.name = rootOriginal.name + "(Clone)";
             if (p_parent != null)
             {
-                rootClone.transform.SetParent(p_parent, p_worldPositionStays);
+                rootClone.transform.SetParent(p_parent, false);
             }
             rootClone.AwakeHierarchy();
             return (Object)remap[p_original];

@@ -26,9 +26,9 @@ namespace UnityEngine
 
     public sealed class BoxCollider : Collider
     {
-        public Vector3 center { get; set; } = Vector3.zero;
+        public Vector3 center { get; } = Vector3.zero;
 
-        public Vector3 size { get; set; } = Vector3.one;
+        public Vector3 size { get; } = Vector3.one;
 
         // World-space box (rotation ignored: an axis-aligned stand-in).
         public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale));
@@ -56,8 +56,6 @@ namespace UnityEngine
         public Vector3 point { get; set; }
 
         public float distance { get; set; }
-
-        public Collider collider { get; set; }
     }
 
     public static class Physics
@@ -77,7 +75,7 @@ namespace UnityEngine
                 if (IntersectBox(collider.bounds, p_origin, direction, out float distance) && distance <= p_maxDistance && (!found || distance < p_hit.distance))
                 {
                     found = true;
-                    p_hit = new RaycastHit { point = p_origin + direction * distance, distance = distance, collider = collider };
+                    p_hit = new RaycastHit { point = p_origin + direction * distance, distance = distance };
                 }
             }
             return found;

@@ -22,15 +22,13 @@ namespace UnityEngine
         public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
 
         // Unity's convention: rotation about Z, then X, then Y (degrees).
-        public static Quaternion Euler(float p_x, float p_y, float p_z)
+        public static Quaternion Euler(Vector3 p_euler)
         {
-            Quaternion qx = AngleAxis(p_x, 1f, 0f, 0f);
-            Quaternion qy = AngleAxis(p_y, 0f, 1f, 0f);
-            Quaternion qz = AngleAxis(p_z, 0f, 0f, 1f);
+            Quaternion qx = AngleAxis(p_euler.x, 1f, 0f, 0f);
+            Quaternion qy = AngleAxis(p_euler.y, 0f, 1f, 0f);
+            Quaternion qz = AngleAxis(p_euler.z, 0f, 0f, 1f);
             return qy * qx * qz;
         }
-
-        public static Quaternion Euler(Vector3 p_euler) => Euler(p_euler.x, p_euler.y, p_euler.z);
 
         private static Quaternion AngleAxis(float p_degrees, float p_ax, float p_ay, float p_az)
         {
@@ -67,7 +65,5 @@ namespace UnityEngine
             Quaternion result = p_q * new Quaternion(p_v.x, p_v.y, p_v.z, 0f) * Inverse(p_q);
             return new Vector3(result.x, result.y, result.z);
         }
-
-        public override string ToString() => $"({x:F5}, {y:F5}, {z:F5}, {w:F5})";
     }
 }

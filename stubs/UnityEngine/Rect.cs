@@ -17,8 +17,6 @@ namespace UnityEngine
             height = p_height;
         }
 
-        public Vector2 size => new Vector2(width, height);
-
         public bool Contains(Vector2 p_point) => p_point.x >= x && p_point.x < x + width && p_point.y >= y && p_point.y < y + height;
     }
 }

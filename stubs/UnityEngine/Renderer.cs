@@ -1,6 +1,4 @@
-// Stand-in for UnityEngine's Renderer and Material (the engine is not rebuilt): material properties are only stored.
-using System.Collections.Generic;
-
+// Stand-in for UnityEngine's Renderer and Material (the engine is not rebuilt): each renderer's own material; nothing is drawn, so its properties are not kept.
 namespace UnityEngine
 {
     public class Renderer : Component
@@ -8,17 +6,14 @@ namespace UnityEngine
         private Material _material;
 
         // Unity gives each renderer its own material instance on first access.
-        public Material material
-        {
-            get => _material ??= new Material { name = name + " (Instance)" };
-            set => _material = value;
-        }
+        public Material material => _material ??= new Material { name = name + " (Instance)" };
     }
 
     public class Material : Object
     {
-        private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
-
-        public void SetFloat(string p_name, float p_value) => _floats[p_name] = p_value;
+        // Nothing is drawn, so the shader property is not kept.
+        public void SetFloat(string p_name, float p_value)
+        {
+        }
     }
 }

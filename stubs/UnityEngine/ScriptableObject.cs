@@ -5,8 +5,6 @@ namespace UnityEngine
 {
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-
         public static ScriptableObject CreateInstance(Type p_type)
         {
             var instance = (ScriptableObject)Activator.CreateInstance(p_type, true);

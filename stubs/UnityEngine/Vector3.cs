@@ -19,8 +19,6 @@ namespace UnityEngine
 
         public static Vector3 one => new Vector3(1f, 1f, 1f);
 
-        public static Vector3 up => new Vector3(0f, 1f, 0f);
-
         public static Vector3 down => new Vector3(0f, -1f, 0f);
 
         public float magnitude => Mathf.Sqrt(x * x + y * y + z * z);
@@ -42,22 +40,8 @@ namespace UnityEngine
 
         public static Vector3 operator -(Vector3 p_a, Vector3 p_b) => new Vector3(p_a.x - p_b.x, p_a.y - p_b.y, p_a.z - p_b.z);
 
-        public static Vector3 operator -(Vector3 p_a) => new Vector3(-p_a.x, -p_a.y, -p_a.z);
-
         public static Vector3 operator *(Vector3 p_a, float p_d) => new Vector3(p_a.x * p_d, p_a.y * p_d, p_a.z * p_d);
 
-        public static Vector3 operator *(float p_d, Vector3 p_a) => p_a * p_d;
-
         public static Vector3 operator /(Vector3 p_a, float p_d) => new Vector3(p_a.x / p_d, p_a.y / p_d, p_a.z / p_d);
-
-        public static bool operator ==(Vector3 p_a, Vector3 p_b) => (p_a - p_b).magnitude < 1e-5f;
-
-        public static bool operator !=(Vector3 p_a, Vector3 p_b) => !(p_a == p_b);
-
-        public override bool Equals(object p_other) => p_other is Vector3 other && x == other.x && y == other.y && z == other.z;
-
-        public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
-
-        public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
     }
 }

@@ -19,15 +19,13 @@ namespace Zenject
             return new ConcreteIdBinderGeneric<TContract>(binding);
         }
 
-        public T Resolve<T>() => (T)Resolve(typeof(T));
-
-        public object Resolve(Type p_contract)
+        public T Resolve<T>()
         {
-            if (TryResolve(p_contract, out object instance))
+            if (TryResolve(typeof(T), out object instance))
             {
-                return instance;
+                return (T)instance;
             }
-            throw new ZenjectException($"Unable to resolve '{p_contract.Name}'.");
+            throw new ZenjectException($"Unable to resolve '{typeof(T).Name}'.");
         }
 
         // Zenject builds the NonLazy bindings when the context starts; the host calls this after installing.

@@ -1,5 +1,4 @@
 // Namespaces named by usings of the first commit from which nothing is used.
-namespace ElleLia.Core.Architecture { }
 namespace ElleLia.Core.Architecture.Logic.Containers { }
 namespace ElleLia.Core.Log { }
 namespace ElleLia.Core.Input.Data { }

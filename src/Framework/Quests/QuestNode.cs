@@ -36,7 +36,6 @@ namespace ElleLia.Core.Quests.Logic
     /// <summary>
     /// One objective of a quest. The host initializes it with the player's container, enables it while the
     /// objective is current, and reads its progress (OnUpdated) and completion (IsCompleted, OnCompleted).
-    /// A node whose SaveRegisterGuid is not null is saved in a register of that definition.
     /// </summary>
     public abstract class QuestNode : ScriptableObject
     {
@@ -45,7 +44,6 @@ namespace ElleLia.Core.Quests.Logic
 
         public bool IsEnabled { get; private set; }
         public bool IsCompleted { get; private set; }
-        public string SaveRegisterID => SaveRegisterGuid();
 
         public event Action<QuestNode> OnUpdated;
         public event Action<QuestNode> OnCompleted;
@@ -56,13 +54,6 @@ namespace ElleLia.Core.Quests.Logic
         {
             PlayerContainer = p_playerContainer;
             OnInitialize(p_playerContainer);
-        }
-
-        // Starts the objective from zero (a loaded node is enabled without it).
-        public void ResetProgress()
-        {
-            IsCompleted = false;
-            ResetData();
         }
 
         public void Enable()
@@ -86,10 +77,6 @@ namespace ElleLia.Core.Quests.Logic
             IsEnabled = false;
             OnDisabled(PlayerContainer);
         }
-
-        public void Save(ISaveRegisterController p_register) => OnSave(p_register);
-
-        public void Load(ILoadRegisterController p_register) => OnLoad(p_register);
 
         public virtual string GetObjectiveText()
         {
@@ -115,6 +102,7 @@ namespace ElleLia.Core.Quests.Logic
         {
         }
 
+        // Reset and save hooks of the game's quest system, which the module's nodes override; nothing here calls them.
         protected virtual void ResetData()
         {
         }

@@ -68,7 +68,6 @@ namespace ElleLia.Core.Animator.Logic
 
         public AnimatorEvents Events { get; } = new();
         public AnimationDataSO CurrentAnimation { get; private set; }
-        public AnimationSetSO CurrentSet { get; private set; }
 
         public event Action<string> OnAnimationEnded;
 
@@ -83,9 +82,9 @@ namespace ElleLia.Core.Animator.Logic
             _nextEvent = 0;
         }
 
+        // A set only changes the character's poses, which are not shown here.
         public void EnterSet(AnimationSetSO p_set)
         {
-            CurrentSet = p_set;
         }
 
         public void TickElement()

@@ -39,7 +39,7 @@ namespace ElleLia.Core.Input.Logic
 
         public event Action<float> OnHoldProgress;
 
-        public HoldInputController(InputAction p_action, float p_holdSeconds, Func<bool> p_isEnabled = null) : base(p_action, p_isEnabled)
+        public HoldInputController(InputAction p_action, float p_holdSeconds) : base(p_action)
         {
             _holdSeconds = p_holdSeconds;
         }

@@ -17,8 +17,6 @@ namespace ElleLia.Core.Save.Logic
         private int _lastReadIndex = -1;
 
         public string RegisterID { get; }
-        public IReadOnlyDictionary<int, object> Values => _values;
-        public IReadOnlyDictionary<Guid, SaveRegister> RuntimeRegisters => _runtimeRegisters;
 
         public SaveRegister(string p_registerID)
         {

@@ -104,14 +104,15 @@ namespace ElleLia.VF.Interaction.Logic
         }
 
         /// <summary>Starts an interaction with p_interactable; false when busy or refused.</summary>
-        public bool Interact(IInteractableObjectManager p_interactable, RaycastHit p_hitData = default)
+        public bool Interact(IInteractableObjectManager p_interactable)
         {
             if (p_interactable == null || IsInteracting || !CanStart(p_interactable))
             {
                 return false;
             }
 
-            if (!p_interactable.TryCreateInteraction(this, p_hitData, out Interaction interaction))
+            // No raycast hit: the host selects the interactable.
+            if (!p_interactable.TryCreateInteraction(this, default, out Interaction interaction))
             {
                 return false;
             }
@@ -151,11 +152,11 @@ namespace ElleLia.VF.Interaction.Logic
         }
 
         /// <summary>Uses command p_commandIndex (input held or not) on the selected interactable.</summary>
-        public bool Interact(int p_commandIndex = 0, bool p_isHolding = false, RaycastHit p_hitData = default)
+        public bool Interact(int p_commandIndex = 0, bool p_isHolding = false)
         {
             CommandIndex = p_commandIndex;
             IsHolding = p_isHolding;
-            return Interact(SelectedInteractable, p_hitData);
+            return Interact(SelectedInteractable);
         }
 
         protected override bool CanStart(IInteractableObjectManager p_interactable)

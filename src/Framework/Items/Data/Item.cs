@@ -29,19 +29,7 @@ namespace ElleLia.VF.Items.Data
             Data = p_data;
         }
 
-        public int GetValue()
-        {
-            float value = Data.BaseValue;
-            foreach (var modifier in Data.ValueModifiers)
-            {
-                if (modifier != null && modifier.IsValid)
-                {
-                    value *= modifier.GetModifier(this);
-                }
-            }
-
-            return Mathf.RoundToInt(value);
-        }
+        public int GetValue() => Data.GetValue(x => x.GetModifier(this));
 
         protected virtual void OnSave(ISaveRegisterController p_register)
         {

@@ -85,11 +85,8 @@ namespace ElleLia.VF.Items.Data
 
     public class BufferItem : UsableItem
     {
-        public BufferData BufferData { get; }
-
         public BufferItem(UlongID p_id, Guid p_guid, BufferData p_data) : base(p_id, p_guid, p_data)
         {
-            BufferData = p_data;
         }
     }
 }

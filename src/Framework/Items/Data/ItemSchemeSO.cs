@@ -1,6 +1,5 @@
 using System;
 using ElleLia.Core.Architecture.Data;
-using ElleLia.VF.Items.Logic;
 using UnityEngine;
 using UnityEngine.Localization;
 
@@ -30,6 +29,21 @@ namespace ElleLia.VF.Items.Data
         public ItemCategorySO Category => _category;
         public virtual bool IsStackable => _isStackable;
         public ItemValueModifierSO[] ValueModifiers => _valueModifiers;
+
+        /// <summary>The base value times the factor p_getFactor gets from each valid modifier.</summary>
+        internal int GetValue(Func<ItemValueModifierSO, float> p_getFactor)
+        {
+            float value = BaseValue;
+            foreach (var modifier in ValueModifiers)
+            {
+                if (modifier != null && modifier.IsValid)
+                {
+                    value *= p_getFactor(modifier);
+                }
+            }
+
+            return Mathf.RoundToInt(value);
+        }
     }
 
     /// <summary>The definition of an item kind; creates its instances.</summary>
@@ -53,19 +67,7 @@ namespace ElleLia.VF.Items.Data
         /// <summary>Water schemes are the buffer schemes (a waterskin holding water).</summary>
         public bool IsWaterScheme() => this is BufferSchemeSO;
 
-        public int GetValue()
-        {
-            float value = Data.BaseValue;
-            foreach (var modifier in Data.ValueModifiers)
-            {
-                if (modifier != null && modifier.IsValid)
-                {
-                    value *= modifier.GetModifier(this);
-                }
-            }
-
-            return Mathf.RoundToInt(value);
-        }
+        public int GetValue() => Data.GetValue(x => x.GetModifier(this));
 
         protected abstract Item CreateItem(UlongID p_id, Guid p_guid);
     }
@@ -101,11 +103,6 @@ namespace ElleLia.VF.Items.Data
     [CreateAssetMenu(menuName = "Databases/Items Database")]
     public class ItemsDatabaseSO : DatabaseSO<ItemSchemeSO>
     {
-        public Item CreateEntityInstance(ISceneContainer p_scene, ItemSchemeSO p_scheme)
-        {
-            return p_scheme.CreateEntityInstance(p_scene);
-        }
-
         public Item CreateEntityInstance(ISceneContainer p_scene, UintID p_schemeID)
         {
             return GetElementByID(p_schemeID)?.CreateEntityInstance(p_scene);

@@ -27,7 +27,6 @@ namespace ElleLia.VF.Items.Inventory.Logic
         bool Remove(ItemStack p_stack);
         bool Remove(Item p_item, int p_amount = 1);
         bool Remove(ItemSchemeSO p_scheme, string p_guid, int p_amount = 1);
-        bool Remove(ulong p_id, string p_guid, int p_amount = 1);
         bool Remove(uint p_schemeID, string p_guid, int p_amount = 1);
         bool Remove(ItemReference p_reference);
 
@@ -36,7 +35,7 @@ namespace ElleLia.VF.Items.Inventory.Logic
         ItemStack GetStack(ItemReference p_reference);
         ItemStack GetStack(UlongID p_id, string p_guid = "");
         ItemStack GetStack(ulong p_id, string p_guid = "");
-        ItemStack GetStack(uint p_schemeID, string p_guid = "");
+        ItemStack GetStack(uint p_schemeID);
 
         ItemStack[] GetStacks(ItemSchemeSO p_scheme);
         ItemStack[] GetStacks(UlongID p_id);
@@ -149,11 +148,6 @@ namespace ElleLia.VF.Items.Inventory.Logic
             return p_scheme != null && Remove(new UlongID(p_scheme.ElementID.Value, 0u), p_guid, p_amount);
         }
 
-        public bool Remove(ulong p_id, string p_guid, int p_amount = 1)
-        {
-            return Remove(new UlongID(p_id), p_guid, p_amount);
-        }
-
         public bool Remove(uint p_schemeID, string p_guid, int p_amount = 1)
         {
             return Remove(new UlongID(p_schemeID, 0u), p_guid, p_amount);
@@ -215,7 +209,7 @@ namespace ElleLia.VF.Items.Inventory.Logic
 
         public ItemStack GetStack(ulong p_id, string p_guid = "") => GetStack(new UlongID(p_id), p_guid);
 
-        public ItemStack GetStack(uint p_schemeID, string p_guid = "") => GetStack(new UlongID(p_schemeID, 0u), p_guid);
+        public ItemStack GetStack(uint p_schemeID) => GetStack(new UlongID(p_schemeID, 0u));
 
         public ItemStack[] GetStacks(ItemSchemeSO p_scheme) => p_scheme == null ? new ItemStack[0] : GetStacks(new UlongID(p_scheme.ElementID.Value, 0u));
 

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
 using ElleLia.Core.Architecture.Data;
 using ElleLia.Core.Architecture.Logic;
 using ElleLia.VF.LargeResources.Data;
@@ -55,57 +53,52 @@ namespace ElleLia.VF.LargeResources.Logic
         }
     }
 
+    /// <summary>The arms of a character: they hold one resource at a time.</summary>
     public class LargeResourceObjectManager : LogicManager<IObjectContainer>, ILargeResourceObjectManager
     {
-        private readonly List<ILargeResourceInteractableManager> _carried = new();
         private readonly Transform _carryPoint;
-        private readonly int _maxCarried;
-        private readonly float _stackHeight;
+        private ILargeResourceInteractableManager _carried;
 
-        public LargeResourceTypeSO CurrentType => _carried.Count > 0 ? _carried[0].Type : null;
-        public bool IsCarrying => _carried.Count > 0;
+        public LargeResourceTypeSO CurrentType => _carried?.Type;
+        public bool IsCarrying => _carried != null;
 
-        /// <param name="p_carryPoint">where carried resources are held, each p_stackHeight above the previous one</param>
-        public LargeResourceObjectManager(IObjectContainer p_container, Transform p_carryPoint, int p_maxCarried = 1, float p_stackHeight = 0.3f)
-            : base(p_container)
+        /// <param name="p_carryPoint">where the carried resource is held</param>
+        public LargeResourceObjectManager(IObjectContainer p_container, Transform p_carryPoint) : base(p_container)
         {
             _carryPoint = p_carryPoint;
-            _maxCarried = p_maxCarried;
-            _stackHeight = p_stackHeight;
         }
 
-        public ILargeResourceInteractableManager GetResource() => _carried.LastOrDefault();
+        public ILargeResourceInteractableManager GetResource() => _carried;
 
         public bool TakeResource(ILargeResourceInteractableManager p_resource)
         {
-            if (p_resource == null || _carried.Contains(p_resource) || _carried.Count >= _maxCarried
-                || (IsCarrying && CurrentType != p_resource.Type))
+            if (p_resource == null || IsCarrying)
             {
                 return false;
             }
 
             var transform = p_resource.Container.GameObject.transform;
             transform.SetParent(_carryPoint, false);
-            transform.SetLocalPositionAndRotation(Vector3.up * (_stackHeight * _carried.Count), Quaternion.identity);
-            _carried.Add(p_resource);
+            transform.SetLocalPositionAndRotation(Vector3.zero, Quaternion.identity);
+            _carried = p_resource;
             return true;
         }
 
         public void DropResource(ILargeResourceInteractableManager p_resource)
         {
-            if (p_resource != null && _carried.Remove(p_resource) && p_resource.Container.GameObject != null)
+            if (p_resource == null || p_resource != _carried)
+            {
+                return;
+            }
+
+            _carried = null;
+            if (p_resource.Container.GameObject != null)
             {
                 p_resource.Container.GameObject.transform.SetParent(null, true);
             }
         }
 
-        public void DropAllResources()
-        {
-            foreach (var resource in _carried.ToArray())
-            {
-                DropResource(resource);
-            }
-        }
+        public void DropAllResources() => DropResource(_carried);
     }
 
     /// <summary>Makes a prefab a large resource of its type (for Scene.InstantiatePrefabForManager).</summary>

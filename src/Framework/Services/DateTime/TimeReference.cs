@@ -11,12 +11,6 @@ namespace ElleLia.VF.DateTime.Data
         [SerializeField] private uint _minutes;
 
         public uint TotalMinutes => _hours * 60 + _minutes;
-
-        public TimeReference(uint p_hours, uint p_minutes)
-        {
-            _hours = p_hours;
-            _minutes = p_minutes;
-        }
     }
 }
 

@@ -9,10 +9,10 @@ namespace ElleLia.VF.Movement.Logic
         void DisableCrouch();
     }
 
+    /// <summary>The player's movement: frozen while a station holds them (crouching is not part of this module).</summary>
     public class MovementPlayerManager : LogicManager<IObjectContainer>, IMovementPlayerManager
     {
         public bool IsFrozen { get; private set; }
-        public bool IsCrouching { get; set; }
 
         public MovementPlayerManager(IObjectContainer p_container) : base(p_container)
         {
@@ -25,7 +25,6 @@ namespace ElleLia.VF.Movement.Logic
 
         public void DisableCrouch()
         {
-            IsCrouching = false;
         }
     }
 }

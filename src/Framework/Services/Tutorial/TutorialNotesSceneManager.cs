@@ -15,12 +15,12 @@ namespace ElleLia.VF.Tutorial.Notes.Logic
         void DisableSpecialNote(TutorialNoteSO p_note);
     }
 
-    /// <summary>Keeps the special notes currently shown.</summary>
+    /// <summary>The special notes shown to the player, in the order they were enabled.</summary>
     public class TutorialNotesSceneManager : LogicManager<ISceneContainer>, ITutorialNotesSceneManager
     {
-        private readonly List<TutorialNoteSO> _enabledNotes = new();
+        private readonly List<TutorialNoteSO> _shownNotes = new List<TutorialNoteSO>();
 
-        public IReadOnlyList<TutorialNoteSO> EnabledNotes => _enabledNotes;
+        public IReadOnlyList<TutorialNoteSO> ShownNotes => _shownNotes;
 
         public TutorialNotesSceneManager(ISceneContainer p_container) : base(p_container)
         {
@@ -28,15 +28,15 @@ namespace ElleLia.VF.Tutorial.Notes.Logic
 
         public void EnableSpecialNote(TutorialNoteSO p_note)
         {
-            if (!_enabledNotes.Contains(p_note))
+            if (!_shownNotes.Contains(p_note))
             {
-                _enabledNotes.Add(p_note);
+                _shownNotes.Add(p_note);
             }
         }
 
         public void DisableSpecialNote(TutorialNoteSO p_note)
         {
-            _enabledNotes.Remove(p_note);
+            _shownNotes.Remove(p_note);
         }
     }
 }

@@ -23,7 +23,6 @@ namespace ElleLia.VF.Settlement.Data
     [Flags]
     public enum WorkStationStageFlags
     {
-        None = 0,
         Done = 1 << 0,
     }
 }

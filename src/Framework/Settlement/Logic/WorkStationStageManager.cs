@@ -147,7 +147,7 @@ namespace ElleLia.VF.Settlement.Logic
             }
 
             var user = p_instigator.Container.GetElement<IWorkStationUserObjectManager>();
-            if (user == null || user.Stage != null || !CheckStarting(p_instigator.Container))
+            if (user == null || user.Stage != null || !AllAgree(OnStarting, new WorkStationStartingParameters(p_instigator.Container)))
             {
                 return false;
             }
@@ -282,43 +282,27 @@ namespace ElleLia.VF.Settlement.Logic
             }
 
             OnStartedInteraction?.Invoke(this);
-            if (CheckStarted() && _interaction == p_interaction)
+            if (AllAgree(OnStarted, this) && _interaction == p_interaction)
             {
                 Process();
             }
         }
 
-        private bool CheckStarting(IObjectContainer p_instigator)
+        // Every handler runs, even after one said no (a handler may open a panel); all must agree.
+        private static bool AllAgree<T>(Func<T, bool> p_handlers, T p_argument)
         {
-            if (OnStarting == null)
+            if (p_handlers == null)
             {
                 return true;
             }
 
-            var parameters = new WorkStationStartingParameters(p_instigator);
-            bool canStart = true;
-            foreach (Func<WorkStationStartingParameters, bool> check in OnStarting.GetInvocationList())
+            bool agreed = true;
+            foreach (Func<T, bool> handler in p_handlers.GetInvocationList())
             {
-                canStart &= check(parameters);
+                agreed &= handler(p_argument);
             }
 
-            return canStart;
-        }
-
-        private bool CheckStarted()
-        {
-            if (OnStarted == null)
-            {
-                return true;
-            }
-
-            bool proceed = true;
-            foreach (Func<IWorkStationStageManager, bool> handler in OnStarted.GetInvocationList())
-            {
-                proceed &= handler(this);
-            }
-
-            return proceed;
+            return agreed;
         }
 
         #endregion
