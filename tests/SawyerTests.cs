@@ -6,6 +6,7 @@ using ElleLia.VF.LargeResources.Logic;
 using ElleLia.VF.Production.Data;
 using ElleLia.VF.Production.Example;
 using ElleLia.VF.Production.Logic;
+using ElleLia.VF.Save.Logic;
 using UnityEngine;
 using Xunit;
 
@@ -58,6 +59,23 @@ namespace ElleLia.VF.Production.Tests
             Assert.True(world.Interact("sawyer_shelf"));
             Assert.Equal(1, world.Inventory.GetItemAmount(world.Get<ItemSchemeSO>("beam_item")));
             Assert.True(world.Interact("sawyer_reel"));
+        }
+
+        [Fact]
+        public void ALogLeftOnTheBeltIsStillSawnAfterASaveIsLoaded()
+        {
+            var world = new World();
+            Carry(world, "log_prefab");
+            Assert.True(world.Interact("sawyer_belt"));
+            var register = world.Project.GetElement<SaveProjectManager>().Save(world.Element<SawyerBeltStageManager>("sawyer_belt"));
+
+            var loaded = new World();
+            loaded.Project.GetElement<SaveProjectManager>().Load(loaded.Element<SawyerBeltStageManager>("sawyer_belt"), register);
+            Assert.True(loaded.Interact("sawyer_reel"));
+            loaded.User.RaiseStartAnimationEnded();
+            loaded.Tick(2.1f);
+            Assert.True(loaded.Interact("sawyer_shelf"));
+            Assert.Equal("Plank", loaded.LargeResources.CurrentType.Name);
         }
 
         // Carries the log onto the belt, runs it and takes everything from the shelf (putting each plank down): the amount taken.

@@ -15,6 +15,12 @@ namespace ElleLia.VF.LargeResources.Data
         public string Name => _name;
         public Sprite Icon => _icon;
     }
+
+    /// <summary>The large-resource types, found by ID when a save is loaded.</summary>
+    [CreateAssetMenu(menuName = "Databases/Large Resources/Large Resource Types Database")]
+    public class LargeResourceTypesDatabaseSO : DatabaseSO<LargeResourceTypeSO>
+    {
+    }
 }
 
 namespace ElleLia.VF.LargeResources.Logic

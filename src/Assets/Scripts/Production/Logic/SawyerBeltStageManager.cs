@@ -363,6 +363,7 @@ namespace ElleLia.VF.Production.Logic
                 {
                     CheckGearboxMode(_currentLargeResourceType);
                     _cacheInputReferences = _data.GetInputReferenece(_currentLargeResourceType);
+                    CacheGearboxInputType(_currentLargeResourceType);
                 }
             }
 
