@@ -57,27 +57,10 @@ namespace ElleLia.VF.Construction.Presentation
     }
 
     /// <summary>The tab that leaves the radial menu.</summary>
-    [Serializable]
-    public class ConstructionUIExitTab : IConstructionUITab
-    {
-        [SerializeField] private string _name;
-        [SerializeField] private Sprite _icon;
-        [SerializeField] private string _guid = Guid.NewGuid().ToString();
-
-        public string Name => _name;
-        public Sprite Icon => _icon;
-        public string GUID => _guid;
-        public bool HasDescription => false;
-        public string Description => "";
-        public ConstructionMenuBlockerDefinitionSO AvailabilityBlockerDefinition => null;
-        public ConstructionUIGroupSO RelatedGroup => null;
-        public bool ExitTab => true;
-    }
-
     [CreateAssetMenu(menuName = "UI/Construction/Construction UI Data")]
     public class ConstructionUIDataSO : ScriptableObject
     {
-        [SerializeField] private ConstructionUIExitTab _defaultExitTab = new ConstructionUIExitTab();
+        [SerializeReference] private IConstructionUITab _defaultExitTab;
 
         public IConstructionUITab DefaultExitTab => _defaultExitTab;
     }
