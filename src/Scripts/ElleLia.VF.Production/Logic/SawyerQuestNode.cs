@@ -5,6 +5,7 @@ using ElleLia.VF.Production.Data;
 using ElleLia.Core.Architecture.Logic;
 using ElleLia.VF.Items.Inventory.Logic;
 using ElleLia.VF.Items.Inventory;
+using ElleLia.VF.Items.Inventory.Data;
 using ElleLia.VF.Items.Data;
 using ElleLia.Core.Quests.Logic;
 using ElleLia.Core.Save.Logic;

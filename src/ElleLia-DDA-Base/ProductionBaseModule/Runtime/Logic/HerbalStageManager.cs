@@ -10,6 +10,7 @@ using ElleLia.VF.Settlement.Logic;
 using UnityEngine;
 using ElleLia.VF.Extraction.Logic;
 using ElleLia.VF.Interaction.Logic;
+using ElleLia.VF.Items.Inventory.Data;
 using ElleLia.VF.LargeResources.Logic;
 using ElleLia.VF.Movement.Data;
 using ElleLia.Core.Events.Data;

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using ElleLia.VF.Items.Data;
+using ElleLia.VF.Items.Inventory.Data;
 using ElleLia.VF.Settlement.Data;
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;

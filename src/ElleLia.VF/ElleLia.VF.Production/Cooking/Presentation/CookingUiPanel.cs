@@ -2,6 +2,7 @@ using ElleLia.Core.UI.Data;
 using ElleLia.Core.UI.Logic;
 using ElleLia.Services.Logic;
 using ElleLia.VF.Items.Data;
+using ElleLia.VF.Items.Inventory.Data;
 using ElleLia.VF.Items.Inventory.Logic;
 using ElleLia.VF.Production.Cooking.Data;
 using ElleLia.VF.Production.Cooking.Logic;

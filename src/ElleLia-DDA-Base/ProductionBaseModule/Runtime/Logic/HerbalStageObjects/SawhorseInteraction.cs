@@ -4,6 +4,7 @@ using ElleLia.VF.LargeResources.Logic;
 using ElleLia.VF.LargeResources.Data;
 using ElleLia.Core.Animator.Data;
 using ElleLia.Core.Animator.Logic;
+using ElleLia.VF.Items.Inventory.Data;
 using ElleLia.VF.Movement.Logic;
 using UnityEngine;
 
