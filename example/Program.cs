@@ -201,6 +201,12 @@ namespace ElleLia.VF.Production.Example
                 Console.WriteLine($"  bar in hand at {bar.Heat:P0} heat{(bar.IsCooling ? ", cooling" : "")}");
             }
 
+            foreach (var stage in p_world.Scene.GetElement<WorkStationsSceneManager>().GetStages<IWorkStationStageFuelable>().Where(x => x.FuelController.HasFuel()))
+            {
+                var fuel = stage.FuelController;
+                Console.WriteLine($"  fuel in {((IWorkStationStageManager)stage).InteractableName}: {(fuel.FuelSlot.IsEmpty ? "-" : $"{fuel.FuelSlot.Resource.ItemScheme.Data.Name} x{fuel.FuelSlot.Amount}")}{(fuel.GetFuelValue() > 0f ? $", burning ({fuel.GetFuelValue():P0} of a load left)" : "")}");
+            }
+
             foreach (var stage in p_world.Scene.GetElement<WorkStationsSceneManager>().GetStages<IWorkStationStageManager>().Where(x => x.IsProcessing))
             {
                 Console.WriteLine($"  working: {stage.GetType().Name}");
