@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.Json;
 using ElleLia.Core.Animator.Data;
 using ElleLia.Core.Input.Logic;
+using ElleLia.Core.Save.Logic;
 using ElleLia.VF.Extraction.Logic;
 using ElleLia.VF.Construction.Data;
 using ElleLia.VF.Construction.Presentation;
@@ -36,12 +37,32 @@ namespace ElleLia.VF.Production.Example
                 return 2;
             }
 
+            Play(Steps(p_args[0]));
+            return 0;
+        }
+
+        /// <summary>Plays the steps in a new world, printing after each; the world they end in (a loaded one after "load").</summary>
+        public static World Play(IEnumerable<JsonElement> p_steps)
+        {
             var world = new World();
+            Dictionary<string, SaveRegister> save = null;
             int notifications = 0;
-            foreach (var step in Steps(p_args[0]))
+            foreach (var step in p_steps)
             {
                 Console.WriteLine($"> {step.GetRawText()}");
-                if (!Run(world, step))
+                if (step.GetProperty("do").GetString() == "save")
+                {
+                    save = world.Save();
+                }
+                else if (step.GetProperty("do").GetString() == "load")
+                {
+                    // A loaded game: a new world from the data, then the saved registers.
+                    world.Unload();
+                    world = new World();
+                    world.Load(save);
+                    notifications = 0;
+                }
+                else if (!Run(world, step))
                 {
                     Console.WriteLine("  (refused)");
                 }
@@ -58,11 +79,11 @@ namespace ElleLia.VF.Production.Example
                 }
             }
 
-            return 0;
+            return world;
         }
 
         // A scenario's steps, or those of the scenarios it includes, in order.
-        private static IEnumerable<JsonElement> Steps(string p_path)
+        public static IEnumerable<JsonElement> Steps(string p_path)
         {
             var scenario = JsonDocument.Parse(File.ReadAllText(p_path), new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }).RootElement;
             if (scenario.TryGetProperty("include", out var includes))

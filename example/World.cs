@@ -142,6 +142,34 @@ namespace ElleLia.VF.Production.Example
             }
         }
 
+        /// <summary>Ends the scene, as Unity does when another one is loaded: its managers are disposed, its objects destroyed.</summary>
+        public void Unload()
+        {
+            Scene.Dispose();
+            foreach (var gameObject in Data.RootObjects.Concat(Scene.Objects.Select(x => x.GameObject)).ToArray())
+            {
+                UnityEngine.Object.Destroy(gameObject);
+            }
+        }
+
+        /// <summary>The game's save, through the SaveProjectManager: every savable part of the scene, quests and achievements.</summary>
+        public Dictionary<string, SaveRegister> Save() => Project.GetElement<SaveProjectManager>().SaveGame(SavableParts());
+
+        /// <summary>Loads a save into this new world, as the game does once the scene of a loaded game is built.</summary>
+        public void Load(Dictionary<string, SaveRegister> p_save) => Project.GetElement<SaveProjectManager>().LoadGame(p_save, SavableParts());
+
+        // The scene's own parts first (the clock that the stations' timers count from), then each object's under its path
+        // in the hierarchy (the same in every world built from the data), then the quests and achievements by name.
+        private IEnumerable<(string Key, ISavable Part)> SavableParts()
+        {
+            static string PathOf(Transform p_transform) => p_transform.parent == null ? p_transform.name : $"{PathOf(p_transform.parent)}/{p_transform.name}";
+
+            return Scene.Elements.OfType<ISavable>().Select(x => ("scene", x))
+                .Concat(Scene.Objects.SelectMany(o => o.Elements.OfType<ISavable>().Select(x => (PathOf(o.Transform), x))))
+                .Concat(Quests.Select(x => ($"quest {x.name}", (ISavable)x)))
+                .Concat(Achievements.Select(x => ($"achievement {x.Scheme.name}", (ISavable)x)));
+        }
+
         /// <summary>The player looks at an object and uses its command, as the interaction input does.</summary>
         public bool Interact(string p_objectId, int p_commandIndex = 0, bool p_isHolding = false)
         {

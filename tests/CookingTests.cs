@@ -94,7 +94,7 @@ namespace ElleLia.VF.Production.Tests
             Pot(world).Click();
             Assert.Equal(1, Amount(world, "meat_soup"));
             Assert.All(new[] { "Fuel the campfire", "Cook a meat soup", "Prepare any food" }, x => Assert.True(world.Quests.Single(q => q.name == x).IsCompleted, x));
-            Assert.True(world.Achievements.Single(x => x.Scheme.name == "Cook").IsUnlocked);
+            Assert.False(world.Achievements.Single(x => x.Scheme.name == "Cook").IsUnlocked); // it wants the grilled meat too
 
             world.Player.GetElement<ElleLia.VF.Items.Inventory.Logic.ItemUsageObjectManager>()
                 .Use((UsableItem)world.Inventory.GetStacks(world.Get<ItemSchemeSO>("meat_soup"))[0].Item);

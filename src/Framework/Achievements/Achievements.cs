@@ -2,6 +2,7 @@ using System;
 using ElleLia.Core.Architecture.Data;
 using ElleLia.Core.Save.Logic;
 using ElleLia.VF.Achievements.Logic;
+using ElleLia.VF.Save.Logic;
 using UnityEngine;
 
 namespace ElleLia.VF.Achievements.Data
@@ -38,7 +39,7 @@ namespace ElleLia.VF.Achievements.Logic
     /// Watches the game for one achievement. The host calls Initialize, then AttachEvents (and Load when a save
     /// exists); the controller calls Unlock when the condition is met, which the host reads (IsUnlocked, OnUnlocked).
     /// </summary>
-    public abstract class AchievementController
+    public abstract class AchievementController : ISavable
     {
         public AchievementSchemeSO Scheme { get; }
         public ISceneContainer Container { get; }
@@ -70,6 +71,9 @@ namespace ElleLia.VF.Achievements.Logic
 
         // Null when the achievement keeps no progress.
         public virtual string GetSaveRegisterID() => null;
+
+        public string SaveRegisterID => GetSaveRegisterID();
+        public bool CanSaveObject => GetSaveRegisterID() != null;
 
         public virtual void Save(ISaveRegisterController p_register)
         {

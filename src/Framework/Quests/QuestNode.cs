@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using ElleLia.Core.Architecture.Data;
 using ElleLia.Core.Save.Logic;
+using ElleLia.VF.Save.Logic;
 using UnityEngine;
 using UnityEngine.Localization;
 
@@ -37,8 +38,10 @@ namespace ElleLia.Core.Quests.Logic
     /// One objective of a quest. The host initializes it with the player's container, enables it while the
     /// objective is current, and reads its progress (OnUpdated) and completion (IsCompleted, OnCompleted).
     /// </summary>
-    public abstract class QuestNode : ScriptableObject
+    public abstract class QuestNode : ScriptableObject, ISavable
     {
+        public const string SAVE_REGISTER_ID = "quest node";
+
         // The objective's text; its arguments come from GetLocalizedArgs.
         [SerializeField] private LocalizedString _objectiveText;
 
@@ -49,6 +52,9 @@ namespace ElleLia.Core.Quests.Logic
         public event Action<QuestNode> OnCompleted;
 
         protected IObjectContainer PlayerContainer { get; private set; }
+
+        public string SaveRegisterID => SAVE_REGISTER_ID;
+        public bool CanSaveObject => true;
 
         public void Initialize(IObjectContainer p_playerContainer)
         {
@@ -102,7 +108,34 @@ namespace ElleLia.Core.Quests.Logic
         {
         }
 
-        // Reset and save hooks of the game's quest system, which the module's nodes override; nothing here calls them.
+        // The quest system's save of a node: whether it is completed, and the node's own values (OnSave) in a register
+        // of their own under its SaveRegisterGuid, so that nodes sharing a guid don't overwrite one another.
+        public void Save(ISaveRegisterController p_register)
+        {
+            p_register.SetValue(0, IsCompleted);
+            if (SaveRegisterGuid() != null)
+            {
+                Guid nodeRegister = p_register.CreateRuntimeRegister(SaveRegisterGuid());
+                p_register.SubscribeRuntimeRegisterSaveCallback(nodeRegister, OnSave);
+                p_register.SetValue(1, nodeRegister);
+            }
+        }
+
+        public void Load(ILoadRegisterController p_register)
+        {
+            if (p_register.GetValue<bool>(0))
+            {
+                IsCompleted = true;
+                Disable();
+            }
+
+            if (SaveRegisterGuid() != null)
+            {
+                p_register.SubscribeRuntimeRegisterLoadCallback(p_register.GetValue<Guid>(1), OnLoad);
+            }
+        }
+
+        // The reset hook of the game's quest system, which the module's nodes override; nothing here calls it.
         protected virtual void ResetData()
         {
         }

@@ -31,6 +31,11 @@ namespace ElleLia.VF.Items.Data
 
         public int GetValue() => Data.GetValue(x => x.GetModifier(this));
 
+        // The inventory's save writes and reads the item's own state through these.
+        internal void Save(ISaveRegisterController p_register) => OnSave(p_register);
+
+        internal void Load(ILoadRegisterController p_register) => OnLoad(p_register);
+
         protected virtual void OnSave(ISaveRegisterController p_register)
         {
         }

@@ -1,9 +1,12 @@
 using System;
 using ElleLia.Core.Architecture.Data;
 using ElleLia.Core.Architecture.Logic;
+using ElleLia.Core.Save.Logic;
 using ElleLia.VF.Construction.Data;
 using ElleLia.VF.Items.Data;
 using ElleLia.VF.Items.Inventory.Equipment.Data;
+using ElleLia.VF.Items.Inventory.Logic;
+using ElleLia.VF.Save.Logic;
 using UnityEngine;
 using UnityEngine.Analytics;
 using Object = UnityEngine.Object;
@@ -47,8 +50,10 @@ namespace ElleLia.VF.Items.Inventory.Equipment.Logic
         void ResetToBoneSecondHandSlot();
     }
 
-    public class EquipmentObjectManager : LogicManager<IObjectContainer>, IEquipmentObjectManager
+    public class EquipmentObjectManager : LogicManager<IObjectContainer>, IEquipmentObjectManager, ISavable
     {
+        public const string SAVE_REGISTER_ID = "equipment";
+
         public event Func<Item, bool> OnCanEquip;
         public event Func<Item, bool> OnCanUnEquip;
         public event Action<EquipmentSlot> OnEquipped;
@@ -59,6 +64,9 @@ namespace ElleLia.VF.Items.Inventory.Equipment.Logic
         protected readonly EquipmentSlot SecondHandSlot;
         private readonly Gender _gender;
         private readonly bool _isPlayer;
+
+        public string SaveRegisterID => SAVE_REGISTER_ID;
+        public bool CanSaveObject => true;
 
         public EquipmentObjectManager(IObjectContainer p_container, Transform p_handBone, Transform p_secondHandBone, Gender p_gender, bool p_isPlayer = false)
             : base(p_container)
@@ -99,6 +107,22 @@ namespace ElleLia.VF.Items.Inventory.Equipment.Logic
         public Item GetItemInSecondHand() => SecondHandSlot.ItemStack?.Item;
 
         public EquipmentSlot GetSecondHandSlot() => SecondHandSlot;
+
+        // The items in the hands, by their ID and guid; loaded after the inventory, the hand first (the pliers hold the bar).
+        public void Save(ISaveRegisterController p_register)
+        {
+            p_register.SetValue(0, HandSlot.ItemStack?.Item.ID.Value ?? 0ul);
+            p_register.SetValue(1, HandSlot.ItemStack?.Item.Guid.ToString());
+            p_register.SetValue(2, SecondHandSlot.ItemStack?.Item.ID.Value ?? 0ul);
+            p_register.SetValue(3, SecondHandSlot.ItemStack?.Item.Guid.ToString());
+        }
+
+        public void Load(ILoadRegisterController p_register)
+        {
+            var inventory = Container.GetElement<IInventoryObjectManager>(true);
+            Equip(inventory.GetStack(p_register.GetValue<ulong>(0), p_register.GetValue<string>(1)), HandSlot);
+            Equip(inventory.GetStack(p_register.GetValue<ulong>(2), p_register.GetValue<string>(3)), SecondHandSlot);
+        }
 
         protected bool Equip(ItemStack p_stack, EquipmentSlot p_slot)
         {

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using ElleLia.Core.Architecture.Data;
 using ElleLia.Core.Architecture.Logic;
+using ElleLia.Core.Save.Logic;
 using ElleLia.VF.Items.Data;
+using ElleLia.VF.Save.Logic;
 
 namespace ElleLia.VF.Items.Inventory.Logic
 {
@@ -46,8 +48,11 @@ namespace ElleLia.VF.Items.Inventory.Logic
         bool HasItem(Item p_item, int requiredAmount = 1);
     }
 
-    public class InventoryObjectManager : LogicManager<IObjectContainer>, IInventoryObjectManager
+    public class InventoryObjectManager : LogicManager<IObjectContainer>, IInventoryObjectManager, ISavable
     {
+        public const string SAVE_REGISTER_ID = "inventory";
+        public const string ITEM_SAVE_REGISTER_ID = "item";
+
         public event Action OnInventoryUpdate;
 
         private readonly Dictionary<UintID, Dictionary<Item, ItemStack>> _lookup = new();
@@ -55,6 +60,8 @@ namespace ElleLia.VF.Items.Inventory.Logic
 
         public IReadOnlyDictionary<UintID, Dictionary<Item, ItemStack>> ItemStacksLookup => _lookup;
         public float Weight => AllStacks().Sum(x => x.Item.Weight * x.Amount);
+        public string SaveRegisterID => SAVE_REGISTER_ID;
+        public bool CanSaveObject => true;
 
         /// <param name="p_maxWeight">what the object can carry; no limit if not positive</param>
         public InventoryObjectManager(IObjectContainer p_container, float p_maxWeight) : base(p_container)
@@ -222,6 +229,50 @@ namespace ElleLia.VF.Items.Inventory.Logic
         public bool HasItem(ItemSchemeSO p_scheme, int requiredAmount = 1) => GetItemAmount(p_scheme) >= requiredAmount;
 
         public bool HasItem(Item p_item, int requiredAmount = 1) => (GetStack(p_item)?.Amount ?? 0) >= requiredAmount;
+
+        #endregion
+
+        #region Save
+
+        // Each stack: its item's ID, guid and amount, and a register of the item's own state.
+        public void Save(ISaveRegisterController p_register)
+        {
+            var stacks = AllStacks().ToArray();
+            var itemRegisters = new Guid[stacks.Length];
+            for (int i = 0; i < stacks.Length; i++)
+            {
+                itemRegisters[i] = p_register.CreateRuntimeRegister(ITEM_SAVE_REGISTER_ID);
+                p_register.SubscribeRuntimeRegisterSaveCallback(itemRegisters[i], stacks[i].Item.Save);
+            }
+
+            p_register.SetValue(0, stacks.Select(x => x.Item.ID.Value).ToArray());
+            p_register.SetValue(1, stacks.Select(x => x.Item.Guid.ToString()).ToArray());
+            p_register.SetValue(2, stacks.Select(x => x.Amount).ToArray());
+            p_register.SetValue(3, itemRegisters);
+        }
+
+        public void Load(ILoadRegisterController p_register)
+        {
+            var ids = p_register.GetValue<ulong[]>(0);
+            var guids = p_register.GetValue<string[]>(1);
+            var amounts = p_register.GetValue<int[]>(2);
+            var itemRegisters = p_register.GetValue<Guid[]>(3);
+            _lookup.Clear();
+            for (int i = 0; i < ids.Length; i++)
+            {
+                var id = new UlongID(ids[i]);
+                var item = Container.Scene.Project.Databases.GetDatabaseElement<ItemSchemeSO>(id.GetUintID(), true)?.CreateEntityInstance(Container.Scene, id.Uint2, guids[i]);
+                if (item == null)
+                {
+                    continue;
+                }
+
+                Put(item, amounts[i]);
+                p_register.SubscribeRuntimeRegisterLoadCallback(itemRegisters[i], item.Load);
+            }
+
+            OnInventoryUpdate?.Invoke();
+        }
 
         #endregion
 

@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using ElleLia.Core.Architecture.Data;
 using ElleLia.Core.Architecture.Logic;
+using ElleLia.Core.Save.Logic;
 using ElleLia.Core.Time.Data;
 using ElleLia.Core.Time.Logic;
+using ElleLia.VF.Save.Logic;
 
 namespace ElleLia.VF.DateTime.Logic
 {
@@ -34,11 +36,15 @@ namespace ElleLia.VF.DateTime.Logic
     }
 
     /// <summary>Advances game time with the frames and completes the timers whose time has come.</summary>
-    public class DateTimeSceneManager : LogicManager<ISceneContainer>, IDateTimeSceneManager, ITickElement
+    public class DateTimeSceneManager : LogicManager<ISceneContainer>, IDateTimeSceneManager, ITickElement, ISavable
     {
+        public const string SAVE_REGISTER_ID = "date time";
+
         private readonly List<Timer> _timers = new();
 
         public DayTime Day { get; }
+        public string SaveRegisterID => SAVE_REGISTER_ID;
+        public bool CanSaveObject => true;
 
         public DateTimeSceneManager(ISceneContainer p_container, float p_minutesPerRealSecond) : base(p_container)
         {
@@ -61,6 +67,11 @@ namespace ElleLia.VF.DateTime.Logic
         {
             _timers.RemoveAll(x => x.Publisher == p_publisher);
         }
+
+        // The clock; loaded before the parts whose timers count from it.
+        public void Save(ISaveRegisterController p_register) => p_register.SetValue(0, Day.Minutes);
+
+        public void Load(ILoadRegisterController p_register) => Day.Minutes = p_register.GetValue<double>(0);
 
         internal Timer AddTimer(Timer p_timer)
         {

@@ -20,7 +20,8 @@ namespace ElleLia.VF.Production.Forge.Logic
 
             if(!_heatedBars.Contains(p_barItem))
             {
-                p_barItem.ResetCooling();
+                if (p_barItem.TimStatus == BarItem.TimerStatus.Wait)
+                    p_barItem.ResetCooling();
                 _heatedBars.Add(p_barItem);
             }
         }

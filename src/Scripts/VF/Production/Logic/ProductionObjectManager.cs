@@ -9,6 +9,7 @@ using ElleLia.VF.Items.Inventory.Equipment.Data;
 using ElleLia.VF.Items.Inventory.Equipment.Logic;
 using ElleLia.VF.Items.Inventory.Logic;
 using ElleLia.VF.Production.Data;
+using ElleLia.VF.Production.Forge.Logic;
 using ElleLia.VF.Settlement.Logic;
 using ElleLia.VF.Tutorial.Notes.Logic;
 using UnityEngine;
@@ -133,6 +134,7 @@ namespace ElleLia.VF.Production.Logic
             if (item is BarItem barItem)
             {
                 _equippedIngotItem = barItem;
+                Container.Scene.GetElement<IForgeSceneManager>()?.AddBar(barItem);
             }
             else if (item is ToolItem toolItem && item.ItemCategory == SceneConfig.PliersCategory)
             {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using ElleLia.Core.Architecture.Data;
 using ElleLia.Core.Quests.Logic;
+using ElleLia.VF.Save.Logic;
 using ElleLia.VF.Settlement.Logic;
 
 namespace ElleLia.VF.Production.Logic
@@ -21,12 +22,14 @@ namespace ElleLia.VF.Production.Logic
         {
             Log("Quest::OnActivate");
             _userManager.OnStageChanged += StageChangedHandler;
+            PlayerContainer.Scene.Project.GetElement<ISaveProjectManager>().OnPostGameplayLoad += PostGameplayLoadHandler;
         }
 
         protected override void OnDisabled(IObjectContainer p_playerContainer)
         {
             Log("Quest::OnDeactivate");
             _userManager.OnStageChanged -= StageChangedHandler;
+            PlayerContainer.Scene.Project.GetElement<ISaveProjectManager>().OnPostGameplayLoad -= PostGameplayLoadHandler;
             foreach (var stage in _activeStages)
             {
                 Log("Quest::UnsubscribeEvents");
@@ -50,6 +53,21 @@ namespace ElleLia.VF.Production.Logic
 
             _activeStage = stage;
             OnStageChanged();
+        }
+
+        // A loaded game: each stage is followed again as if the player had just left it (processing ones stay followed).
+        private void PostGameplayLoadHandler()
+        {
+            foreach (var stage in PlayerContainer.Scene.GetElement<IWorkStationsSceneManager>().GetStages<TStageManager>())
+            {
+                if (_activeStages.Contains(stage))
+                    continue;
+
+                _activeStage = stage;
+                OnStageChanged();
+                OnStageNulled();
+                _activeStage = null;
+            }
         }
 
         private void OnStageChanged()

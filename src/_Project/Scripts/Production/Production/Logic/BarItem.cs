@@ -144,6 +144,7 @@ namespace ElleLia.VF.Production.Data
             p_register.SetValue(0, (int)_timerStatus);
             p_register.SetValue(1, _heat);
             p_register.SetValue(2, _timer);
+            p_register.SetValue(3, _time);
         }
 
         protected override void OnLoad(ILoadRegisterController p_register)
@@ -151,6 +152,7 @@ namespace ElleLia.VF.Production.Data
             _timerStatus = (TimerStatus) p_register.GetValue<int>(0);
             _heat = p_register.GetValue<float>(1);
             _timer = p_register.GetValue<float>(2);
+            _time = p_register.GetValue<float>(3);
         }
     }
 }

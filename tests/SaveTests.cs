@@ -1,0 +1,34 @@
+using System;
+using System.IO;
+using System.Linq;
+using ElleLia.VF.Items.Data;
+using ElleLia.VF.Production.Data;
+using ElleLia.VF.Production.Example;
+using Xunit;
+
+namespace ElleLia.VF.Production.Tests
+{
+    public class SaveTests
+    {
+        // What a player sees of a world: the items, the hands, the bars' heat, the quests and the achievements.
+        private static string[] State(World p_world) =>
+            p_world.Inventory.ItemStacksLookup.Values.SelectMany(x => x.Values).Select(x => $"{x.Item.Name} x{x.Amount}").OrderBy(x => x)
+                .Append($"hands {p_world.Equipment.GetItemInHand<Item>()?.Name} / {(p_world.Equipment.GetItemInSecondHand() as BarItem)?.Heat}")
+                .Concat(p_world.Quests.Select(x => $"{x.name}: {(x.IsCompleted ? "completed" : x.GetObjectiveText())}"))
+                .Concat(p_world.Achievements.Select(x => $"{x.Scheme.name}: {x.IsUnlocked}"))
+                .ToArray();
+
+        [Fact]
+        public void SavedGameLoadedIntoANewWorldFinishesAsTheUnsavedOne()
+        {
+            // save.json starts work at every station, saves, loads and plays on; without its save and load it is one game.
+            var steps = Program.Steps(Path.Combine(AppContext.BaseDirectory, "scenarios", "save.json")).ToArray();
+            var loaded = Program.Play(steps);
+            var unsaved = Program.Play(steps.Where(x => x.GetProperty("do").GetString() is not ("save" or "load")));
+
+            Assert.Equal(State(unsaved), State(loaded));
+            Assert.Contains("Leather x1", State(loaded));
+            Assert.True(loaded.Achievements.Single(x => x.Scheme.name == "Cook").IsUnlocked);
+        }
+    }
+}
