@@ -123,7 +123,15 @@ namespace ElleLia.VF.Production.Example
                     var pointer = new PointerEventData(EventSystem.current) { button = Text("button") == "right" ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left };
                     foreach (var handler in target.GetComponents<IPointerClickHandler>())
                     {
-                        handler.OnPointerClick(pointer);
+                        // As the EventSystem does: an exception thrown by a click's handler is logged and the game goes on.
+                        try
+                        {
+                            handler.OnPointerClick(pointer);
+                        }
+                        catch (Exception e)
+                        {
+                            Debug.LogException(e);
+                        }
                     }
 
                     return true;

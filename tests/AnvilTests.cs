@@ -20,6 +20,7 @@ namespace ElleLia.VF.Production.Tests
 
             Assert.True(world.Interact("anvil"));
             Assert.True(world.Ui.GetPanel<AnvilUIController>().IsActive);
+            Assert.False(world.Get<Button>("anvil_view_info_btn_craft").isActiveAndEnabled);
             world.Get<GameObject>("anvil_view").GetComponentsInChildren<AnvilSchemeUI>().Single().Button.Click();
             Assert.Equal("Iron axe", world.Get<TMPro.TextMeshProUGUI>("anvil_view_info_header").text);
             world.Get<Button>("anvil_view_info_btn_craft").Click();

@@ -41,6 +41,16 @@ namespace ElleLia.VF.Production.Tests
             Assert.Equal(25f, Damage(axe));
             Assert.Equal(120, axe.MaxDurability);
             Assert.Contains(world.Quests, x => x.name == "Sharpen an axe" && x.IsCompleted);
+
+            // Sharpened again: no second bonus, as the summary says.
+            Assert.True(world.Interact("grindstone"));
+            world.Get<GameObject>("grindstone_view").GetComponentInChildren<GrindstoneUiScheme>().Button.Click();
+            Assert.Equal("(+0)", world.Get<TextMeshProUGUI>("grindstone_view_summary_damage_modifier").text);
+            world.Get<Button>("grindstone_view_summary_btn_upgrade").Click();
+            world.User.RaiseActionAnimationEnded();
+            world.Tick(0.1f);
+            Assert.Equal(25f, Damage(axe));
+            Assert.Equal(120, axe.MaxDurability);
         }
 
         [Fact]

@@ -93,6 +93,7 @@ namespace ElleLia.VF.Production.Tests
             Choose(world, "Sleeping draught", 0, 0);
             ProcessButton(world).Click();
             Assert.Equal(0, Amount(world, "waterskin"));
+            Assert.Equal(1, Amount(world, "empty_waterskin"));
 
             world.Tick(31f);
             Slot(world, 0);

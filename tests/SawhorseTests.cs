@@ -1,4 +1,5 @@
 using System.Linq;
+using ElleLia.VF.Items.Data;
 using ElleLia.VF.Production.Example;
 using ElleLia.VF.Production.Logic;
 using UnityEngine;
@@ -21,6 +22,8 @@ namespace ElleLia.VF.Production.Tests
             Assert.False(world.Get<GameObject>("sawhorse_log").activeSelf);
             Assert.False(world.Interact("sawhorse", 1));
             Assert.True(world.Quests.Single(x => x.name == "Saw a log").IsCompleted);
+            SmelterTests.PickAll(world);
+            Assert.Equal(3, world.Inventory.GetItemAmount(world.Get<ItemSchemeSO>("firewood")));
         }
 
         [Fact]

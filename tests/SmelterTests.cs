@@ -146,7 +146,7 @@ namespace ElleLia.VF.Production.Tests
             Click(p_world, "sm_fm_confirm");
         }
 
-        private static void PickAll(World p_world)
+        internal static void PickAll(World p_world)
         {
             foreach (var pickable in p_world.Scene.GetElement<PickableSceneManager>().Pickables.ToList())
             {

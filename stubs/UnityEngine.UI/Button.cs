@@ -23,14 +23,22 @@ namespace UnityEngine.UI
         }
 
         // The host's hook (not Unity API): in Unity a click reaches Button.Press through the EventSystem;
-        // like Press, it invokes onClick only when the button is active, enabled and interactable.
+        // like Press, it invokes onClick only when the button is active, enabled and interactable. As the
+        // EventSystem does, an exception thrown by a handler is logged and the game goes on.
         public void Click()
         {
             if (!isActiveAndEnabled || !IsInteractable())
             {
                 return;
             }
-            _onClick.Invoke();
+            try
+            {
+                _onClick.Invoke();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
     }
 }

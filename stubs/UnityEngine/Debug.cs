@@ -11,6 +11,9 @@ namespace UnityEngine
 
         public static void LogError(object p_message) => Write("Error", p_message);
 
+        // As Unity's console shows it: the exception's type and message, then its stack trace.
+        public static void LogException(Exception p_exception) => Write("Exception", $"{p_exception.GetType().Name}: {p_exception.Message}\n{p_exception.StackTrace}");
+
         private static void Write(string p_level, object p_message)
         {
             Console.Error.WriteLine($"[{p_level}] {p_message}");

@@ -123,12 +123,19 @@ namespace ElleLia.VF.Construction.Data
 
         /// <summary>
         /// For p_usages uses: max durability +p_durabilityBonus %, the sharpened statistic +p_damageBonus % (added as
-        /// its value, as the grindstone panel sums the statistic's modifier values).
+        /// its value, as the grindstone panel sums the statistic's modifier values). A sharpened tool only gets its
+        /// uses back: no second bonus, as the grindstone panel's summary shows (+0).
         /// </summary>
         public void Sharpen(int p_usages, int p_durabilityBonus, int p_damageBonus)
         {
+            bool wasSharpened = IsSharpened;
             _sharpenUses = p_usages;
             _sharpenUsesLeft = p_usages;
+            if (wasSharpened)
+            {
+                return;
+            }
+
             float durabilityFactor = (100f + p_durabilityBonus) / 100f;
             SetMaxDurability((ushort)Mathf.FloorToInt(MaxDurability * durabilityFactor));
             SetDurability(Durability * durabilityFactor);

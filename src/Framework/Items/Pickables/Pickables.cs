@@ -62,10 +62,11 @@ namespace ElleLia.VF.Extraction.Logic
                 return null;
             }
 
-            return Track(Container.InstantiatePrefabForManager<IPickableObjectManager>(p_prefab) as PickableObjectManager);
+            return Container.InstantiatePrefabForManager<IPickableObjectManager>(p_prefab);
         }
 
-        private IPickableObjectManager Track(PickableObjectManager p_pickable)
+        /// <summary>Keeps the pickable among those lying in the world until it is picked.</summary>
+        internal IPickableObjectManager Track(PickableObjectManager p_pickable)
         {
             if (p_pickable != null)
             {
@@ -122,7 +123,7 @@ namespace ElleLia.VF.Extraction.Logic
         }
     }
 
-    /// <summary>Makes a prefab a pickable of p_amount items of its scheme.</summary>
+    /// <summary>Makes a prefab a pickable of p_amount items of its scheme, lying in the world.</summary>
     public class PickableInstaller : ObjectContainerInstaller
     {
         [SerializeField] private ItemSchemeSO _scheme;
@@ -130,7 +131,7 @@ namespace ElleLia.VF.Extraction.Logic
 
         public override void Install()
         {
-            new PickableObjectManager(Container, _scheme.CreateEntityInstance(Container.Scene), _amount);
+            Container.Scene.GetElement<PickableSceneManager>(true).Track(new PickableObjectManager(Container, _scheme.CreateEntityInstance(Container.Scene), _amount));
         }
     }
 }

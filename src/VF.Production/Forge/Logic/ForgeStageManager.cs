@@ -113,7 +113,7 @@ namespace ElleLia.VF.Production.Forge.Logic
             _cacheUserAnimatorManager.OnAnimationEnded -= AnimationEndedHandler;
             _interaction.IsDelayed = false;
             ExitInteraction();
-            _cacheUserEquipmentManager.UnEquip(_cacheBar);
+            _cacheUserEquipmentManager.UnEquip(_cacheBar, true);
             _cacheUserInventoryManager.Remove(_cacheBar, 1);
             _cacheUserAnimatorManager = null;
             _cacheUserInventoryManager = null;
