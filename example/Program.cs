@@ -141,6 +141,10 @@ namespace ElleLia.VF.Production.Example
                     // A stage the player works without selecting it (the bellows' pump).
                     p_world.Element<WorkStationStageManager>(Text("target")).Process();
                     return true;
+                case "eat":
+                    // The game's use input: the player uses (eats) an item of the inventory.
+                    var food = p_world.Inventory.GetStack(p_world.Get<ItemSchemeSO>(Text("item")))?.Item as UsableItem;
+                    return food != null && p_world.Player.GetElement<ItemUsageObjectManager>().Use(food);
                 case "radial":
                     var radial = p_world.Ui.GetPanel<ConstructionUIController>();
                     radial.ShowHidePanel(true);
@@ -189,6 +193,12 @@ namespace ElleLia.VF.Production.Example
             {
                 float damage = tool.StatModifiers.Where(x => x.StatID.Value == 0x3001A).SelectMany(x => x.Modifiers).Sum(x => x.Value);
                 Console.WriteLine($"  tool: {tool.Name} damage {damage:0.#}, durability {tool.Durability:0.#}/{tool.MaxDurability}{(tool.IsSharpened ? ", sharpened" : "")}");
+            }
+
+            foreach (var cloth in stacks.Select(x => x.Item).OfType<ClothItem>())
+            {
+                var statistics = cloth.StatModifiers.Select(x => $"0x{x.StatID.Value:X}: {string.Join(" ", x.Modifiers.Select(m => m.IsPercent ? $"+{m.Value:0.#}%" : $"{m.Value:0.#}"))}");
+                Console.WriteLine($"  cloth: {cloth.Name} durability {cloth.Durability:0.#}/{cloth.MaxDurability}, statistics {string.Join(", ", statistics)}");
             }
 
             foreach (var slot in p_world.Scene.Objects.Select(x => x.GetElement<IForgeStageBarManager>()).Where(x => x?.Bar != null))

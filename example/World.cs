@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json;
 using ElleLia.Core.Animator.Data;
 using ElleLia.Core.Save.Data;
 using ElleLia.VF.Achievements.Data;
@@ -65,6 +66,11 @@ namespace ElleLia.VF.Production.Example
             // The game's assembly is loaded before its types are looked up by name.
             _ = typeof(ElleLia.VF.Production.Logic.ProductionSceneManager).Assembly;
             Data.Load(p_dataFiles.Length > 0 ? p_dataFiles : Directory.GetFiles(DataFolder, "*.json").OrderBy(x => x).ToArray());
+            // Unity's Localization loads the string tables at the start: a file of Data/Localization is a table (key: text).
+            foreach (var table in Directory.GetFiles(Path.Combine(DataFolder, "Localization"), "*.json"))
+            {
+                LocalizationManager.LoadTable(Path.GetFileNameWithoutExtension(table), JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(table)));
+            }
 
             Project = new ProjectContainer(MergeDatabases());
             new CoroutinesProjectManager(Project);

@@ -1,11 +1,8 @@
-using ElleLia.Core.UI.Data;
 using ElleLia.VF.Items.Data;
 using ElleLia.VF.Production.CharcoalKiln.Logic;
-using ElleLia.VF.Production.CharcoalKiln.Presentation;
 using ElleLia.VF.Production.Example;
 using ElleLia.VF.Save.Logic;
 using TMPro;
-using UnityEngine;
 using Xunit;
 
 namespace ElleLia.VF.Production.Tests
@@ -23,12 +20,11 @@ namespace ElleLia.VF.Production.Tests
         {
             var world = new World();
             var kiln = world.Element<CharcoalKilnStageManager>("charcoal_kiln");
-            var hint = new CharcoalKilnUiSubcontroller();
-            hint.Initialize(world.Get<GameObject>("kiln_hint").GetComponent<UiElement>(), world.Scene);
-            hint.Setup(kiln, default);
 
+            // The interaction panel shows the kiln's hint (core.json) on the frame after the player selects the kiln.
             SawyerTests.Carry(world, "log_prefab");
             Assert.True(world.Interact("charcoal_kiln", PUT));
+            world.Tick(0.1f);
             Assert.False(world.LargeResources.IsCarrying);
             Assert.True(kiln.IsProcessing);
             Assert.Equal("<color=white>1/2</color>", world.Get<TextMeshProUGUI>("kh_slots").text);

@@ -1,7 +1,9 @@
 using System.Linq;
+using System.Text.Json;
 using ElleLia.Core.Input.Logic;
 using ElleLia.Core.UI.Data;
 using ElleLia.VF.Items.Data;
+using ElleLia.VF.Production.Cooking.Logic;
 using ElleLia.VF.Production.Cooking.Presentation;
 using TMPro;
 using ElleLia.VF.Production.Example;
@@ -95,10 +97,56 @@ namespace ElleLia.VF.Production.Tests
             Assert.Equal(1, Amount(world, "meat_soup"));
             Assert.All(new[] { "Fuel the campfire", "Cook a meat soup", "Prepare any food" }, x => Assert.True(world.Quests.Single(q => q.name == x).IsCompleted, x));
             Assert.True(world.Achievements.Single(x => x.Scheme.name == "Cook").IsUnlocked);
+        }
 
-            world.Player.GetElement<ElleLia.VF.Items.Inventory.Logic.ItemUsageObjectManager>()
-                .Use((UsableItem)world.Inventory.GetStacks(world.Get<ItemSchemeSO>("meat_soup"))[0].Item);
-            Assert.True(world.Quests.Single(x => x.name == "Eat prepared food").IsCompleted);
+        // The scenario's eat step uses the item as the game's use input does; only a food that was prepared counts.
+        [Fact]
+        public void EatingThePreparedSoupCompletesTheQuestAndRawMeatDoesNot()
+        {
+            var world = Campfire();
+            StartSoup(world);
+            world.Tick(12f);
+            Pot(world).Click();
+            world.Give("raw_meat");
+            var quest = world.Quests.Single(x => x.name == "Eat prepared food");
+            Assert.Equal("Eat a meal you cooked: 0/1", quest.GetObjectiveText());
+
+            Assert.True(Program.Run(world, JsonDocument.Parse("{\"do\": \"eat\", \"item\": \"raw_meat\"}").RootElement));
+            Assert.False(quest.IsCompleted);
+            Assert.True(Program.Run(world, JsonDocument.Parse("{\"do\": \"eat\", \"item\": \"meat_soup\"}").RootElement));
+            Assert.Equal(0, Amount(world, "meat_soup"));
+            Assert.True(quest.IsCompleted);
+        }
+
+        // The cooking pot cooks in real time while the player stays at it; escape breaks it and keeps the meat.
+        [Fact]
+        public void CookingPotCooksInRealTimeAndEscapeBreaksIt()
+        {
+            var world = new World();
+            world.Give("raw_meat");
+            var pot = world.Element<CookingStageManager>("cooking_pot");
+            Assert.True(world.Interact("cooking_pot"));
+            void Cook()
+            {
+                Element(world, 1).RuntimeElements[0].GetComponent<Button>().Click();
+                Button(Element(world, 2), "Ingredient_0").Click();
+                Element(world, 3).RuntimeElements[0].GetComponent<Button>().Click();
+                Process(world);
+                world.Tick(1f);
+                Assert.True(pot.IsProcessing);
+            }
+
+            Cook();
+            world.Scene.GetElement<IInputSceneManager>().UiInputLayout.ClosePanel.Perform();
+            world.Tick(2f);
+            Assert.False(pot.IsProcessing);
+            Assert.Equal(1, Amount(world, "raw_meat"));
+
+            Cook();
+            world.Tick(1.5f);
+            Assert.False(pot.IsProcessing);
+            Assert.Equal(0, Amount(world, "raw_meat"));
+            Assert.Equal(1, Amount(world, "grilled_meat"));
         }
 
         [Fact]

@@ -64,6 +64,34 @@ namespace ElleLia.VF.Production.Tests
             Assert.Equal(1, world.Inventory.GetItemAmount(world.Get<ItemSchemeSO>("tool_handle")));
         }
 
+        // The armor assembly (ArmorAssembly config, the same panel) applies the armor statistics modifier to durability
+        // and defence (196647); the workbench applies the cloths durability modifier to a cloth.
+        [Fact]
+        public void ArmorAndClothGetTheirProductionModifiers()
+        {
+            var world = new World();
+            world.Give("leather", 2);
+            world.Give("leather_strip", 4);
+            var production = world.Scene.GetElement<IProductionSceneManager>();
+            production.OnGetArmorsAndShieldsStatisticsModifier += () => 0.5f;
+            production.OnGetClothsDurabilityModifier += () => 0.25f;
+
+            Assert.True(world.Interact("armor_assembly"));
+            Choose(world, "Leather armor");
+            world.Get<Button>("ta_craft_button").Click();
+            world.Tick(3.5f);
+            var armor = (ClothItem)world.Inventory.GetStack(world.Get<ItemSchemeSO>("leather_armor")).Item;
+            Assert.Equal(180, armor.MaxDurability);
+            Assert.Equal(new[] { 10f, 150f }, armor.StatModifiers.Single(x => x.StatID.Value == 196647u).Modifiers.Select(x => x.Value));
+
+            Assert.True(world.Interact("workbench"));
+            WorkbenchTests.Queue(world, "wb_scheme_gloves");
+            world.Get<Button>("wb_craft_button").Click();
+            world.Tick(2.5f);
+            var gloves = (ClothItem)world.Inventory.GetStack(world.Get<ItemSchemeSO>("leather_gloves")).Item;
+            Assert.Equal(100, gloves.MaxDurability);
+        }
+
         // Click the scheme's row in the panel's list.
         private static void Choose(World p_world, string p_name)
         {

@@ -74,7 +74,7 @@ namespace ElleLia.VF.Production.Tests
         }
 
         // Hover the scheme's row in the list, then click it into the summary queue.
-        private static void Queue(World p_world, string p_schemeId)
+        internal static void Queue(World p_world, string p_schemeId)
         {
             var row = p_world.Get<GameObject>("wb_left").GetComponentsInChildren<WorkbenchUIScheme>()
                 .Single(x => x.Scheme == p_world.Get<WorkStationItemSchemeSO>(p_schemeId));

@@ -10,6 +10,7 @@ namespace ElleLia.Core.Statistics.Data
         [SerializeField] private bool _isPercent;
 
         public float Value => _value;
+        public bool IsPercent => _isPercent;
 
         public StatisticModifier(float p_value, bool p_isPercent)
         {
