@@ -69,11 +69,39 @@ namespace ElleLia.VF.Achievements.Logic
         {
         }
 
+        public const string SAVE_REGISTER_ID = "achievement";
+
         // Null when the achievement keeps no progress.
         public virtual string GetSaveRegisterID() => null;
 
-        public string SaveRegisterID => GetSaveRegisterID();
-        public bool CanSaveObject => GetSaveRegisterID() != null;
+        public string SaveRegisterID => SAVE_REGISTER_ID;
+        public bool CanSaveObject => true;
+
+        // The unlock, and the achievement's progress in a register of its own under its GetSaveRegisterID.
+        void ISavable.Save(ISaveRegisterController p_register)
+        {
+            p_register.SetValue(0, IsUnlocked);
+            if (GetSaveRegisterID() != null)
+            {
+                Guid progressRegister = p_register.CreateRuntimeRegister(GetSaveRegisterID());
+                p_register.SubscribeRuntimeRegisterSaveCallback(progressRegister, Save);
+                p_register.SetValue(1, progressRegister);
+            }
+        }
+
+        void ISavable.Load(ILoadRegisterController p_register)
+        {
+            if (p_register.GetValue<bool>(0))
+            {
+                IsUnlocked = true;
+                DetachEvents();
+            }
+
+            if (GetSaveRegisterID() != null)
+            {
+                p_register.SubscribeRuntimeRegisterLoadCallback(p_register.GetValue<Guid>(1), Load);
+            }
+        }
 
         public virtual void Save(ISaveRegisterController p_register)
         {

@@ -1,5 +1,6 @@
 using System;
 using ElleLia.Core.Architecture.Data;
+using ElleLia.Core.Save.Logic;
 using UnityEngine;
 using UnityEngine.Analytics;
 
@@ -61,6 +62,17 @@ namespace ElleLia.VF.Items.Data
             }
 
             return modifier;
+        }
+
+        // What is left to use (e.g. a waterskin's water).
+        protected override void OnSave(ISaveRegisterController p_register)
+        {
+            p_register.SetValue(0, UsageValue);
+        }
+
+        protected override void OnLoad(ILoadRegisterController p_register)
+        {
+            UsageValue = p_register.GetValue<float>(0);
         }
     }
 

@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using ElleLia.Core.Architecture.Data;
+using ElleLia.Core.Save.Logic;
 using ElleLia.Core.Statistics.Data;
 using ElleLia.VF.Items.Data;
 using ElleLia.VF.Items.Inventory.Equipment.Data;
@@ -84,6 +86,26 @@ namespace ElleLia.VF.Construction.Data
         {
             StatModifiers = ItemsUtils.AddStatisticModifier(StatModifiers, p_statisticID, p_modifier);
         }
+
+        // The durability and statistic modifiers that crafting and sharpening set.
+        protected override void OnSave(ISaveRegisterController p_register)
+        {
+            p_register.SetValue(0, _maxDurability);
+            p_register.SetValue(1, _durability);
+            p_register.SetValue(2, StatModifiers.Select(x => x.StatID.Value).ToArray());
+            p_register.SetValue(3, StatModifiers.Select(x => x.Modifiers.Select(m => m.Value).ToArray()).ToArray());
+            p_register.SetValue(4, StatModifiers.Select(x => x.Modifiers.Select(m => m.IsPercent).ToArray()).ToArray());
+        }
+
+        protected override void OnLoad(ILoadRegisterController p_register)
+        {
+            _maxDurability = p_register.GetValue<ushort>(0);
+            _durability = p_register.GetValue<float>(1);
+            var statIDs = p_register.GetValue<uint[]>(2);
+            var values = p_register.GetValue<float[][]>(3);
+            var isPercent = p_register.GetValue<bool[][]>(4);
+            StatModifiers = statIDs.Select((x, i) => new StatModifiersReference(x, values[i].Select((v, j) => new StatisticModifier(v, isPercent[i][j])))).ToArray();
+        }
     }
 
     [Serializable]
@@ -153,6 +175,20 @@ namespace ElleLia.VF.Construction.Data
             }
 
             AddStatisticModifierValue(_toolData.SharpenStatID, new StatisticModifier(statValue * p_damageBonus / 100f, false));
+        }
+
+        protected override void OnSave(ISaveRegisterController p_register)
+        {
+            base.OnSave(p_register);
+            p_register.SetValue(5, _sharpenUses);
+            p_register.SetValue(6, _sharpenUsesLeft);
+        }
+
+        protected override void OnLoad(ILoadRegisterController p_register)
+        {
+            base.OnLoad(p_register);
+            _sharpenUses = p_register.GetValue<int>(5);
+            _sharpenUsesLeft = p_register.GetValue<int>(6);
         }
     }
 

@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ElleLia.Core.Architecture.Data;
 using ElleLia.Core.Architecture.Logic;
+using ElleLia.Core.Save.Logic;
 using ElleLia.VF.Items.Data;
 using ElleLia.VF.Items.Inventory.Logic;
+using ElleLia.VF.Save.Logic;
 using UnityEngine;
 using UnityEngine.Analytics;
 using Object = UnityEngine.Object;
@@ -33,11 +36,16 @@ namespace ElleLia.VF.Extraction.Logic
         void SetAmount(int p_amount);
     }
 
-    public class PickableSceneManager : LogicManager<ISceneContainer>, IPickableSceneManager
+    public class PickableSceneManager : LogicManager<ISceneContainer>, IPickableSceneManager, ISavable
     {
+        public const string SAVE_REGISTER_ID = "pickables";
+        private const string ITEM_SAVE_REGISTER_ID = "pickable item";
+
         private readonly List<PickableObjectManager> _pickables = new();
 
         public IReadOnlyList<PickableObjectManager> Pickables => _pickables;
+        public string SaveRegisterID => SAVE_REGISTER_ID;
+        public bool CanSaveObject => true;
 
         public PickableSceneManager(ISceneContainer p_container) : base(p_container)
         {
@@ -76,6 +84,55 @@ namespace ElleLia.VF.Extraction.Logic
 
             return p_pickable;
         }
+
+        #region Save
+
+        // Each pickable lying in the world: its item's ID, guid, a register of the item's own state, its amount and place.
+        public void Save(ISaveRegisterController p_register)
+        {
+            var itemRegisters = new Guid[_pickables.Count];
+            for (int i = 0; i < _pickables.Count; i++)
+            {
+                itemRegisters[i] = p_register.CreateRuntimeRegister(ITEM_SAVE_REGISTER_ID);
+                p_register.SubscribeRuntimeRegisterSaveCallback(itemRegisters[i], _pickables[i].Item.Save);
+            }
+
+            p_register.SetValue(0, _pickables.Select(x => x.Item.ID.Value).ToArray());
+            p_register.SetValue(1, _pickables.Select(x => x.Item.Guid.ToString()).ToArray());
+            p_register.SetValue(2, _pickables.Select(x => x.Amount).ToArray());
+            p_register.SetValue(3, _pickables.Select(x => x.Container.GameObject.transform.position).ToArray());
+            p_register.SetValue(4, _pickables.Select(x => x.Container.GameObject.transform.rotation).ToArray());
+            p_register.SetValue(5, itemRegisters);
+        }
+
+        // Each is created again from its item, in its scheme's model (or an empty object), whatever first made it.
+        public void Load(ILoadRegisterController p_register)
+        {
+            var ids = p_register.GetValue<ulong[]>(0);
+            var guids = p_register.GetValue<string[]>(1);
+            var amounts = p_register.GetValue<int[]>(2);
+            var positions = p_register.GetValue<Vector3[]>(3);
+            var rotations = p_register.GetValue<Quaternion[]>(4);
+            var itemRegisters = p_register.GetValue<Guid[]>(5);
+            for (int i = 0; i < ids.Length; i++)
+            {
+                var id = new UlongID(ids[i]);
+                var scheme = Container.Project.Databases.GetDatabaseElement<ItemSchemeSO>(id.GetUintID(), true);
+                var item = scheme?.CreateEntityInstance(Container, id.Uint2, guids[i]);
+                if (item == null)
+                {
+                    continue;
+                }
+
+                var prefab = (scheme.Data as IPrefabItemData)?.GetPrefab(Gender.Unknown, false);
+                var container = new ObjectContainer(Container, prefab != null ? Object.Instantiate(prefab) : new GameObject(item.Name));
+                container.GameObject.transform.SetPositionAndRotation(positions[i], rotations[i]);
+                Track(new PickableObjectManager(container, item, amounts[i]) { ForceDestroyAfterPickup = true });
+                p_register.SubscribeRuntimeRegisterLoadCallback(itemRegisters[i], item.Load);
+            }
+        }
+
+        #endregion
     }
 
     public class PickableObjectManager : LogicManager<IObjectContainer>, IPickableObjectManager
@@ -87,6 +144,8 @@ namespace ElleLia.VF.Extraction.Logic
 
         public bool ForceDestroyAfterPickup { get; set; }
         public bool IsPicked { get; private set; }
+        public Item Item => _item;
+        public int Amount => _amount;
 
         public PickableObjectManager(IObjectContainer p_container, Item p_item, int p_amount) : base(p_container)
         {

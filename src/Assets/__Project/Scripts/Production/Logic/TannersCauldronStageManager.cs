@@ -380,7 +380,8 @@ namespace ElleLia.VF.Production.Logic
 
 			for (int i = 0; i < _slots.Length; i++)
 			{
-				if (!isFilled[i])
+				// A done slot's product lies in the world, loaded with the pickables.
+				if (!isFilled[i] || isDone[i])
 				{
 					_slots[i] = null;
 					continue;
