@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ElleLia.Core.Architecture.Data;
 using ElleLia.Core.Architecture.Logic;
 using ElleLia.Core.Save.Logic;
@@ -103,6 +104,43 @@ namespace ElleLia.VF.Items.Data
 
     public static class ItemsUtils
     {
+        public const string ITEM_SAVE_REGISTER_ID = "item";
+
+        /// <summary>Saves items at p_index..p_index + 2: their IDs, guids and a register of each one's own state.</summary>
+        internal static void SaveItems(ISaveRegisterController p_register, int p_index, IReadOnlyList<Item> p_items)
+        {
+            var itemRegisters = new Guid[p_items.Count];
+            for (int i = 0; i < p_items.Count; i++)
+            {
+                itemRegisters[i] = p_register.CreateRuntimeRegister(ITEM_SAVE_REGISTER_ID);
+                p_register.SubscribeRuntimeRegisterSaveCallback(itemRegisters[i], p_items[i].Save);
+            }
+
+            p_register.SetValue(p_index, p_items.Select(x => x.ID.Value).ToArray());
+            p_register.SetValue(p_index + 1, p_items.Select(x => x.Guid.ToString()).ToArray());
+            p_register.SetValue(p_index + 2, itemRegisters);
+        }
+
+        /// <summary>The items SaveItems saved, created again (null where the scheme is gone); each then loads its own state.</summary>
+        internal static Item[] LoadItems(ILoadRegisterController p_register, int p_index, ISceneContainer p_scene)
+        {
+            var ids = p_register.GetValue<ulong[]>(p_index);
+            var guids = p_register.GetValue<string[]>(p_index + 1);
+            var itemRegisters = p_register.GetValue<Guid[]>(p_index + 2);
+            var items = new Item[ids.Length];
+            for (int i = 0; i < ids.Length; i++)
+            {
+                var id = new UlongID(ids[i]);
+                items[i] = p_scene.Project.Databases.GetDatabaseElement<ItemSchemeSO>(id.GetUintID(), true)?.CreateEntityInstance(p_scene, id.Uint2, guids[i]);
+                if (items[i] != null)
+                {
+                    p_register.SubscribeRuntimeRegisterLoadCallback(itemRegisters[i], items[i].Load);
+                }
+            }
+
+            return items;
+        }
+
         /// <summary>A copy an item can change without changing its scheme.</summary>
         public static StatModifiersReference[] CopyStatModifiers(StatModifiersReference[] p_source)
         {

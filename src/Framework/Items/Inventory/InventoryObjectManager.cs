@@ -51,7 +51,6 @@ namespace ElleLia.VF.Items.Inventory.Logic
     public class InventoryObjectManager : LogicManager<IObjectContainer>, IInventoryObjectManager, ISavable
     {
         public const string SAVE_REGISTER_ID = "inventory";
-        public const string ITEM_SAVE_REGISTER_ID = "item";
 
         public event Action OnInventoryUpdate;
 
@@ -234,41 +233,25 @@ namespace ElleLia.VF.Items.Inventory.Logic
 
         #region Save
 
-        // Each stack: its item's ID, guid and amount, and a register of the item's own state.
+        // Each stack: its item (ID, guid and a register of its own state) and amount.
         public void Save(ISaveRegisterController p_register)
         {
             var stacks = AllStacks().ToArray();
-            var itemRegisters = new Guid[stacks.Length];
-            for (int i = 0; i < stacks.Length; i++)
-            {
-                itemRegisters[i] = p_register.CreateRuntimeRegister(ITEM_SAVE_REGISTER_ID);
-                p_register.SubscribeRuntimeRegisterSaveCallback(itemRegisters[i], stacks[i].Item.Save);
-            }
-
-            p_register.SetValue(0, stacks.Select(x => x.Item.ID.Value).ToArray());
-            p_register.SetValue(1, stacks.Select(x => x.Item.Guid.ToString()).ToArray());
-            p_register.SetValue(2, stacks.Select(x => x.Amount).ToArray());
-            p_register.SetValue(3, itemRegisters);
+            ItemsUtils.SaveItems(p_register, 0, stacks.Select(x => x.Item).ToArray());
+            p_register.SetValue(3, stacks.Select(x => x.Amount).ToArray());
         }
 
         public void Load(ILoadRegisterController p_register)
         {
-            var ids = p_register.GetValue<ulong[]>(0);
-            var guids = p_register.GetValue<string[]>(1);
-            var amounts = p_register.GetValue<int[]>(2);
-            var itemRegisters = p_register.GetValue<Guid[]>(3);
+            var items = ItemsUtils.LoadItems(p_register, 0, Container.Scene);
+            var amounts = p_register.GetValue<int[]>(3);
             _lookup.Clear();
-            for (int i = 0; i < ids.Length; i++)
+            for (int i = 0; i < items.Length; i++)
             {
-                var id = new UlongID(ids[i]);
-                var item = Container.Scene.Project.Databases.GetDatabaseElement<ItemSchemeSO>(id.GetUintID(), true)?.CreateEntityInstance(Container.Scene, id.Uint2, guids[i]);
-                if (item == null)
+                if (items[i] != null)
                 {
-                    continue;
+                    Put(items[i], amounts[i]);
                 }
-
-                Put(item, amounts[i]);
-                p_register.SubscribeRuntimeRegisterLoadCallback(itemRegisters[i], item.Load);
             }
 
             OnInventoryUpdate?.Invoke();

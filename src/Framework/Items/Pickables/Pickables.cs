@@ -39,7 +39,6 @@ namespace ElleLia.VF.Extraction.Logic
     public class PickableSceneManager : LogicManager<ISceneContainer>, IPickableSceneManager, ISavable
     {
         public const string SAVE_REGISTER_ID = "pickables";
-        private const string ITEM_SAVE_REGISTER_ID = "pickable item";
 
         private readonly List<PickableObjectManager> _pickables = new();
 
@@ -87,48 +86,33 @@ namespace ElleLia.VF.Extraction.Logic
 
         #region Save
 
-        // Each pickable lying in the world: its item's ID, guid, a register of the item's own state, its amount and place.
+        // Each pickable lying in the world: its item (ID, guid and a register of its own state), amount and place.
         public void Save(ISaveRegisterController p_register)
         {
-            var itemRegisters = new Guid[_pickables.Count];
-            for (int i = 0; i < _pickables.Count; i++)
-            {
-                itemRegisters[i] = p_register.CreateRuntimeRegister(ITEM_SAVE_REGISTER_ID);
-                p_register.SubscribeRuntimeRegisterSaveCallback(itemRegisters[i], _pickables[i].Item.Save);
-            }
-
-            p_register.SetValue(0, _pickables.Select(x => x.Item.ID.Value).ToArray());
-            p_register.SetValue(1, _pickables.Select(x => x.Item.Guid.ToString()).ToArray());
-            p_register.SetValue(2, _pickables.Select(x => x.Amount).ToArray());
-            p_register.SetValue(3, _pickables.Select(x => x.Container.GameObject.transform.position).ToArray());
-            p_register.SetValue(4, _pickables.Select(x => x.Container.GameObject.transform.rotation).ToArray());
-            p_register.SetValue(5, itemRegisters);
+            ItemsUtils.SaveItems(p_register, 0, _pickables.Select(x => x.Item).ToArray());
+            p_register.SetValue(3, _pickables.Select(x => x.Amount).ToArray());
+            p_register.SetValue(4, _pickables.Select(x => x.Container.GameObject.transform.position).ToArray());
+            p_register.SetValue(5, _pickables.Select(x => x.Container.GameObject.transform.rotation).ToArray());
         }
 
         // Each is created again from its item, in its scheme's model (or an empty object), whatever first made it.
         public void Load(ILoadRegisterController p_register)
         {
-            var ids = p_register.GetValue<ulong[]>(0);
-            var guids = p_register.GetValue<string[]>(1);
-            var amounts = p_register.GetValue<int[]>(2);
-            var positions = p_register.GetValue<Vector3[]>(3);
-            var rotations = p_register.GetValue<Quaternion[]>(4);
-            var itemRegisters = p_register.GetValue<Guid[]>(5);
-            for (int i = 0; i < ids.Length; i++)
+            var items = ItemsUtils.LoadItems(p_register, 0, Container);
+            var amounts = p_register.GetValue<int[]>(3);
+            var positions = p_register.GetValue<Vector3[]>(4);
+            var rotations = p_register.GetValue<Quaternion[]>(5);
+            for (int i = 0; i < items.Length; i++)
             {
-                var id = new UlongID(ids[i]);
-                var scheme = Container.Project.Databases.GetDatabaseElement<ItemSchemeSO>(id.GetUintID(), true);
-                var item = scheme?.CreateEntityInstance(Container, id.Uint2, guids[i]);
-                if (item == null)
+                if (items[i] == null)
                 {
                     continue;
                 }
 
-                var prefab = (scheme.Data as IPrefabItemData)?.GetPrefab(Gender.Unknown, false);
-                var container = new ObjectContainer(Container, prefab != null ? Object.Instantiate(prefab) : new GameObject(item.Name));
+                var prefab = (items[i].Data as IPrefabItemData)?.GetPrefab(Gender.Unknown, false);
+                var container = new ObjectContainer(Container, prefab != null ? Object.Instantiate(prefab) : new GameObject(items[i].Name));
                 container.GameObject.transform.SetPositionAndRotation(positions[i], rotations[i]);
-                Track(new PickableObjectManager(container, item, amounts[i]) { ForceDestroyAfterPickup = true });
-                p_register.SubscribeRuntimeRegisterLoadCallback(itemRegisters[i], item.Load);
+                Track(new PickableObjectManager(container, items[i], amounts[i]) { ForceDestroyAfterPickup = true });
             }
         }
 
