@@ -9,6 +9,8 @@ using ElleLia.VF.Production.Logic;
 using ElleLia.VF.Settlement.Data;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ElleLia.VF.Production.Tests
 {
     public class ProductionCoreTests
