@@ -69,6 +69,7 @@ namespace ElleLia.VF.Production.Tests
             Slot(world, 0);
             Assert.Equal(1, Amount(world, "healing_potion"));
             Assert.Equal(1.25f, Item(world, "healing_potion").GetEffectsModifier());
+            Assert.NotEqual(System.Guid.Empty, Item(world, "healing_potion").Guid);
             Assert.True(world.Quests.Single(x => x.name == "Brew a healing potion").IsCompleted);
         }
 

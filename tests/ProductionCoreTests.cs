@@ -52,6 +52,7 @@ namespace ElleLia.VF.Production.Tests
         {
             var world = new World(Directory.GetFiles(World.DataFolder, "*.json").Append(Path.Combine(AppContext.BaseDirectory, "TestData", "value_modifiers.json")).ToArray());
 
+            // value_Average also reads a tanning cauldron whose recipe has no product: it is passed over.
             // The anvil's axe: base 30, one iron bar of value 5 (x1.25, rounded up) -> 30 * (7 + 30) / 30.
             Assert.Equal(37, world.Get<ItemSchemeSO>("iron_axe").GetValue());
             var product = world.Get<ItemSchemeSO>("test_product");

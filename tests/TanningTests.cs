@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using ElleLia.Core.Input.Logic;
 using ElleLia.Core.UI.Data;
 using ElleLia.VF.Extraction.Logic;
@@ -85,6 +86,47 @@ namespace ElleLia.VF.Production.Tests
             AddFirewood(world);
             world.Tick(31f);
             Assert.NotNull(Leather(world));
+        }
+
+        private static void Leave(World p_world) => p_world.Scene.GetElement<IInputSceneManager>().UiInputLayout.ClosePanel.Perform();
+
+        private static void Enter(World p_world)
+        {
+            Assert.True(p_world.Interact("tanners_cauldron"));
+            p_world.User.RaiseStartAnimationEnded();
+        }
+
+        // The quest counts no hide while it is disabled, and every hide of a cauldron it was left at, however often.
+        [Fact]
+        public void CauldronQuestFollowsTheCauldronOnlyWhileEnabled()
+        {
+            var world = Cauldron();
+            var quest = world.Quests.Single(x => x.name == "Tan a hide");
+            typeof(TannersCauldronQuestNode).GetField("_amount", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(quest, 2);
+            world.Give("raw_hide", 2);
+            quest.Disable();
+            AddFirewood(world);
+            PutHide(world);
+            world.Tick(31f);
+            Assert.True(Leather(world).Pick(world.Player));
+            Assert.EndsWith(": 0/2", quest.GetObjectiveText());
+
+            quest.Enable();
+            PutHide(world);
+            Leave(world);
+            Enter(world);
+            Leave(world);
+            world.Tick(31f);
+            Assert.True(Leather(world).Pick(world.Player));
+            Assert.EndsWith(": 1/2", quest.GetObjectiveText());
+            Enter(world);
+            Leave(world);
+            Enter(world);
+            AddFirewood(world);
+            PutHide(world);
+            Leave(world);
+            world.Tick(31f);
+            Assert.True(quest.IsCompleted);
         }
 
         #endregion

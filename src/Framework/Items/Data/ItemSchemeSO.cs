@@ -105,7 +105,7 @@ namespace ElleLia.VF.Items.Data
     {
         public Item CreateEntityInstance(ISceneContainer p_scene, UintID p_schemeID)
         {
-            return GetElementByID(p_schemeID)?.CreateEntityInstance(p_scene);
+            return GetElementByID(p_schemeID)?.CreateEntityInstance(p_scene, 0, "", true);
         }
 
         public Item CreateEntityInstance(ISceneContainer p_scene, UlongID p_id, string p_guid = "")

@@ -119,6 +119,13 @@ namespace ElleLia.VF.Items.Inventory.Logic
                 return Add(scheme, p_guid, p_amount);
             }
 
+            // each non-stackable item has its own stack
+            if (!scheme.Data.IsStackable && p_amount > 1)
+            {
+                return CanCarry(scheme.Data.Weight * p_amount)
+                    && Enumerable.Range(0, p_amount).All(x => Add(scheme.CreateEntityInstance(Container.Scene, id.Uint2, p_guid, true)));
+            }
+
             return Add(scheme.CreateEntityInstance(Container.Scene, id.Uint2, p_guid), p_amount);
         }
 

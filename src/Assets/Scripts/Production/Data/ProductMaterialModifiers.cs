@@ -190,7 +190,7 @@ namespace ElleLia.VF.Production.Data
         {
             if (p_scheme.BarScheme == null)
             {
-                Debug.LogError($"Bar Scheme is null in anvil scheme: {p_scheme.BarScheme}");
+                Debug.LogError($"Bar Scheme is null in anvil scheme: {p_scheme}");
                 return 1f;
             }
 
@@ -339,7 +339,7 @@ namespace ElleLia.VF.Production.Data
                         continue;
                     }
 
-                    if (_tannerCauldronConfigs[i].Recipes[j].Product.ElementID == p_schemeID)
+                    if (_tannerCauldronConfigs[i].Recipes[j].Product != null && _tannerCauldronConfigs[i].Recipes[j].Product.ElementID == p_schemeID)
                     {
                         recipes.Add(_tannerCauldronConfigs[i].Recipes[j]);
                     }

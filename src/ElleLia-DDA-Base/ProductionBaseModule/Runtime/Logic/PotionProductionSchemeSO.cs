@@ -57,7 +57,7 @@ namespace ElleLia.VF.Production.Logic
                         }
                     }
 
-                    totalValue += ingredientsValue;
+                    totalValue += Math.Max(ingredientsValue, 0);
                 }
             }
 

@@ -23,6 +23,7 @@ namespace ElleLia.VF.Production.Logic
             Log("Quest::OnActivate");
             _userManager.OnStageChanged += StageChangedHandler;
             PlayerContainer.Scene.Project.GetElement<ISaveProjectManager>().OnPostGameplayLoad += PostGameplayLoadHandler;
+            StageChangedHandler(_userManager.Stage);
         }
 
         protected override void OnDisabled(IObjectContainer p_playerContainer)
@@ -30,6 +31,10 @@ namespace ElleLia.VF.Production.Logic
             Log("Quest::OnDeactivate");
             _userManager.OnStageChanged -= StageChangedHandler;
             PlayerContainer.Scene.Project.GetElement<ISaveProjectManager>().OnPostGameplayLoad -= PostGameplayLoadHandler;
+            if (_activeStage != null && !_activeStages.Contains(_activeStage))
+            {
+                UnsubscribeEvents(_activeStage);
+            }
             foreach (var stage in _activeStages)
             {
                 Log("Quest::UnsubscribeEvents");
@@ -85,7 +90,8 @@ namespace ElleLia.VF.Production.Logic
             Log("Quest::OnStageNulled");
             if (_activeStage.IsProcessing)
             {
-                _activeStages.Add(_activeStage);
+                if (!_activeStages.Contains(_activeStage))
+                    _activeStages.Add(_activeStage);
             }
             else
             {

@@ -83,7 +83,7 @@ namespace ElleLia.VF.Production.Cooking.Data
                     maxValue = Math.Max(maxValue, valueCand);
                 }
 
-                lValue += maxValue;
+                lValue += Math.Max(maxValue, 0);
             }
             return lValue;
         }
