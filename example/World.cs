@@ -140,7 +140,7 @@ namespace ElleLia.VF.Production.Example
         /// <summary>Runs frames for that many seconds.</summary>
         public void Tick(float p_seconds, float p_frame = 0.1f)
         {
-            for (float time = 0f; time < p_seconds - 0.0001f; time += p_frame)
+            for (int frame = 0; frame < Math.Ceiling((p_seconds - 0.0001) / p_frame); frame++)
             {
                 PlayerLoopHost.Tick(p_frame);
                 Project.TickElements();

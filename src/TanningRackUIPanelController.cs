@@ -71,7 +71,6 @@ namespace ElleLia.VF.Production.Presentation
         {
             base.DeactivationLogic();
             UnassignEvents();
-            _tanningRackManager = null;
 
             DestroyAllTasks();
 
@@ -88,6 +87,8 @@ namespace ElleLia.VF.Production.Presentation
                 _tanningRackManager.OnEnqueued -= QueueChangedHandler;
                 _tanningRackManager.OnDequeued -= QueueChangedHandler;
             }
+
+            _tanningRackManager = null;
         }
 
         private void FetchElementsReferences()
@@ -279,7 +280,7 @@ namespace ElleLia.VF.Production.Presentation
 
         private void DestroyAllTasks()
         {
-            for (int i = _queuedTasks.Count - 1; i > 0; i--)
+            for (int i = _queuedTasks.Count - 1; i >= 0; i--)
             {
                 DestroyTask(_queuedTasks[i]);
             }
@@ -334,8 +335,8 @@ namespace ElleLia.VF.Production.Presentation
             _tanningRackManager.OnExited -= BrokenHandler;
             _tanningRackManager.OnBroken -= BrokenHandler;
             _tanningRackManager.ExitInteraction();
-            _tanningRackManager = null;
             ShowHidePanel(false);
+            _tanningRackManager = null;
         }
 
         private void InputEscapeHandler()

@@ -136,6 +136,7 @@ namespace ElleLia.VF.Production.Presentation
 
         private void Close()
         {
+            _stageManager.OnCrafted -= CraftedHandler;
             _stageManager = null;
             ShowHidePanel(false);
         }

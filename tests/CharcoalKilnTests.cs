@@ -1,4 +1,9 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
 using ElleLia.VF.Items.Data;
+using ElleLia.VF.Production.CharcoalKiln.Data;
 using ElleLia.VF.Production.CharcoalKiln.Logic;
 using ElleLia.VF.Production.Example;
 using ElleLia.VF.Save.Logic;
@@ -57,6 +62,24 @@ namespace ElleLia.VF.Production.Tests
             SawyerTests.Carry(world, "log_prefab");
             Assert.False(world.Interact("charcoal_kiln", PUT));
             Assert.True(world.LargeResources.IsCarrying);
+        }
+
+        // A kiln whose config also burns a stone block into ore: a take gives each finished slot its own product.
+        [Fact]
+        public void KilnGivesEachFinishedSlotItsOwnProduct()
+        {
+            var world = new World(Directory.GetFiles(World.DataFolder, "*.json").Append(Path.Combine(AppContext.BaseDirectory, "TestData", "kiln_stone.json")).ToArray());
+            typeof(CharcoalKilnStageConfigSO).GetField("_items", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(world.Get<CharcoalKilnStageConfigSO>("kiln_config"),
+                new[] { world.Get<CharcoalKilnItemSchemeSO>("kiln_charcoal_scheme"), world.Get<CharcoalKilnItemSchemeSO>("kiln_ore_scheme") });
+            SawyerTests.Carry(world, "log_prefab");
+            Assert.True(world.Interact("charcoal_kiln", PUT));
+            SawyerTests.Carry(world, "kiln_stone");
+            Assert.True(world.Interact("charcoal_kiln", PUT));
+
+            world.Tick(31f);
+            Assert.True(world.Interact("charcoal_kiln", TAKE));
+            Assert.Equal(3, Charcoal(world));
+            Assert.Equal(1, world.Inventory.GetItemAmount(world.Get<ItemSchemeSO>("iron_ore")));
         }
 
         [Fact]

@@ -72,6 +72,7 @@ namespace ElleLia.VF.Production.Presentation
             UnsubscribeInputCommands();
 
             _upgradeButton.onClick.RemoveListener(UpgradeClickedHandler);
+            _schemes.OnSchemeChanged -= SchemeChangedHandler;
             
             _grindstoneManager = null;
         }

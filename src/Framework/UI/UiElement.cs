@@ -91,17 +91,19 @@ namespace ElleLia.Core.UI.Data
             _runtimeElements.Clear();
         }
 
-        // A reference stored as a GameObject or a component also yields the other components of its GameObject.
+        // A reference stored as a GameObject or a component also yields the other components of its GameObject (and a component its GameObject).
         internal static T Resolve<T>(Object p_reference) where T : Object
         {
             switch (p_reference)
             {
                 case T direct:
                     return direct;
-                case GameObject gameObject:
+                case GameObject gameObject when typeof(Component).IsAssignableFrom(typeof(T)):
                     return gameObject.GetComponent(typeof(T)) as T;
-                case Component component:
+                case Component component when typeof(Component).IsAssignableFrom(typeof(T)):
                     return component.GetComponent(typeof(T)) as T;
+                case Component component:
+                    return component.gameObject as T;
                 default:
                     return null;
             }

@@ -27,6 +27,12 @@ namespace ElleLia.VF.Production.Logic
             _renderer.material.SetFloat("_ATime", ATime);
         }
 
+        // the renderer's own material instance, made by its first access, goes with it
+        private void OnDestroy()
+        {
+            Destroy(_renderer.material);
+        }
+
         #endregion UNITY
     }
 }

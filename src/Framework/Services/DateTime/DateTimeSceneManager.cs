@@ -90,9 +90,9 @@ namespace ElleLia.VF.DateTime.Logic
 
             foreach (var timer in _timers.ToArray())
             {
-                if (timer.EndMinute <= Day.Minutes)
+                // a timer cleared by an earlier one's completion does not complete
+                if (timer.EndMinute <= Day.Minutes && _timers.Remove(timer))
                 {
-                    _timers.Remove(timer);
                     timer.Complete();
                 }
             }

@@ -35,7 +35,7 @@ namespace ElleLia.VF.Production.Logic
                     PrintShelfIsNotEmptyNotification();
                     return false;
                 }
-                if(!CheckBeltAndGearboxMode())
+                if(_beltManager.HasLargeResource && !CheckBeltAndGearboxMode())
                 {
                     PrintInvalidModeNotification();
                     return false;

@@ -258,7 +258,7 @@ namespace ElleLia.VF.Production.Logic
                 return false;
 
             // Check class compatibility
-            if (!_hasLargeResource && !CheckGearboxMode(userLargeResourcesManager.CurrentType))
+            if (!_hasLargeResource && userLargeResourcesManager.IsCarrying && !CheckGearboxMode(userLargeResourcesManager.CurrentType))
             {
                 return false;
             }

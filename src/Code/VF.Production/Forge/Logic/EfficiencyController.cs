@@ -33,6 +33,7 @@ namespace ElleLia.VF.Production.Forge.Logic
         internal void Modify(float p_modifyValue)
         {
             _efficiency = Mathf.Clamp(_efficiency + p_modifyValue, MinEfficiency, MaxEfficiency);
+            OnEfficiencyChanged?.Invoke();
             if (p_modifyValue > 0)
             {
                 _timerStatus = TimerStatus.Delay;

@@ -123,8 +123,21 @@ namespace ElleLia.VF.Production.Workbench.Logic
                 WorkStationItemSchemeSO scheme = _productionQueue.Dequeue();
                 IInventoryObjectManager inventoryManager = User.Container.GetElement<IInventoryObjectManager>();
 
-                RemoveMaterials(scheme, inventoryManager);
-                AddItem(scheme, inventoryManager);
+                // nothing is crafted without all its materials, and they come back when the product has no place
+                if (!RemoveMaterials(scheme, inventoryManager))
+                {
+                    continue;
+                }
+
+                if (!AddItem(scheme, inventoryManager))
+                {
+                    foreach (var material in scheme.NeededMaterials)
+                    {
+                        inventoryManager.Add(material.ItemReference);
+                    }
+
+                    continue;
+                }
 
                 OnCrafted?.Invoke(scheme);
             }
@@ -162,6 +175,15 @@ namespace ElleLia.VF.Production.Workbench.Logic
             foreach (WorkbenchOrder order in p_orders)
             {
                 if (!CheckRequirements(order.Scheme, 1))
+                {
+                    return false;
+                }
+            }
+
+            // all the orders' materials together
+            foreach (var material in p_orders.SelectMany(x => x.Scheme.NeededMaterials).GroupBy(x => x.ItemReference.ItemScheme))
+            {
+                if (GetItemAmount(material.Key) < material.Sum(x => x.ItemReference.GetAmount()))
                 {
                     return false;
                 }
@@ -239,15 +261,15 @@ namespace ElleLia.VF.Production.Workbench.Logic
             return true;
         }
 
-        private void RemoveMaterials(WorkStationItemSchemeSO p_scheme, IInventoryObjectManager p_inventoryManager)
+        private bool RemoveMaterials(WorkStationItemSchemeSO p_scheme, IInventoryObjectManager p_inventoryManager)
         {
             List<InspectorItem> materialItems = p_scheme.NeededMaterials.ToList();
             if (RemoveMaterialsFromStorages(ref materialItems))
             {
-                return;
+                return true;
             }
 
-            RemoveMaterialsFromInventory(p_inventoryManager, ref materialItems);
+            return RemoveMaterialsFromInventory(p_inventoryManager, ref materialItems);
         }
 
         private bool RemoveMaterialsFromStorages(ref List<InspectorItem> p_materialItems)
@@ -277,23 +299,28 @@ namespace ElleLia.VF.Production.Workbench.Logic
             return true;
         }
 
-        private void RemoveMaterialsFromInventory(IInventoryObjectManager p_inventoryManager, 
+        private bool RemoveMaterialsFromInventory(IInventoryObjectManager p_inventoryManager, 
             ref List<InspectorItem> p_materialItems)
         {
             for (int i = p_materialItems.Count - 1; i >= 0; i--)
             {
-                p_inventoryManager.Remove(p_materialItems[i].ItemReference);
+                if (!p_inventoryManager.Remove(p_materialItems[i].ItemReference))
+                {
+                    return false;
+                }
             }
+
+            return true;
         }
 
-        private void AddItem(WorkStationItemSchemeSO p_scheme, IInventoryObjectManager p_inventoryManager)
+        private bool AddItem(WorkStationItemSchemeSO p_scheme, IInventoryObjectManager p_inventoryManager)
         {
             if (AddItemToInventory(p_inventoryManager, p_scheme))
             {
-                return;
+                return true;
             }
 
-            AddItemToStorage(p_scheme);
+            return AddItemToStorage(p_scheme);
         }
 
         private bool AddItemToStorage(WorkStationItemSchemeSO p_scheme)

@@ -52,7 +52,7 @@ namespace ElleLia.VF.Production.Cooking.Presentation
         {
             if (_logicSlotController != null)
                 _logicSlotController.OnChangedStatus -= SlotStateChangedHandler;
-            _audioManager.Post(_sfxCollection.FuelButtonSFX, _currentCamera.gameObject);
+            _audioManager.Post(_sfxCollection.SlotButtonSFX, _currentCamera.gameObject);
             StageManager.TakeFromSlot(_logicSlotController);
             OnSlotTake?.Invoke();
             Clear();

@@ -58,6 +58,7 @@ namespace ElleLia.VF.Production.Logic
 
         protected override void OnDisposed()
         {
+            OnEnqueued = null;
             OnDequeued = null;
             OnCrafted = null;
         }

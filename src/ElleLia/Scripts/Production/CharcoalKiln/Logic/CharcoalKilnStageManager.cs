@@ -140,14 +140,14 @@ namespace ElleLia.VF.Production.CharcoalKiln.Logic
         
         private void TakeInteraction()
         {
-            var item = GetItemsToAdd();
-            if(item.Amount > 0)
-                _interaction.Instigator.Container.GetElement<IInventoryObjectManager>().Add(item.Item, "", item.Amount);
-
+            // each finished slot gives its own product
             for (int index = 0; index < _slots.Length; index++)
             {
                 if (_slots[index].Finished)
+                {
+                    _interaction.Instigator.Container.GetElement<IInventoryObjectManager>().Add(_slots[index].Item.ItemScheme, "", _slots[index].Item.Amount);
                     _slots[index] = new WorkSlot();
+                }
             }
         }
 

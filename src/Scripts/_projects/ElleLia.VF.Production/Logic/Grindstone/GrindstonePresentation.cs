@@ -110,7 +110,10 @@ namespace ElleLia.VF.Production.Presentation {
                     return;
                 }
 
-                _currentScheme?.Deselect();
+                // the engine's check: a scheme of a list built again is destroyed
+                if (_currentScheme != null) {
+                    _currentScheme.Deselect();
+                }
                 _currentScheme = p_schemeUi;
                 _currentScheme.Select();
 
@@ -138,6 +141,10 @@ namespace ElleLia.VF.Production.Presentation {
             public void Update(ToolItem p_item) {
                 GameObject t_prefab = p_item.EquippableData.GetPrefab(UnityEngine.Analytics.Gender.Unknown, false);
                 CreateRenderObject(t_prefab);
+                if (_renderObject == null) {
+                    return;
+                }
+
                 _currentPreset = _renderUi.GetPreset(p_item.ItemCategory);
                 if (_currentPreset == null ) {
                     _renderObject.transform.localPosition = Vector3.zero;

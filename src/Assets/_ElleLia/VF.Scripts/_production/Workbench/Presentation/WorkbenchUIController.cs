@@ -236,6 +236,9 @@ namespace ElleLia.VF.Production.Workbench.Presentation
 
         private void BrokenHandler(IWorkStationStageManager p_stageManager)
         {
+            _workbenchManager.OnCrafted -= CraftedHandler;
+            _workbenchManager.OnExited -= BrokenHandler;
+            _workbenchManager.OnBroken -= BrokenHandler;
             ResetAfterEndProduce();
         }
 
