@@ -239,16 +239,16 @@ namespace ElleLia.VF.Production.CharcoalKiln.Logic
 
         private InteractionType GetInteractionType(IObjectContainer p_instigator)
         {
-            var interactionContainer = p_instigator.GetElement<IInteractionPlayerManager>();
-            switch (interactionContainer.CommandIndex)
+            var interactionManager = p_instigator.GetElement<IInteractionPlayerManager>();
+            switch (interactionManager.CommandIndex)
             {
                 case 0:
                     return InteractionType.PUT;
                 case 1:
                     return InteractionType.TAKE; 
                 default:
-                    Debug.LogError($"Failed to handle interaction. Command index ({interactionContainer.CommandIndex}) out of range");
-                    return InteractionType.UNKNOW;
+                    Debug.LogError($"Failed to handle interaction. Command index ({interactionManager.CommandIndex}) out of range");
+                    return InteractionType.UNKNOWN;
             }
         }
         #endregion METHODS
@@ -296,7 +296,7 @@ namespace ElleLia.VF.Production.CharcoalKiln.Logic
         
         private enum InteractionType
         {
-            UNKNOW,
+            UNKNOWN,
             PUT,
             TAKE,
         }

@@ -78,15 +78,15 @@ namespace ElleLia.VF.Production.CharcoalKiln.Presentation
                 return;
             }
 
-            var plant = _cachedManager.GetItemsToAdd();
-            SetAvailability(_takeInteractionContent, plant.Item2 > 0);
+            var product = _cachedManager.GetItemsToAdd();
+            SetAvailability(_takeInteractionContent, product.Amount > 0);
             
             _outputContent.alpha = 0;
-            if (plant.Item2 > 0)
+            if (product.Amount > 0)
             {
                 _outputContent.alpha = 1;
-                _outputAmount.text = plant.Item2.ToString();
-                _outputItemIcon.sprite = plant.Item1.Data.Icon;
+                _outputAmount.text = product.Amount.ToString();
+                _outputItemIcon.sprite = product.Item.Data.Icon;
             }
             
             SetAvailability(_putInteractionContent, true);
