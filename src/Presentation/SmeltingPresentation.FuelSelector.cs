@@ -84,7 +84,7 @@ namespace ElleLia.VF.Production.Presentation
                 _selectedController.IncreaseCounter();
                 if (_selectedController.Value > 0 && !_areElementsDisabled)
                 {
-                    DisableElementsExcpet(_selectedController);
+                    DisableElementsExcept(_selectedController);
                     _areElementsDisabled = true;
                 }
             }
@@ -135,7 +135,7 @@ namespace ElleLia.VF.Production.Presentation
                 return true;
             }
 
-            private void DisableElementsExcpet(FuelUiItem p_controller)
+            private void DisableElementsExcept(FuelUiItem p_controller)
             {
                 foreach (RectTransform element in _uiElement.RuntimeElements)
                 {

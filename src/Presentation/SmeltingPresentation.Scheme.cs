@@ -60,10 +60,10 @@ namespace ElleLia.VF.Production.Presentation
                 _container.DestroyAllRuntimeElements();
                 foreach (InspectorItem inspector in _scheme.NeededMaterials)
                 {
-                    WorkbenchRightRequirement requirment = _container.AddRuntimeElement().GetComponent<WorkbenchRightRequirement>();
+                    WorkbenchRightRequirement requirement = _container.AddRuntimeElement().GetComponent<WorkbenchRightRequirement>();
                     UlongID id = new UlongID(inspector.ItemReference.ItemScheme.ElementID.Value, 0u);
                     int amount = inspector.ItemReference.GetAmount();
-                    requirment.ChangeData(inspector.ItemReference.ItemScheme, OnGetItemAmount(id), amount);
+                    requirement.ChangeData(inspector.ItemReference.ItemScheme, OnGetItemAmount(id), amount);
                 }
             }
 

@@ -21,7 +21,7 @@ namespace ElleLia.VF.Production.Presentation {
 
 		#endregion
 
-		#region PROPERIES
+		#region PROPERTIES
 
 		/// <summary>
 		/// Accessor to the empty icon.

@@ -31,7 +31,7 @@ namespace ElleLia.VF.Production.Presentation {
 		#region EVENTS
 
 		/// <summary>
-		/// Event to nofify parent when the scheme was clicked.
+		/// Event to notify parent when the scheme was clicked.
 		/// </summary>
 		internal event System.Action OnClicked = null;
 
