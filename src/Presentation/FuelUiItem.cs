@@ -59,9 +59,9 @@ namespace ElleLia.VF.Production.Presentation {
             _valueText.text = $"{_value}/{_maxValue}";
         }
 
-        private void ToggleButtons(bool p_flag) {
-            _plusButton.interactable = p_flag;
-            _minusButton.interactable = p_flag;
+        private void ToggleButtons(bool p_interactable) {
+            _plusButton.interactable = p_interactable;
+            _minusButton.interactable = p_interactable;
         }
     }
 }

@@ -117,19 +117,19 @@ namespace ElleLia.VF.Production.Presentation
                 OnCleared?.Invoke(resource.ItemScheme, amount);
             }
 
-            private void FueledHandler(WorkStationFuelController x)
+            private void FueledHandler(WorkStationFuelController p_fuelController)
             {
                 ItemData data = _slot.Resource.ItemScheme.Data;
                 if (_slot.Amount <= 0)
                 {
-                    EmptyFuelHandler(x);
+                    EmptyFuelHandler(p_fuelController);
                     return;
                 }
 
                 _references.UpdateValues(data.Name, data.Icon, _slot.Amount);
             }
 
-            private void EmptyFuelHandler(WorkStationFuelController x)
+            private void EmptyFuelHandler(WorkStationFuelController p_fuelController)
             {
                 _references.UpdateValues("", null, 0);
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ElleLia.Core.UI.Data;
 using ElleLia.VF.DateTime.Logic;
 using ElleLia.VF.Items.Data;
 using ElleLia.VF.Settlement.Data;
@@ -19,7 +20,7 @@ namespace ElleLia.VF.Production.Presentation
             private readonly IDateTimeSceneManager _dateTimeSceneManager;
 
             // Fields
-            private readonly ElleLia.Core.UI.Data.UiElement _uiElement;
+            private readonly UiElement _uiElement;
             private readonly ItemsHelper _itemGetter;
             private SmeltingUiScheme _currentController;
             private SmeltingUISFXCollection _sfxCollection;
@@ -29,7 +30,7 @@ namespace ElleLia.VF.Production.Presentation
             public event Action<SmeltingUiScheme> OnSchemeSelected;
 
             // Constructors
-            public SchemesColumn(IDateTimeSceneManager p_timeSceneManager, Core.UI.Data.UiElement p_uiElement, ItemsHelper p_itemGetter, SmeltingUISFXCollection p_sfxCollection, Camera p_camera)
+            public SchemesColumn(IDateTimeSceneManager p_timeSceneManager, UiElement p_uiElement, ItemsHelper p_itemGetter, SmeltingUISFXCollection p_sfxCollection, Camera p_camera)
             {
                 _dateTimeSceneManager = p_timeSceneManager;
                 _uiElement = p_uiElement;

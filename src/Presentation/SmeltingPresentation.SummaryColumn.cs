@@ -100,10 +100,10 @@ namespace ElleLia.VF.Production.Presentation
                 return allOrders;
             }
 
-            public void ToggleReadyToPour(bool p_flag)
+            public void ToggleReadyToPour(bool p_readyToPour)
             {
-                _containerWithButtons.SetActive(!p_flag);
-                _containerWithInfo.SetActive(p_flag);
+                _containerWithButtons.SetActive(!p_readyToPour);
+                _containerWithInfo.SetActive(p_readyToPour);
             }
 
             public void RemoveElements()

@@ -338,8 +338,7 @@ namespace ElleLia.VF.Production.Presentation
         {
             SmelterOrder[] orders = _summaryColumnController.CreateOrders();
 
-            bool createdTrans = _smeltingManager.CreateTransaction(orders);
-            if (createdTrans)
+            if (_smeltingManager.CreateTransaction(orders))
             {
                 _smeltingManager.Process();
 

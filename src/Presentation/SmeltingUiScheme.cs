@@ -99,15 +99,15 @@ namespace ElleLia.VF.Production.Presentation {
 
 			//adds new elements
 			bool enable = true;
-			foreach (var scheme in p_materials) {
+			foreach (var material in p_materials) {
 
 				SmeltingUiSchemeMaterial element =
 					_container.AddRuntimeElement().GetComponent<SmeltingUiSchemeMaterial>();
 
-				Sprite icon = scheme.ItemReference.ItemScheme.Data.Icon;
-				int amount = scheme.ItemReference.GetAmount();
+				Sprite icon = material.ItemReference.ItemScheme.Data.Icon;
+				int amount = material.ItemReference.GetAmount();
 				
-				int currentAmount = OnGetAmount(scheme.ItemReference.ItemScheme);
+				int currentAmount = OnGetAmount(material.ItemReference.ItemScheme);
 				
 				element.UpdateValues(icon, currentAmount, amount);
 				element.gameObject.SetActive(true);
