@@ -22,9 +22,9 @@ namespace ElleLia.VF.Production.Logic
             DisableInteraction();
             _pouringManager = Station.GetStage<PouringStageManager>();
             IPickableSceneManager pickableManager = Container.Scene.GetElement<IPickableSceneManager>();
-            foreach(var item in _formControllers)
+            foreach(var formController in _formControllers)
             {
-                item.Initialize(pickableManager);
+                formController.Initialize(pickableManager);
             }
         }
 

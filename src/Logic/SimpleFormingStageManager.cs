@@ -35,7 +35,7 @@ namespace ElleLia.VF.Production.Logic
             }, (float x) =>
             {
                 _pouringMaterialProperty.ATime = x;
-            }, 2f, _pouringTime);
+            }, PouringMaterialProperty.MAX_ATIME, _pouringTime);
         }
 
         private Tween GetHalfPouringTween()

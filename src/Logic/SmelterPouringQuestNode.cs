@@ -1,6 +1,7 @@
 namespace ElleLia.VF.Production.Logic
 {
     using ElleLia.Core.Quests.Logic;
+    using ElleLia.VF.Settlement.Logic;
 
     [NodeGroup("Production")]
     public class SmelterPouringQuestNode : ProductionQuestNode<PouringStageManager>
@@ -32,7 +33,7 @@ namespace ElleLia.VF.Production.Logic
 
         #region EVENTS
 
-        private void ExitedHandler(ElleLia.VF.Settlement.Logic.IWorkStationStageManager x)
+        private void ExitedHandler(IWorkStationStageManager p_stageManager)
         {
             PublishOnProcess();
         }
