@@ -6,7 +6,7 @@ using UnityEngine;
 namespace ElleLia.VF.Production.Data
 {
     [CreateAssetMenu(menuName = "Schemes/Production/Craft Tool Assembly Achievement")]
-    public class CraftToolAssemblyAchievementScehemSO : AchievementSchemeSO
+    public class CraftToolAssemblyAchievementSchemeSO : AchievementSchemeSO
     {
         [SerializeField] private ToolAssemblySchemeSO[] _schemesToCraft;
 
