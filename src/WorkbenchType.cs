@@ -13,7 +13,7 @@ namespace ElleLia.VF.Production
         Oven             = 1 << 5,
         OilPress         = 1 << 6,
         TailoringTable   = 1 << 7,
-        FortyfingStation = 1 << 8,
+        FortifyingStation = 1 << 8,
         RunesCrafting    = 1 << 9
     }
 }

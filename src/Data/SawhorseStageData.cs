@@ -20,6 +20,6 @@ namespace ElleLia.VF.Production.Data
         public GameObject ElementsGroup => _elementsGroup;
         public GameObject ElementPrefab => _elementPrefab;
         public GameObject[] Elements => _elements;
-        public VisualEffect CuttinDustVfx => _cuttinDustVfx;
+        public VisualEffect CuttingDustVfx => _cuttinDustVfx;
     }
 }

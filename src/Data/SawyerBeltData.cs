@@ -35,12 +35,12 @@ namespace ElleLia.VF.Production.Data
 
         public Vector2 VfxVisibilityTime => _vfxVisibilityTime;
 
-        public SawyerStationModeReferences GetInputReferenece(LargeResourceTypeSO p_largeResourceType)
+        public SawyerStationModeReferences GetInputReference(LargeResourceTypeSO p_largeResourceType)
         {
             return GetReference(_inputReferences, p_largeResourceType);
         }
 
-        public SawyerStationModeReferences GetOutputReferenece(LargeResourceTypeSO p_largeResourceType)
+        public SawyerStationModeReferences GetOutputReference(LargeResourceTypeSO p_largeResourceType)
         {
             return GetReference(_outputReferences, p_largeResourceType);
         }

@@ -15,6 +15,6 @@ namespace ElleLia.VF.Production.Data
 
         public SawyerStationModeSO[] Modes => _modes;
         public string ChangedModeNotification => _changedModeNotification.GetLocalizedString();
-        public string CannotChangedModeNotification => _cannotChangedModeNotification.GetLocalizedString();
+        public string CannotChangeModeNotification => _cannotChangedModeNotification.GetLocalizedString();
     }
 }

@@ -42,7 +42,7 @@ namespace ElleLia.VF.Production.Logic
             _data = p_data;
             _sawGO = p_sawGO;
             
-            _data.CuttinDustVfx.SetBool("IsActive", false);
+            _data.CuttingDustVfx.SetBool("IsActive", false);
         }
 
         /*
@@ -226,8 +226,8 @@ namespace ElleLia.VF.Production.Logic
 
         private void VfxAnimationActionHandler()
         {
-            var dustActive = _data.CuttinDustVfx.GetBool("IsActive");
-            _data.CuttinDustVfx.SetBool("IsActive",!dustActive);
+            var dustActive = _data.CuttingDustVfx.GetBool("IsActive");
+            _data.CuttingDustVfx.SetBool("IsActive",!dustActive);
         }
 
         /// <summary>

@@ -206,7 +206,7 @@ namespace ElleLia.VF.Production.Logic
             
             CacheGearboxInputType(_currentLargeResourceType);
             
-            _cacheInputReferences = _data.GetInputReferenece(_currentLargeResourceType);
+            _cacheInputReferences = _data.GetInputReference(_currentLargeResourceType);
             _cacheInputReferences.Transform.gameObject.SetActive(true);
             
             var largeResource = p_userLargeResourcesManager.GetResource();
@@ -285,7 +285,7 @@ namespace ElleLia.VF.Production.Logic
 
         private void CacheGearboxOutput()
         {
-            _cacheOutputReferences = _data.GetOutputReferenece(_gearboxManager.CurrentMode.OutputResourceType);
+            _cacheOutputReferences = _data.GetOutputReference(_gearboxManager.CurrentMode.OutputResourceType);
         }
         
         private void PrintCannotPushResourceNotification()
@@ -362,7 +362,7 @@ namespace ElleLia.VF.Production.Logic
                 else
                 {
                     CheckGearboxMode(_currentLargeResourceType);
-                    _cacheInputReferences = _data.GetInputReferenece(_currentLargeResourceType);
+                    _cacheInputReferences = _data.GetInputReference(_currentLargeResourceType);
                     CacheGearboxInputType(_currentLargeResourceType);
                 }
             }

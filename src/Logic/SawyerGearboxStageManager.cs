@@ -85,7 +85,7 @@ namespace ElleLia.VF.Production.Logic
 
         private void PrintCannotChangeModeNotification()
         {
-            string text = _data.Config.CannotChangedModeNotification;
+            string text = _data.Config.CannotChangeModeNotification;
             _notificationsManager.Print(new DefaultNotification(text));
         }
 
