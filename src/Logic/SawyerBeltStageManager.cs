@@ -268,14 +268,14 @@ namespace ElleLia.VF.Production.Logic
 
         private bool CheckGearboxMode(LargeResourceTypeSO p_largeResourceType)
         {
-            var currentMode = _gearboxManager.CurrentMode.GetInputType(p_largeResourceType);
+            var inputType = _gearboxManager.CurrentMode.GetInputType(p_largeResourceType);
             
-            if (currentMode == null)
+            if (inputType == null)
             {
                 PrintCannotPushResourceNotification();
             }
 
-            return currentMode != null;
+            return inputType != null;
         }
 
         private void CacheGearboxInputType(LargeResourceTypeSO p_largeResourceType)

@@ -44,7 +44,7 @@ namespace ElleLia.VF.Production.Logic
             return string.Format(LocalizationManager.GetLocalizedText("Quests", _key), _mode.OutputResourceType.Name, _counter, _amount);
         }
 
-        private void BeltStoppedHandler(SawyerBeltStageManager x)
+        private void BeltStoppedHandler(SawyerBeltStageManager p_beltManager)
         {
             if(_cacheBeltManager.Station.GetStage<SawyerGearboxStageManager>().CurrentMode != _mode)
             {

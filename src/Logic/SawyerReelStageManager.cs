@@ -49,7 +49,7 @@ namespace ElleLia.VF.Production.Logic
             _beltManager.Start();
         }
 
-        private void BeltStoppedHandler(SawyerBeltStageManager x)
+        private void BeltStoppedHandler(SawyerBeltStageManager p_beltManager)
         {
             ExitProcess();
         }

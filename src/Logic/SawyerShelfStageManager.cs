@@ -104,7 +104,7 @@ namespace ElleLia.VF.Production.Logic
             return _cacheUserInventoryManager.Add(_currentMode.OutputScheme, "", 1);
         }
 
-        private void BeltStoppedHandler(SawyerBeltStageManager x)
+        private void BeltStoppedHandler(SawyerBeltStageManager p_beltManager)
         {
             _currentMode = _gearboxManager.CurrentMode;
             _amountCounter = _beltManager.CacheOutputAmount;

@@ -44,8 +44,8 @@ namespace ElleLia.VF.Production.Presentation
         public uint InteractionDefinitionID => 0x70015;
 
         public void Initialize(UiElement p_uiElement, ISceneContainer p_container) {
-            InteractionsDatabaseSO t_db = p_container.Project.Databases.GetElement<InteractionsDatabaseSO>();
-            _interactionDefinition = t_db.GetElementByID(InteractionDefinitionID);
+            InteractionsDatabaseSO interactionsDatabase = p_container.Project.Databases.GetElement<InteractionsDatabaseSO>();
+            _interactionDefinition = interactionsDatabase.GetElementByID(InteractionDefinitionID);
 
             _header = p_uiElement.GetReference<TextMeshProUGUI>("Header");
 

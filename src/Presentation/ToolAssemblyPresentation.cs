@@ -201,7 +201,7 @@ namespace ElleLia.VF.Production.Presentation
             public ToolAssemblyUiScheme CurrentScheme => _currentScheme;
 
             /// <summary>
-            /// Event called when any shceme is clicked.
+            /// Event called when any scheme is clicked.
             /// </summary>
             public Action<ToolAssemblyUiScheme> OnSchemeChanged;
 
@@ -340,12 +340,12 @@ namespace ElleLia.VF.Production.Presentation
 
                     _labels[i].Arrow.gameObject.SetActive(false);
 
-                    ToolAssemblySortingType p_sortingType = _labels[i].SortingType;
+                    ToolAssemblySortingType sortingType = _labels[i].SortingType;
 
                     _labels[i].Button.onClick.RemoveAllListeners();
                     _labels[i].Button.onClick.AddListener(delegate
                     {
-                        SetSorting(p_sortingType, false, false);
+                        SetSorting(sortingType, false, false);
                     });
                 }
             }
@@ -381,8 +381,8 @@ namespace ElleLia.VF.Production.Presentation
                 _labels[(int)_currentSortingType].Arrow.gameObject.SetActive(false);
                 _currentSortingType = p_sortingType;
 
-                Vector3 rot = _labels[(int)_currentSortingType].Arrow.transform.localScale;
-                _labels[(int)_currentSortingType].Arrow.transform.localScale = new Vector3(rot.x, 1, rot.z);
+                Vector3 scale = _labels[(int)_currentSortingType].Arrow.transform.localScale;
+                _labels[(int)_currentSortingType].Arrow.transform.localScale = new Vector3(scale.x, 1, scale.z);
                 _labels[(int)_currentSortingType].Arrow.gameObject.SetActive(true);
 
                 UpdateSlotsWithCurrentSorting();
@@ -390,16 +390,14 @@ namespace ElleLia.VF.Production.Presentation
 
             private void StandardSortingArrow()
             {
-                Vector3 rot;
-                rot = _labels[(int)_currentSortingType].Arrow.transform.localScale;
-                _labels[(int)_currentSortingType].Arrow.transform.localScale = new Vector3(rot.x, 1, rot.z);
+                Vector3 scale = _labels[(int)_currentSortingType].Arrow.transform.localScale;
+                _labels[(int)_currentSortingType].Arrow.transform.localScale = new Vector3(scale.x, 1, scale.z);
             }
 
             private void ReverseSortingArrow()
             {
-                Vector3 rot;
-                rot = _labels[(int)_currentSortingType].Arrow.transform.localScale;
-                _labels[(int)_currentSortingType].Arrow.transform.localScale = new Vector3(rot.x, -(rot.y), rot.z);
+                Vector3 scale = _labels[(int)_currentSortingType].Arrow.transform.localScale;
+                _labels[(int)_currentSortingType].Arrow.transform.localScale = new Vector3(scale.x, -scale.y, scale.z);
             }
 
             private void UpdateSlotsWithCurrentSorting()
@@ -633,20 +631,20 @@ namespace ElleLia.VF.Production.Presentation
                     return 0;
                 }
 
-                float power = 0;
+                float value = 0;
                 foreach (var statModifiersReference in p_toolScheme.StatModifiers)
                 {
                     if (statModifiersReference.StatID != p_statisticID) { continue; }
 
                     foreach (var modifier in statModifiersReference.Modifiers)
                     {
-                        power += modifier.Value;
+                        value += modifier.Value;
                     }
 
                     break;
                 }
 
-                return power;
+                return value;
             }
 
             private float GetToolDurability(ToolSchemeSO p_toolScheme)

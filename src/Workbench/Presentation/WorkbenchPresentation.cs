@@ -307,10 +307,10 @@ namespace ElleLia.VF.Production.Workbench.Presentation
 
                 _labels[i].Arrow.gameObject.SetActive(false);
 
-                WorkbenchSortingType _sorting = _labels[i].SortingType;
+                WorkbenchSortingType sortingType = _labels[i].SortingType;
 
                 _labels[i].Button.onClick.RemoveAllListeners();
-                _labels[i].Button.onClick.AddListener(() => SetSorting(_sorting));
+                _labels[i].Button.onClick.AddListener(() => SetSorting(sortingType));
             }
         }
 
