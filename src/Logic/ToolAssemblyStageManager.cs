@@ -281,10 +281,10 @@ namespace ElleLia.VF.Production.Logic
         {
             var statModifier = new StatisticModifier(p_modifierValue * 100f, true);
             
-            if((p_item as ToolItem) is { } toolItem)
+            if(p_item is ToolItem toolItem)
                 toolItem.AddStatisticModifierValue(p_statisticID, statModifier);
             
-            if((p_item as ClothItem) is { } clothItem)
+            if(p_item is ClothItem clothItem)
                 clothItem.AddStatisticModifierValue(p_statisticID, statModifier);
         }
         
@@ -293,7 +293,7 @@ namespace ElleLia.VF.Production.Logic
             if (!CheckResourcesAvailability(p_scheme))
                 return false;
             
-            IInventoryObjectManager inventory = ((Interaction.Logic.Interaction)_interaction).Instigator.Container.GetElement<IInventoryObjectManager>();
+            IInventoryObjectManager inventory = _interaction.Instigator.Container.GetElement<IInventoryObjectManager>();
             
             foreach (var item in p_scheme.NeededMaterials)
             {
@@ -307,7 +307,7 @@ namespace ElleLia.VF.Production.Logic
 
         internal bool CheckResourcesAvailability(ToolAssemblySchemeSO p_scheme)
         {
-            IInventoryObjectManager inventory = ((Interaction.Logic.Interaction)_interaction).Instigator.Container.GetElement<IInventoryObjectManager>();
+            IInventoryObjectManager inventory = _interaction.Instigator.Container.GetElement<IInventoryObjectManager>();
             
             foreach (var item in p_scheme.NeededMaterials)
             {

@@ -654,13 +654,8 @@ namespace ElleLia.VF.Production.Presentation
                     return 0;
                 }
 
-                float durability = 0;
-
-                ToolSchemeSO scheme = p_toolScheme;
-                ToolData toolData = scheme.Data as ToolData;
-                durability = toolData.MaxDurability;
-
-                return durability;
+                ToolData toolData = p_toolScheme.Data as ToolData;
+                return toolData.MaxDurability;
             }
         }
     }

@@ -16,7 +16,7 @@ namespace ElleLia.VF.Production.Workbench.Logic
 
         public override void Install()
         {
-            IWorkStationStageManager stageManager = new WorkbenchStageManager(Container, _config, _stageData, _shavingsVisualEffect);
+            new WorkbenchStageManager(Container, _config, _stageData, _shavingsVisualEffect);
         }
     }
 }

@@ -340,8 +340,7 @@ namespace ElleLia.VF.Production.Workbench.Logic
             WorkStationItemSchemeSO p_scheme)
         {
             var item = CreateItem(p_scheme.ItemScheme);
-            var result = p_inventoryManager.Add(item, p_scheme.Amount);
-            return result;
+            return p_inventoryManager.Add(item, p_scheme.Amount);
         }
 
         private int GetItemAmountFromStorages(UlongID p_itemId)
