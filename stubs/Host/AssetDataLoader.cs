@@ -117,7 +117,7 @@ namespace UnityEngine
                 {
                     var type = FindType(componentData.GetProperty("type").GetString());
                     // Listing RectTransform swaps the object's Transform for one, as Unity does for UI objects.
-                    var component = type.IsInstanceOfType(gameObject.transform) ? (Component)gameObject.transform : gameObject.GetComponent(type) is { } existing && existing.GetType() == type ? existing : gameObject.AddComponent(type);
+                    var component = type.IsInstanceOfType(gameObject.transform) ? gameObject.transform : gameObject.GetComponent(type) is { } existing && existing.GetType() == type ? existing : gameObject.AddComponent(type);
                     if (componentData.TryGetProperty("id", out var componentId))
                     {
                         _byId[componentId.GetString()] = component;

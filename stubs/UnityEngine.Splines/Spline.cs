@@ -66,9 +66,9 @@ namespace UnityEngine.Splines
             BezierKnot a = p_spline[p_curve];
             BezierKnot b = p_spline[p_curve + 1];
             Vector3 p0 = a.Position;
-            Vector3 p1 = p0 + (Vector3)a.TangentOut;
+            Vector3 p1 = p0 + a.TangentOut;
             Vector3 p3 = b.Position;
-            Vector3 p2 = p3 + (Vector3)b.TangentIn;
+            Vector3 p2 = p3 + b.TangentIn;
             float u = 1f - p_t;
             return p0 * (u * u * u) + p1 * (3f * u * u * p_t) + p2 * (3f * u * p_t * p_t) + p3 * (p_t * p_t * p_t);
         }
