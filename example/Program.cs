@@ -158,9 +158,9 @@ namespace ElleLia.VF.Production.Example
                     return true;
                 case "call":
                     // A method that the view's event trigger calls in the game (e.g. on pointer enter).
-                    var view = p_world.Get<GameObject>(Text("view")).GetComponentsInChildren<Transform>()
+                    var element = p_world.Get<GameObject>(Text("view")).GetComponentsInChildren<Transform>()
                         .Select(x => x.gameObject).Where(x => x.name == Text("name")).ElementAtOrDefault(Number("index", 0));
-                    var component = view?.GetComponents<MonoBehaviour>().FirstOrDefault(x => x.GetType().GetMethod(Text("method"), Type.EmptyTypes) != null);
+                    var component = element?.GetComponents<MonoBehaviour>().FirstOrDefault(x => x.GetType().GetMethod(Text("method"), Type.EmptyTypes) != null);
                     component?.GetType().GetMethod(Text("method"), Type.EmptyTypes).Invoke(component, null);
                     return component != null;
                 case "drop":

@@ -97,8 +97,7 @@ namespace ElleLia.VF.Production.Example
             diContainer.ResolveRoots();
             AddInputControllers();
 
-            var playerObject = CreatePlayer();
-            Player = Scene.AddObject(playerObject);
+            Player = Scene.AddObject(CreatePlayer());
             Project.Player = Player;
             Villager = Scene.AddObject(CreateVillager());
             new UiSceneManager(Scene, Data.RootObjects.Where(x => x.activeSelf).Select(x => x.GetComponent<PanelReferences>()).Where(x => x != null));
