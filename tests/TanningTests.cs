@@ -68,7 +68,7 @@ namespace ElleLia.VF.Production.Tests
             Assert.Equal(1, Amount(world, "leather"));
             Assert.True(world.Quests.Single(x => x.name == "Tan a hide").IsCompleted);
 
-            world.Scene.GetElement<IInputSceneManager>().UiInputLayout.ClosePanel.Perform();
+            Leave(world);
             Assert.False(world.Ui.GetPanel<TannersCauldronUiPanelController>().IsActive);
             Assert.Null(world.User.Stage);
         }
@@ -181,7 +181,7 @@ namespace ElleLia.VF.Production.Tests
 
             Craft(world);
             world.Tick(1f);
-            world.Scene.GetElement<IInputSceneManager>().UiInputLayout.ClosePanel.Perform();
+            Leave(world);
             world.Tick(3f);
             Assert.Equal(1, Amount(world, "wolf_pelt"));
             Assert.Equal(0, Amount(world, "fur"));

@@ -36,7 +36,7 @@ namespace ElleLia.VF.Production.Tests
 
             craft.Click();
             Assert.True(stage.IsProcessing);
-            // The craft key again cancels (the button stays disabled: see the report on OnSetActive).
+            // The craft key again cancels (the button stays disabled while crafting: the left panel is hidden before the handler that enables it again is added to its OnSetActive).
             world.Scene.GetElement<IInputSceneManager>().UiInputLayout.ProductionCraft.Perform();
             Assert.False(stage.IsProcessing);
             Assert.Equal(5, world.Inventory.GetItemAmount(world.Get<ItemSchemeSO>("wood")));
