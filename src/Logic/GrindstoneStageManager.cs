@@ -16,23 +16,6 @@ using ElleLia.VF.Items.Inventory.Logic;
 
 namespace ElleLia.VF.Production.Logic
 {
-    public class GrindstoneStageInstaller : WorkStationStageInstaller
-    {
-        [SerializeField]
-        private WorkStationStageConfigSO _config;
-        [SerializeField]
-        private GrindstoneStageData _data;
-
-        public override void Install()
-        {
-            new GrindstoneStageManager(
-                Container,
-                _config,
-                _data,
-                _stageData);
-        }
-    }
-
     public class GrindstoneStageManager : WorkStationStageManager
     {
         internal event System.Action<ToolItem> OnSharpen;

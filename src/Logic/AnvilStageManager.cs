@@ -21,44 +21,6 @@ using ElleLia.VF.Items.Inventory.Data;
 
 namespace ElleLia.VF.Production.Logic
 {
-    public class AnvilStageInstaller : WorkStationStageInstaller
-    {
-        [SerializeField]
-        private AnvilStageData _data;
-
-        public override void Install()
-        {
-            new AnvilStageManager(Container, _data, _stageData);
-        }
-    }
-
-    [System.Serializable]
-    public class AnvilStageData
-    {
-        [SerializeField]
-        private WorkStationStageConfigSO _config;
-        [SerializeField]
-        private AnvilSchemesCategory[] _categories;
-        [SerializeField]
-        private Transform _spawnPoint;
-        [SerializeField]
-        private Transform _pliersTransform;
-        [SerializeField]
-        private Transform _hammerTransform;
-        [SerializeField]
-        private Transform _ingotTransform;
-        [SerializeField]
-        private VisualEffect _metalHitVfx;
-
-        public WorkStationStageConfigSO Config { get => _config; }
-        public AnvilSchemesCategory[] Categories { get => _categories; }
-        public Transform SpawnPoint { get => _spawnPoint; }
-        public Transform PliersTransform { get => _pliersTransform; }
-        public Transform HammerTransform { get => _hammerTransform; }
-        public Transform IngotTransform { get => _ingotTransform; }
-        public VisualEffect MetalHitVfx { get => _metalHitVfx; }
-    }
-
     public class AnvilStageManager : WorkStationStageManager
     {
         private readonly AnvilStageData _data;
