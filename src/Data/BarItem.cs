@@ -18,7 +18,7 @@ namespace ElleLia.VF.Production.Data
         private float _timer;
         private float _time;
         
-        internal TimerStatus TimStatus
+        internal TimerStatus Status
         {
             get => _timerStatus;
             set => _timerStatus = value;

@@ -12,7 +12,7 @@ namespace ElleLia.VF.Production.Forge.Logic
 
         public override void Install()
         {
-            IWorkStationStageManager stageManager = new BellowsStageManager(Container, _config, _stageData);
+            new BellowsStageManager(Container, _config, _stageData);
         }
     }
 }

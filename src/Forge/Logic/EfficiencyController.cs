@@ -9,7 +9,7 @@ namespace ElleLia.VF.Production.Forge.Logic
         private readonly float _coolInterval = 1;
         private readonly float _coolModify = 2;
         
-        private TimerStatus _timerStatus = 0;
+        private TimerStatus _timerStatus = TimerStatus.Wait;
         
         private float _efficiency = 100;
         private float _timer;

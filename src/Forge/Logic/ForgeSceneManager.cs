@@ -20,7 +20,7 @@ namespace ElleLia.VF.Production.Forge.Logic
 
             if(!_heatedBars.Contains(p_barItem))
             {
-                if (p_barItem.TimStatus == BarItem.TimerStatus.Wait)
+                if (p_barItem.Status == BarItem.TimerStatus.Wait)
                     p_barItem.ResetCooling();
                 _heatedBars.Add(p_barItem);
             }

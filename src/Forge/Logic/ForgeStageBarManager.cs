@@ -59,18 +59,18 @@ namespace ElleLia.VF.Production.Forge.Logic
         {
             _interaction.OnStartInteraction += HandleInteraction;
         }
-        public bool TryCreateInteraction(IInteractionObjectManager p_insitgator, RaycastHit p_hitData, out Interaction.Logic.Interaction p_interaction)
+        public bool TryCreateInteraction(IInteractionObjectManager p_instigator, RaycastHit p_hitData, out Interaction.Logic.Interaction p_interaction)
         {
             p_interaction = null;
             if(_interaction != null)
             {
                 return false;
             }
-            if (!CheckTool(p_insitgator.Container))
+            if (!CheckTool(p_instigator.Container))
             {
                 return false;
             }
-            _interaction = new ForgeStageBarInteraction(p_insitgator, this);
+            _interaction = new ForgeStageBarInteraction(p_instigator, this);
             p_interaction = _interaction;
             return true;
         }
@@ -79,8 +79,8 @@ namespace ElleLia.VF.Production.Forge.Logic
         {
             IEquipmentPlayerManager equipmentManager = p_objectContainer.GetElement<IEquipmentPlayerManager>();
             ToolItem tool = equipmentManager.GetItemInHand<ToolItem>();
-            VF.Items.Data.Item firstHandTool = equipmentManager.GetItemInSecondHand();
-            if (tool == null || firstHandTool != null)
+            VF.Items.Data.Item secondHandItem = equipmentManager.GetItemInSecondHand();
+            if (tool == null || secondHandItem != null)
             {
                 return false;
             }
@@ -110,9 +110,9 @@ namespace ElleLia.VF.Production.Forge.Logic
         {
             _animatorManager.OnAnimationEnded -= AnimationEndedHandler;
             _interaction.IsDelayed = false;
-            IEquipmentPlayerManager userEquimpentManager = _interaction.Instigator.Container.GetElement<IEquipmentPlayerManager>();
+            IEquipmentPlayerManager userEquipmentManager = _interaction.Instigator.Container.GetElement<IEquipmentPlayerManager>();
             IAnimatorObjectManager userAnimatorManager = _interaction.Instigator.Container.GetElement<IAnimatorObjectManager>();
-            AnimationSetSO userAnimSet = userEquimpentManager.GetItemInSecondHand().ItemCategory.ItemAnimationSet;
+            AnimationSetSO userAnimSet = userEquipmentManager.GetItemInSecondHand().ItemCategory.ItemAnimationSet;
             userAnimatorManager.EnterSet(userAnimSet);
             FinishInteraction();
         }
@@ -160,8 +160,8 @@ namespace ElleLia.VF.Production.Forge.Logic
             }
             if (_barItem.Heat > 0f)
             {
-                IForgeSceneManager _forgeSceneManager = Container.Scene.GetElement<IForgeSceneManager>();
-                _forgeSceneManager.AddBar(_barItem);
+                IForgeSceneManager forgeSceneManager = Container.Scene.GetElement<IForgeSceneManager>();
+                forgeSceneManager.AddBar(_barItem);
             }
         }
         public void Save(ISaveRegisterController p_register)
@@ -174,7 +174,7 @@ namespace ElleLia.VF.Production.Forge.Logic
                 p_register.SetValue(3u, _barItem.Heat);
                 p_register.SetValue(4u, _barItem.Timer);
                 p_register.SetValue(5u, _barItem.Time);
-                p_register.SetValue(6u, (int)_barItem.TimStatus);
+                p_register.SetValue(6u, (int)_barItem.Status);
             }
         }
         public void Load(ILoadRegisterController p_register)
@@ -201,7 +201,7 @@ namespace ElleLia.VF.Production.Forge.Logic
             barItem.Heat = barHeat;
             barItem.Timer = barTimer;
             barItem.Time = barTime;
-            barItem.TimStatus = (BarItem.TimerStatus)barTimerStatus;
+            barItem.Status = (BarItem.TimerStatus)barTimerStatus;
             Insert(barItem, heatTime);
         }
     }

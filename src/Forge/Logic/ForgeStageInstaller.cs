@@ -13,7 +13,7 @@ namespace ElleLia.VF.Production.Forge.Logic
 
         public override void Install()
         {
-            ForgeStageManager stageManager = new ForgeStageManager(Container, _config, _data, _stageData);
+            new ForgeStageManager(Container, _config, _data, _stageData);
         }
     }
 }
