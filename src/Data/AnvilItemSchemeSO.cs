@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace ElleLia.VF.Production.Data
 {
-    [CreateAssetMenu(menuName = "Schemes/Produciton/Anvil item scheme", fileName = "Anvil_Scheme")]
+    [CreateAssetMenu(menuName = "Schemes/Production/Anvil item scheme", fileName = "Anvil_Scheme")]
     public class AnvilItemSchemeSO : SerializedScriptableObject
     {
         [SerializeField] private BarSchemeSO _barScheme;

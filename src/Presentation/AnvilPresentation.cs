@@ -92,7 +92,7 @@ namespace ElleLia.VF.Production.Presentation
             public void Update(BarItem p_ingotItem, AnvilSchemesCategory p_category)
             {
                 _schemes = p_category.GetSchemesForIngot(p_ingotItem);
-                var t_locked = new List<AnvilItemSchemeSO>();
+                var t_available = new List<AnvilItemSchemeSO>();
                 var t_disabled = new List<AnvilItemSchemeSO>();
 
                 if (_schemes != null && _schemes.Length > 0)
@@ -105,11 +105,11 @@ namespace ElleLia.VF.Production.Presentation
                         }
                         else
                         {
-                            t_locked.Add(t_scheme);
+                            t_available.Add(t_scheme);
                         }
                     }
 
-                    AddSchemesAsRuntimeElements(t_locked, p_category);
+                    AddSchemesAsRuntimeElements(t_available, p_category);
                     AddSchemesAsRuntimeElements(t_disabled, p_category, true);
                 }
             }

@@ -32,11 +32,11 @@ namespace ElleLia.VF.Production.Presentation
 
             _rightColumn = PanelReferences.PanelElements[4];
 
-            var _workStationsSceneManager = SceneContainer.GetElement<IWorkStationsSceneManager>(true);
-            _schemes.Add(new AnvilPresentation.Schemes(PanelReferences.PanelElements[5], _workStationsSceneManager, _sfxCollection));
-            _schemes.Add(new AnvilPresentation.Schemes(PanelReferences.PanelElements[6], _workStationsSceneManager, _sfxCollection));
-            _schemes.Add(new AnvilPresentation.Schemes(PanelReferences.PanelElements[7], _workStationsSceneManager, _sfxCollection));
-            _schemes.Add(new AnvilPresentation.Schemes(PanelReferences.PanelElements[8], _workStationsSceneManager, _sfxCollection));
+            var workStationsSceneManager = SceneContainer.GetElement<IWorkStationsSceneManager>(true);
+            _schemes.Add(new AnvilPresentation.Schemes(PanelReferences.PanelElements[5], workStationsSceneManager, _sfxCollection));
+            _schemes.Add(new AnvilPresentation.Schemes(PanelReferences.PanelElements[6], workStationsSceneManager, _sfxCollection));
+            _schemes.Add(new AnvilPresentation.Schemes(PanelReferences.PanelElements[7], workStationsSceneManager, _sfxCollection));
+            _schemes.Add(new AnvilPresentation.Schemes(PanelReferences.PanelElements[8], workStationsSceneManager, _sfxCollection));
 
             _categories.Add(new AnvilPresentation.Categories(PanelReferences.PanelElements[5], _sfxCollection));
             _categories.Add(new AnvilPresentation.Categories(PanelReferences.PanelElements[6], _sfxCollection));
