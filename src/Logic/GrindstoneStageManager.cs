@@ -53,19 +53,19 @@ namespace ElleLia.VF.Production.Logic
         {
             _lateExit = false;
 
-            if (User is IWorkStationUserPlayerManager p)
+            if (User is IWorkStationUserPlayerManager playerUser)
             {
                 _cacheItemGO = Container.Scene.InstantiatePrefab(
                     _cacheItem.EquippableData.GetPrefab(Gender.Unknown, false),
                     _data.ToolGroup);
 
                 _data.ToolGroup.gameObject.SetActive(true);
-                p.OnActionAnimationEnded += AnimationActionEndedHandler;
+                playerUser.OnActionAnimationEnded += AnimationActionEndedHandler;
                 return;
             }
 
             _cacheItem ??= GetAllowedItems().Find(x => x is ToolItem) as ToolItem;
-            SharpCacheItem();
+            SharpenCacheItem();
             ExitProcess();
         }
 
@@ -82,7 +82,7 @@ namespace ElleLia.VF.Production.Logic
             }
         }
 
-        private void SharpCacheItem()
+        private void SharpenCacheItem()
         {
             _cacheItem.Sharpen(
                 _data.BonusUsageQuantity,
@@ -96,7 +96,7 @@ namespace ElleLia.VF.Production.Logic
             (User as IWorkStationUserPlayerManager)
                 .OnActionAnimationEnded -= AnimationActionEndedHandler;
 
-            SharpCacheItem();
+            SharpenCacheItem();
 
             _data.ToolGroup.gameObject.SetActive(false);
             UnityEngine.Object.Destroy(_cacheItemGO);
@@ -112,9 +112,9 @@ namespace ElleLia.VF.Production.Logic
 
             List<Item> items = new();
 
-            foreach (var item in inventory.ItemStacksLookup)
+            foreach (var itemStacks in inventory.ItemStacksLookup)
             {
-                foreach (var stack in item.Value.Values)
+                foreach (var stack in itemStacks.Value.Values)
                 {
                     var category = stack.Item.ItemCategory;
 

@@ -128,7 +128,7 @@ namespace ElleLia.VF.Production.Presentation {
             
             private GrindstoneUiRenderPreset _currentPreset;
             private GameObject _renderObject;
-            private static readonly int _layerMask = LayerMask.NameToLayer("UI");
+            private static readonly int _uiLayer = LayerMask.NameToLayer("UI");
 
             public Render(UiElement p_element) {
                 _element = p_element;
@@ -170,7 +170,7 @@ namespace ElleLia.VF.Production.Presentation {
                 _renderObject.transform.localPosition = Vector3.zero;
                 _renderObject.transform.localRotation = Quaternion.identity;
 
-                ChangeRenderObjectLayer(_layerMask);
+                ChangeRenderObjectLayer(_uiLayer);
 
                 _renderObject.SetActive(true);
             }
@@ -191,7 +191,7 @@ namespace ElleLia.VF.Production.Presentation {
             private readonly TextMeshProUGUI _header;
             private readonly TextMeshProUGUI _description;
             private readonly TextMeshProUGUI _damage;
-            private readonly TextMeshProUGUI _damageModifer;
+            private readonly TextMeshProUGUI _damageModifier;
             private readonly TextMeshProUGUI _durability;
             private readonly TextMeshProUGUI _durabilityModifier;
             private readonly TextMeshProUGUI _weight;
@@ -204,7 +204,7 @@ namespace ElleLia.VF.Production.Presentation {
                 _header = _element.GetReference<TextMeshProUGUI>("Header");
                 _description = _element.GetReference<TextMeshProUGUI>("Description");
                 _damage = _element.GetReference<TextMeshProUGUI>("Damage");
-                _damageModifer = _element.GetReference<TextMeshProUGUI>("Damage_Modifier");
+                _damageModifier = _element.GetReference<TextMeshProUGUI>("Damage_Modifier");
                 _durability = _element.GetReference<TextMeshProUGUI>("Durability");
                 _durabilityModifier = _element.GetReference<TextMeshProUGUI>("Durability_Modifier");
                 _weight = _element.GetReference<TextMeshProUGUI>("Weight");
@@ -221,15 +221,15 @@ namespace ElleLia.VF.Production.Presentation {
                 
                 if (p_toolItem.IsSharpened) {
                     _damage.text = $"{System.Math.Round(t_toolDamage)}";
-                    _damageModifer.text = "(+0)";
+                    _damageModifier.text = "(+0)";
                     _durability.text = $"{System.Math.Round((float)t_toolDurability)}";
                     _durabilityModifier.text = "(+0)";
                 }
                 else {
                     float t_sharpenedToolDamage = t_toolDamage * ((100f + p_grindstoneData.DamageBonus) / 100f);
-                    float t_damageModifer = t_sharpenedToolDamage - t_toolDamage;
+                    float t_damageModifier = t_sharpenedToolDamage - t_toolDamage;
                     _damage.text = $"{System.Math.Round(t_toolDamage)} -> {System.Math.Round(t_sharpenedToolDamage)}";
-                    _damageModifer.text = $"(+{System.Math.Round(t_damageModifer)})";
+                    _damageModifier.text = $"(+{System.Math.Round(t_damageModifier)})";
 
                     float t_sharpenedToolDurability = t_toolDurability * ((100f + p_grindstoneData.DurabilityBonus) / 100f);
                     float t_durabilityModifier = t_sharpenedToolDurability - t_toolDurability;
