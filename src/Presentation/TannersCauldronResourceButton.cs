@@ -79,8 +79,8 @@ namespace ElleLia.VF.Production.Presentation {
         /// <summary>
         /// Public method to show the highlight when the mouse is hovering.
         /// </summary>
-        /// <param name="x">Event data instance.</param>
-        public void OnPointerEnter(PointerEventData x) {
+        /// <param name="eventData">Event data instance.</param>
+        public void OnPointerEnter(PointerEventData eventData) {
             if (_button.interactable) {
                 _hover.gameObject.SetActive(true);
                 _hoverFrame.gameObject.SetActive(true);
@@ -90,8 +90,8 @@ namespace ElleLia.VF.Production.Presentation {
         /// <summary>
         /// Public method to hide the highlight again.
         /// </summary>
-        /// <param name="x">Event data instance.</param>
-        public void OnPointerExit(PointerEventData x) {
+        /// <param name="eventData">Event data instance.</param>
+        public void OnPointerExit(PointerEventData eventData) {
             if (_button.interactable) {
                 _hover.gameObject.SetActive(false);
                 _hoverFrame.gameObject.SetActive(false);

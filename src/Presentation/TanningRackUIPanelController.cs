@@ -218,7 +218,7 @@ namespace ElleLia.VF.Production.Presentation
             return false;
         }
 
-        private void CraftedHandler(WorkStationItemSchemeSO x)
+        private void CraftedHandler(WorkStationItemSchemeSO p_scheme)
         {
             if (_tanningRackManager.QueueLength == 0)
             {
@@ -298,7 +298,7 @@ namespace ElleLia.VF.Production.Presentation
             _queuedTasks.Remove(p_element);
         }
 
-        private void ProcessingHandler(IWorkStationStageManager x)
+        private void ProcessingHandler(IWorkStationStageManager p_stageManager)
         {
             _tanningRackManager.OnProcessing -= ProcessingHandler;
 

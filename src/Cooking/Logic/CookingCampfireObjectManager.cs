@@ -101,8 +101,8 @@ namespace ElleLia.VF.Production.Cooking.Logic
             _fireLight.DOIntensity(1f, 2f);
         }
 
-        private void EmptyFuelHandler(WorkStationFuelController x) => Extinguish();
-        private void AddFuelHandler(WorkStationFuelController x) => Fire();
+        private void EmptyFuelHandler(WorkStationFuelController p_fuelController) => Extinguish();
+        private void AddFuelHandler(WorkStationFuelController p_fuelController) => Fire();
 
         private void PostLoad()
         {

@@ -174,7 +174,7 @@ namespace ElleLia.VF.Production.Cooking.Presentation
          _stageManager.OnStartedInteraction += StageStartedHandler;
       }
 
-      private void StageStartedHandler(IWorkStationStageManager x)
+      private void StageStartedHandler(IWorkStationStageManager p_stageManager)
       {
          ShowHidePanel(true, false);
          
@@ -382,7 +382,7 @@ namespace ElleLia.VF.Production.Cooking.Presentation
          _craftingProgress.fillAmount = _stageManager.CraftingProgress;
       }
 
-      private void StartCraftingProcessHandler(IWorkStationStageManager x)
+      private void StartCraftingProcessHandler(IWorkStationStageManager p_stageManager)
       {
          _processButton.onClick.RemoveListener(ProcessButtonHandler);
          _processButton.onClick.AddListener(BreakCraftingButtonHandler);
@@ -398,7 +398,7 @@ namespace ElleLia.VF.Production.Cooking.Presentation
          _craftingProgress.fillAmount = 0f;
       }
 
-      private void FinishCraftingProcessHandler(IWorkStationStageManager x)
+      private void FinishCraftingProcessHandler(IWorkStationStageManager p_stageManager)
       {
          _processButton.onClick.AddListener(ProcessButtonHandler);
          _processButton.onClick.RemoveListener(BreakCraftingButtonHandler);
