@@ -138,7 +138,7 @@ namespace ElleLia.VF.Production.Logic
 		}
 
 		/// <summary>
-		/// Event invoked when a recipe has been proccessed.
+		/// Event invoked when a recipe has been processed.
 		/// </summary>
 		public event Action<TannersCauldronRecipe> OnCompletedRecipe;
 

@@ -111,23 +111,23 @@ namespace ElleLia.VF.Production.Logic
         {
             var inventory = User.Container.GetElement<IInventoryObjectManager>();
 
-            var recepies = _productionManager.CreateSchemesWithReplacements(_config.Schemes);
-            var result = new (TanningRackWorkstationItemSchemeSO, bool)[recepies.Length];
+            var recipes = _productionManager.CreateSchemesWithReplacements(_config.Schemes);
+            var result = new (TanningRackWorkstationItemSchemeSO, bool)[recipes.Length];
 
-            for (int i = 0; i < recepies.Length; i++)
+            for (int i = 0; i < recipes.Length; i++)
             {
-                var recepie = recepies[i] as TanningRackWorkstationItemSchemeSO;
-                int amount = inventory.GetStack(recepie.PeltScheme.ElementID.Value)?.Amount ?? 0;
+                var recipe = recipes[i] as TanningRackWorkstationItemSchemeSO;
+                int amount = inventory.GetStack(recipe.PeltScheme.ElementID.Value)?.Amount ?? 0;
 
                 foreach (var scheme in _productionQueue)
                 {
-                    if (recepies[i] == scheme)
+                    if (recipes[i] == scheme)
                     {
                         amount--;
                     }
                 }
 
-                result[i] = ((TanningRackWorkstationItemSchemeSO, bool))(recepie, amount >= 1);
+                result[i] = (recipe, amount >= 1);
 
             }
             return result;

@@ -54,7 +54,7 @@ namespace ElleLia.VF.Production.Presentation {
         public TextMeshProUGUI ItemName => _itemName;
         
         /// <summary>
-        /// Public property to get the icno of the fuel
+        /// Public property to get the icon of the fuel
         /// </summary>
         public Image Icon => _icon;
 

@@ -280,7 +280,7 @@ namespace ElleLia.VF.Production.Presentation
         private void CreatePopupContent()
         {
             PanelReferences.PanelElements[2].DestroyAllRuntimeElements();
-            _selectedFuelPopupResource.CrearEvents();
+            _selectedFuelPopupResource.ClearEvents();
             _selectedFuelPopupResource.Item = null;
             _selectedFuelPopupResource.Amount = 0;
 
@@ -454,7 +454,7 @@ namespace ElleLia.VF.Production.Presentation
             public event Action OnNulledResource;
             public event Action OnSelectedResource;
 
-            public void CrearEvents()
+            public void ClearEvents()
             {
                 OnNulledResource = null;
                 OnSelectedResource = null;
