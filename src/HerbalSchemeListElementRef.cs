@@ -31,9 +31,9 @@ namespace ElleLia.VF.Production
             _amount.SetText($"x{p_scheme.Amount}");
         }
 
-        public void SelectButton(HerbalSchemeListElementRef p_scheme)
+        public void SelectButton(HerbalSchemeListElementRef p_selected)
         {
-            _isSelected = p_scheme == this;
+            _isSelected = p_selected == this;
             ToggleSelection(_isSelected, true);
         }
 

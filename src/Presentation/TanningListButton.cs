@@ -50,8 +50,8 @@ namespace ElleLia.VF.Production.Presentation
         }
 
         internal void ShowProduct(ItemReference p_product) {
-            TanningProductIcon pi = Instantiate(_productPrefab, _products.transform).GetComponent<TanningProductIcon>();
-            pi.SetProduct(p_product);
+            TanningProductIcon productIcon = Instantiate(_productPrefab, _products.transform).GetComponent<TanningProductIcon>();
+            productIcon.SetProduct(p_product);
         }
 
         #endregion

@@ -93,8 +93,8 @@ namespace ElleLia.VF.Production.Presentation
 
         private void FetchElementsReferences()
         {
-            var containerManager = SceneContainer.GetElement<IUiSceneManager>();
-            _hudController = containerManager.GetPanel<HUDPanelController>();
+            var uiSceneManager = SceneContainer.GetElement<IUiSceneManager>();
+            _hudController = uiSceneManager.GetPanel<HUDPanelController>();
         }
 
         public void SetupProgress()
@@ -124,9 +124,9 @@ namespace ElleLia.VF.Production.Presentation
 
             AssignEvents();
 
-            foreach (TanningRackWorkstationItemSchemeSO taskHeadPair in _tanningRackManager.ProductionQueue)
+            foreach (TanningRackWorkstationItemSchemeSO scheme in _tanningRackManager.ProductionQueue)
             {
-                EnqueuedTaskHandler(taskHeadPair);
+                EnqueuedTaskHandler(scheme);
             }
         }
 

@@ -35,10 +35,10 @@ namespace ElleLia.VF.Production.Cooking.Presentation
 
         public override PanelController CreatePanelController(ref PanelControllerBaseData p_baseData)
         {
-            CookingUiPanelSFXCollection pwSFX = new CookingUiPanelSFXCollection(_craftButtonSFX, 
+            CookingUiPanelSFXCollection sfxCollection = new CookingUiPanelSFXCollection(_craftButtonSFX, 
                 _selectButtonSFX, _confirmButtonSFX, _changeValueButtonSFX, _cancelButtonSFX, _fuelButtonSFX, 
                 _fuelRemoveButtonSFX, _slotButtonSFX);
-            return new CookingUiPanel(ref p_baseData, pwSFX);
+            return new CookingUiPanel(ref p_baseData, sfxCollection);
         }
     }
 
