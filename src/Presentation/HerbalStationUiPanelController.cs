@@ -64,9 +64,8 @@ namespace ElleLia.VF.Production.Presentation
 			
 			foreach (var slot in _processSlots)
 			{
-				var cacheSlot = slot;
 				slot.Initialize();
-				slot.Button.onClick.AddListener(() => { ProcessSlotClickHandler(cacheSlot); });
+				slot.Button.onClick.AddListener(() => { ProcessSlotClickHandler(slot); });
 			}
 		}
 		
@@ -212,8 +211,8 @@ namespace ElleLia.VF.Production.Presentation
 
 				if (instance is BufferItem buffer)
 				{
-					var processManager = SceneContainer.GetElement<IProductionSceneManager>();
-					var potionValue = processManager.GetPotionsModifier();
+					var productionManager = SceneContainer.GetElement<IProductionSceneManager>();
+					var potionValue = productionManager.GetPotionsModifier();
 					buffer.OnGetEffectsModifier += () => potionValue;
 				}
 				

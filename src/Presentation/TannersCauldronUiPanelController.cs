@@ -288,19 +288,18 @@ namespace ElleLia.VF.Production.Presentation
 
             foreach (var l_resource in _fuelResourceDatabase.Elements)
             {
-                var l_resource1 = l_resource;
                 var l_popupRefs = PanelReferences.PanelElements[2]
                     .AddRuntimeElement()
                     .GetComponent<TannersCauldronPopupFuelRefs>();
 
                 var l_stack =
-                    _inventoryPlayerManager.GetStack(l_resource1.ItemScheme);
+                    _inventoryPlayerManager.GetStack(l_resource.ItemScheme);
                 var l_stackAmount = l_stack != null ? l_stack.Amount : 0;
 
                 l_popupRefs.AmountText.SetText($"{_selectedFuelPopupResource.Amount}" +
                     $"/{l_stackAmount}");
-                l_popupRefs.ItemName.SetText(l_resource1.ItemScheme.Data.Name);
-                l_popupRefs.Icon.sprite = l_resource1.ItemScheme.Data.Icon;
+                l_popupRefs.ItemName.SetText(l_resource.ItemScheme.Data.Name);
+                l_popupRefs.Icon.sprite = l_resource.ItemScheme.Data.Icon;
 
                 l_popupRefs.LeftArrow.interactable = false;
                 l_popupRefs.LeftArrow.onClick.AddListener(() =>
@@ -319,7 +318,7 @@ namespace ElleLia.VF.Production.Presentation
 
                 l_popupRefs.RightArrow.onClick.AddListener(() =>
                 {
-                    _selectedFuelPopupResource.Item = l_resource1.ItemScheme;
+                    _selectedFuelPopupResource.Item = l_resource.ItemScheme;
                     _selectedFuelPopupResource.Amount++;
                     _sfxCollection.ChangeValueButtonSFX?.Post(_currentCamera.gameObject);
                     l_popupRefs.LeftArrow.interactable = true;
@@ -340,11 +339,11 @@ namespace ElleLia.VF.Production.Presentation
                 _selectedFuelPopupResource.OnSelectedResource += () =>
                 {
                     l_popupRefs.LeftArrow.interactable = l_popupRefs.LeftArrow.interactable &&
-                        _selectedFuelPopupResource.Item == l_resource1.ItemScheme;
+                        _selectedFuelPopupResource.Item == l_resource.ItemScheme;
 
                     l_popupRefs.RightArrow.interactable = _selectedFuelPopupResource.Amount <
                         l_stackAmount && _selectedFuelPopupResource.Item ==
-                        l_resource1.ItemScheme;
+                        l_resource.ItemScheme;
                 };
             }
 
