@@ -82,7 +82,7 @@ namespace ElleLia.VF.Production.Logic
             Guid[] slotsGuids = new Guid[_processingSlots.Count];
             for (int i = 0; i < _processingSlots.Count; i++)
             {
-                slotsGuids[i] = p_register.CreateRuntimeRegister("208cae11-2332-45cc-ab01-3e69e8aad797");
+                slotsGuids[i] = p_register.CreateRuntimeRegister(PotionProcessingSlot.SAVE_REGISTER_ID);
                 p_register.SubscribeRuntimeRegisterSaveCallback(slotsGuids[i], _processingSlots[i].Save);
             }
             
