@@ -75,14 +75,14 @@ namespace ElleLia.VF.Production.Logic
 
 		#endregion
 
-		#region IWorkStationStageManager
+		#region IWorkStationStageFuelable
 
 		public bool AlwaysUseFuel => false;
 		/// <inheritdoc />
 		public WorkStationFuelController FuelController => _fuelController;
 		#endregion
 
-		#region IWorkStationStageFuelable
+		#region Animator
 
 		internal ElleLia.Core.Animator.Logic.IAnimatorObjectManager StageAnimatorManager => _stageAnimatorManager;
 
