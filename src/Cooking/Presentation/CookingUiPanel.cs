@@ -330,11 +330,11 @@ namespace ElleLia.VF.Production.Cooking.Presentation
       {
          _audioManager.Post(_sfxCollection.CraftButtonSFX, _currentCamera.gameObject);
          
-         var selectedIngredientsStacks = _ingredientsInSlots
+         var selectedIngredients = _ingredientsInSlots
             .Select(x => x.Value)
             .ToList();
 
-         _stageManager.ProcessRecipe(_selectedRecipe, selectedIngredientsStacks);
+         _stageManager.ProcessRecipe(_selectedRecipe, selectedIngredients);
          
          if (_isProcessingManager)
          {
