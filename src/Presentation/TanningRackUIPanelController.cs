@@ -93,8 +93,8 @@ namespace ElleLia.VF.Production.Presentation
 
         private void FetchElementsReferences()
         {
-            var containerManager = SceneContainer.GetElement<IUiSceneManager>();
-            _hudController = containerManager.GetPanel<HUDPanelController>();
+            var uiSceneManager = SceneContainer.GetElement<IUiSceneManager>();
+            _hudController = uiSceneManager.GetPanel<HUDPanelController>();
         }
 
         public void SetupProgress()
@@ -124,9 +124,9 @@ namespace ElleLia.VF.Production.Presentation
 
             AssignEvents();
 
-            foreach (TanningRackWorkstationItemSchemeSO taskHeadPair in _tanningRackManager.ProductionQueue)
+            foreach (TanningRackWorkstationItemSchemeSO scheme in _tanningRackManager.ProductionQueue)
             {
-                EnqueuedTaskHandler(taskHeadPair);
+                EnqueuedTaskHandler(scheme);
             }
         }
 
@@ -218,7 +218,7 @@ namespace ElleLia.VF.Production.Presentation
             return false;
         }
 
-        private void CraftedHandler(WorkStationItemSchemeSO x)
+        private void CraftedHandler(WorkStationItemSchemeSO p_scheme)
         {
             if (_tanningRackManager.QueueLength == 0)
             {
@@ -298,7 +298,7 @@ namespace ElleLia.VF.Production.Presentation
             _queuedTasks.Remove(p_element);
         }
 
-        private void ProcessingHandler(IWorkStationStageManager x)
+        private void ProcessingHandler(IWorkStationStageManager p_stageManager)
         {
             _tanningRackManager.OnProcessing -= ProcessingHandler;
 

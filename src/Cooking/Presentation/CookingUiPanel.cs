@@ -174,7 +174,7 @@ namespace ElleLia.VF.Production.Cooking.Presentation
          _stageManager.OnStartedInteraction += StageStartedHandler;
       }
 
-      private void StageStartedHandler(IWorkStationStageManager x)
+      private void StageStartedHandler(IWorkStationStageManager p_stageManager)
       {
          ShowHidePanel(true, false);
          
@@ -330,11 +330,11 @@ namespace ElleLia.VF.Production.Cooking.Presentation
       {
          _audioManager.Post(_sfxCollection.CraftButtonSFX, _currentCamera.gameObject);
          
-         var selectedIngredientsStacks = _ingredientsInSlots
+         var selectedIngredients = _ingredientsInSlots
             .Select(x => x.Value)
             .ToList();
 
-         _stageManager.ProcessRecipe(_selectedRecipe, selectedIngredientsStacks);
+         _stageManager.ProcessRecipe(_selectedRecipe, selectedIngredients);
          
          if (_isProcessingManager)
          {
@@ -382,7 +382,7 @@ namespace ElleLia.VF.Production.Cooking.Presentation
          _craftingProgress.fillAmount = _stageManager.CraftingProgress;
       }
 
-      private void StartCraftingProcessHandler(IWorkStationStageManager x)
+      private void StartCraftingProcessHandler(IWorkStationStageManager p_stageManager)
       {
          _processButton.onClick.RemoveListener(ProcessButtonHandler);
          _processButton.onClick.AddListener(BreakCraftingButtonHandler);
@@ -398,7 +398,7 @@ namespace ElleLia.VF.Production.Cooking.Presentation
          _craftingProgress.fillAmount = 0f;
       }
 
-      private void FinishCraftingProcessHandler(IWorkStationStageManager x)
+      private void FinishCraftingProcessHandler(IWorkStationStageManager p_stageManager)
       {
          _processButton.onClick.AddListener(ProcessButtonHandler);
          _processButton.onClick.RemoveListener(BreakCraftingButtonHandler);
