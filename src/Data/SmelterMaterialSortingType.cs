@@ -8,14 +8,3 @@ namespace ElleLia.VF.Production.Data
         Default = 3
     }
 }
-
-namespace ElleLia.VF.Production
-{
-    public enum WorkbenchSortingType
-    {
-        Name,
-        Weight,
-        Value,
-        Default
-    }
-}

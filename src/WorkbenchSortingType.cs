@@ -1,0 +1,10 @@
+namespace ElleLia.VF.Production
+{
+    public enum WorkbenchSortingType
+    {
+        Name,
+        Weight,
+        Value,
+        Default
+    }
+}
