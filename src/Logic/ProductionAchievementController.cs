@@ -39,7 +39,7 @@ namespace ElleLia.VF.Production.Logic
             _workStationsSceneManager.OnObjectAdded += WorkStationObjectAdded;
             foreach (var stage in _workStationsSceneManager.GetStages<TStage>())
             {
-                stage.OnSchemeCrafted += SchemeCrafterHandler;
+                stage.OnSchemeCrafted += SchemeCraftedHandler;
             }
         }
 
@@ -48,7 +48,7 @@ namespace ElleLia.VF.Production.Logic
             _workStationsSceneManager.OnObjectAdded -= WorkStationObjectAdded;
             foreach (var stage in _workStationsSceneManager.GetStages<TStage>())
             {
-                stage.OnSchemeCrafted -= SchemeCrafterHandler;
+                stage.OnSchemeCrafted -= SchemeCraftedHandler;
             }
         }
 
@@ -56,10 +56,10 @@ namespace ElleLia.VF.Production.Logic
         {
             foreach (var stage in p_workStationObject.Stages)
             {
-                if(stage is not TStage kilnStage)
+                if(stage is not TStage achievementStage)
                     continue;
                 
-                kilnStage.OnSchemeCrafted += SchemeCrafterHandler;
+                achievementStage.OnSchemeCrafted += SchemeCraftedHandler;
             }
         }
         
@@ -96,7 +96,7 @@ namespace ElleLia.VF.Production.Logic
             }
         }
 
-        private void SchemeCrafterHandler(TScheme p_scheme)
+        private void SchemeCraftedHandler(TScheme p_scheme)
         {
             _craftedSchemes.Add(p_scheme);
 

@@ -51,11 +51,11 @@ namespace ElleLia.VF.Production.Logic
                 return 1f;
             }
 
-            var x =
+            var bonus =
                 OnGetToolsDurabilityModifier.InvokeAllMembers(
                     MathDelegateOperation.Add);
 
-            return 1f + x;
+            return 1f + bonus;
         }
 
         public float GetClothsDurabilityModifier()
@@ -65,11 +65,11 @@ namespace ElleLia.VF.Production.Logic
                 return 1f;
             }
 
-            var x =
+            var bonus =
                 OnGetClothsDurabilityModifier.InvokeAllMembers(
                     MathDelegateOperation.Add);
 
-            return 1f + x;
+            return 1f + bonus;
         }
 
         public float GetArmorsAndShieldsStatisticsModifier()
@@ -79,11 +79,11 @@ namespace ElleLia.VF.Production.Logic
                 return 1f;
             }
 
-            var x =
+            var bonus =
                 OnGetArmorsAndShieldsStatisticsModifier.InvokeAllMembers(
                     MathDelegateOperation.Add);
 
-            return 1f + x;
+            return 1f + bonus;
         }
 
         public float GetPotionsModifier()
@@ -93,11 +93,11 @@ namespace ElleLia.VF.Production.Logic
                 return 1f;
             }
 
-            var x =
+            var bonus =
                 OnGetPotionsModifier.InvokeAllMembers(
                     MathDelegateOperation.Add);
 
-            return 1f + x;
+            return 1f + bonus;
         }
 
         public float GetTanningCauldronTimeModifier()
@@ -107,11 +107,11 @@ namespace ElleLia.VF.Production.Logic
                 return 1f;
             }
 
-            var x =
+            var bonus =
                 OnGetTanningCauldronTimeModifier.InvokeAllMembers(
                     MathDelegateOperation.Add);
 
-            return 1f - x;
+            return 1f - bonus;
         }
 
         public float GetFoodModifier()
@@ -121,11 +121,11 @@ namespace ElleLia.VF.Production.Logic
                 return 1f;
             }
 
-            var x =
+            var bonus =
                 OnGetFoodModifier.InvokeAllMembers(
                     MathDelegateOperation.Add);
 
-            return 1f + x;
+            return 1f + bonus;
         }
 
         #region Scheme replacements
