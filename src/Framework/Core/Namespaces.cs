@@ -1,4 +1,4 @@
-// Namespaces named by usings of the first commit from which nothing is used.
+// Namespaces that usings of the module name but from which nothing is used.
 namespace ElleLia.Core.Architecture.Logic.Containers { }
 namespace ElleLia.Core.Log { }
 namespace ElleLia.Core.Input.Data { }

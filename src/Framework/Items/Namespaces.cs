@@ -1,3 +1,3 @@
-// Namespaces named by usings of the first commit from which nothing is used.
+// Namespaces that usings of the module name but from which nothing is used.
 namespace ElleLia.VF.Items.Inventory.Data { }
 namespace ElleLia.VF.Items.Logic { }

@@ -1,4 +1,4 @@
-// Namespaces named by usings of the first commit from which nothing is used.
+// Namespaces that usings of the module name but from which nothing is used.
 namespace ElleLia.VF.Settlement.UI.Data { }
 namespace ElleLia.VF.Settlement.Presentation { }
 namespace ElleLia.VF.Features.Interaction.Data { }

@@ -1,4 +1,4 @@
-// Namespaces (UI, quests, achievements) named by usings of the first commit from which nothing is used.
+// Namespaces (UI, quests, achievements) that usings of the module name but from which nothing is used.
 namespace ElleLia.Core.UI.Layout.Data { }
 namespace ElleLia.Core.UI.Primitives.Data { }
 namespace ElleLia.Core.Quests.Data { }

@@ -43,5 +43,5 @@ namespace ElleLia.VF.Tutorial.Notes.Logic
 
 namespace ElleLia.Tutorial.Notes.Logic
 {
-    // Named by a using in the first commit; nothing is used from it.
+    // Named by a using of the module; nothing is used from it.
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using ElleLia.Core.Architecture.Data;
 using ElleLia.VF.Items.Data;
@@ -79,8 +78,7 @@ namespace ElleLia.VF.Settlement.Data
 
         private WorkStationItemSchemeSO[] GetSchemesForProduct(UintID p_productID)
         {
-            IEnumerable<WorkStationItemSchemeSO> schemes = Elements.Where(x => x != null && x.Product != null && x.Product.ElementID == p_productID);
-            return schemes.ToArray();
+            return Elements.Where(x => x != null && x.Product != null && x.Product.ElementID == p_productID).ToArray();
         }
     }
 
