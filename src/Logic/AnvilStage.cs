@@ -120,10 +120,10 @@ namespace ElleLia.VF.Production.Logic
             _currentPlayerUser.OnActionAnimationEnded +=
                 ActionAnimationEndedHandler;
 
-            _currentPlayerUser.OnVfxAnimtionEvent -=
+            _currentPlayerUser.OnVfxAnimationEvent -=
                 AnimationVfxEventHandler;
 
-            _currentPlayerUser.OnVfxAnimtionEvent += AnimationVfxEventHandler;
+            _currentPlayerUser.OnVfxAnimationEvent += AnimationVfxEventHandler;
         }
 
         protected override void OnExitProcess()
@@ -159,7 +159,7 @@ namespace ElleLia.VF.Production.Logic
         {
             _currentPlayerUser.OnActionAnimationEnded -=
                     ActionAnimationEndedHandler;
-            _currentPlayerUser.OnVfxAnimtionEvent -=
+            _currentPlayerUser.OnVfxAnimationEvent -=
                 AnimationVfxEventHandler;
 
             _coroutinesManager.StartCoroutine(DelayExitProcess(), this);
@@ -169,7 +169,7 @@ namespace ElleLia.VF.Production.Logic
         {
             _cachePlayerUser.OnFinishAnimationEnded -=
                 FinishAnimationEndedHandler;
-            _cachePlayerUser.OnVfxAnimtionEvent -=
+            _cachePlayerUser.OnVfxAnimationEvent -=
                 AnimationVfxEventHandler;
 
             ToggleAnimationsTools(false);

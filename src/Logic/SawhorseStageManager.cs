@@ -91,7 +91,7 @@ namespace ElleLia.VF.Production.Logic
                 .ToggleToolsInHands(false, false);
             
             _currentPlayerUser.OnActionAnimationEnded += ActionAnimationEndedHandler;
-            _currentPlayerUser.OnVfxAnimtionEvent += VfxAnimationActionHandler;
+            _currentPlayerUser.OnVfxAnimationEvent += VfxAnimationActionHandler;
             _currentPlayerUser.OnActionEvent += AnimationActionEventHandler;
             
             _cachedPlayerUser = _currentPlayerUser;
@@ -104,7 +104,7 @@ namespace ElleLia.VF.Production.Logic
             var equipmentPlayerManager = User.Container.GetElement<IEquipmentPlayerManager>(true);
             
             _currentPlayerUser.OnActionAnimationEnded -= ActionAnimationEndedHandler;
-            _currentPlayerUser.OnVfxAnimtionEvent -= VfxAnimationActionHandler;
+            _currentPlayerUser.OnVfxAnimationEvent -= VfxAnimationActionHandler;
             _currentPlayerUser.OnActionEvent -= AnimationActionEventHandler;
             
             equipmentPlayerManager.ToggleToolsInHands(true, true);

@@ -80,7 +80,7 @@ namespace ElleLia.VF.Production.Workbench.Logic
             if (!HasCustomProgress)
             {
                 _currentPlayerUser.OnActionAnimationEnded += ActionAnimationEndedHandler;
-                _currentPlayerUser.OnVfxAnimtionEvent += ActionAnimationVfxEventsHandler;
+                _currentPlayerUser.OnVfxAnimationEvent += ActionAnimationVfxEventsHandler;
             }
             else
             {
@@ -112,7 +112,7 @@ namespace ElleLia.VF.Production.Workbench.Logic
         private void ActionAnimationEndedHandler()
         {
             _currentPlayerUser.OnActionAnimationEnded -= ActionAnimationEndedHandler;
-            _currentPlayerUser.OnVfxAnimtionEvent -= ActionAnimationVfxEventsHandler;
+            _currentPlayerUser.OnVfxAnimationEvent -= ActionAnimationVfxEventsHandler;
             ExitProcess();
         }
 

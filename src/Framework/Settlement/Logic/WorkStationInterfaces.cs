@@ -63,7 +63,7 @@ namespace ElleLia.VF.Settlement.Logic
 
         event Action OnStartAnimationEnded;
         event Action OnActionEvent;
-        event Action OnVfxAnimtionEvent;
+        event Action OnVfxAnimationEvent;
         event Action OnActionAnimationEnded;
         event Action OnFinishAnimationEnded;
         /// <summary>Cameras finished blending; true when blending back from the station.</summary>

@@ -45,7 +45,7 @@ namespace ElleLia.VF.Settlement.Logic
 
         public event Action OnStartAnimationEnded;
         public event Action OnActionEvent;
-        public event Action OnVfxAnimtionEvent;
+        public event Action OnVfxAnimationEvent;
         public event Action OnActionAnimationEnded;
         public event Action OnFinishAnimationEnded;
         public event Action<bool> OnCamerasBlended;
@@ -56,7 +56,7 @@ namespace ElleLia.VF.Settlement.Logic
 
         public void RaiseStartAnimationEnded() => OnStartAnimationEnded?.Invoke();
         public void RaiseActionEvent() => OnActionEvent?.Invoke();
-        public void RaiseVfxAnimationEvent() => OnVfxAnimtionEvent?.Invoke();
+        public void RaiseVfxAnimationEvent() => OnVfxAnimationEvent?.Invoke();
         public void RaiseActionAnimationEnded() => OnActionAnimationEnded?.Invoke();
         public void RaiseFinishAnimationEnded() => OnFinishAnimationEnded?.Invoke();
         public void RaiseCamerasBlended(bool p_fromStation) => OnCamerasBlended?.Invoke(p_fromStation);
