@@ -82,10 +82,10 @@ namespace ElleLia.VF.Production.Logic
             _currentPlayerUser.OnActionAnimationEnded +=
                 ActionAnimationEndedHandler;
 
-            _currentPlayerUser.OnVfxAnimtionEvent -=
+            _currentPlayerUser.OnVfxAnimationEvent -=
                 AnimationVfxEventHandler;
 
-            _currentPlayerUser.OnVfxAnimtionEvent += AnimationVfxEventHandler;
+            _currentPlayerUser.OnVfxAnimationEvent += AnimationVfxEventHandler;
         }
 
         protected override void OnExitProcess()
@@ -121,7 +121,7 @@ namespace ElleLia.VF.Production.Logic
         {
             _currentPlayerUser.OnActionAnimationEnded -=
                     ActionAnimationEndedHandler;
-            _currentPlayerUser.OnVfxAnimtionEvent -=
+            _currentPlayerUser.OnVfxAnimationEvent -=
                 AnimationVfxEventHandler;
 
             _coroutinesManager.StartCoroutine(DelayExitProcess(), this);
@@ -131,7 +131,7 @@ namespace ElleLia.VF.Production.Logic
         {
             _cachePlayerUser.OnFinishAnimationEnded -=
                 FinishAnimationEndedHandler;
-            _cachePlayerUser.OnVfxAnimtionEvent -=
+            _cachePlayerUser.OnVfxAnimationEvent -=
                 AnimationVfxEventHandler;
 
             ToggleAnimationsTools(false);
