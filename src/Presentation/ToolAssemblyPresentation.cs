@@ -75,7 +75,7 @@ namespace ElleLia.VF.Production.Presentation
 
                 _element.DestroyAllRuntimeElements();
 
-                // First go through configured categories and fill all available schemes in the mext "All" category.
+                // First go through configured categories and fill all available schemes in the next "All" category.
                 ToolAssemblyCategorySO allCategory = new ToolAssemblyCategorySO();
                 allCategory.InitializeSchemesArray();
 
@@ -281,7 +281,7 @@ namespace ElleLia.VF.Production.Presentation
 
             public void SetInitialSorting()
             {
-                // Initial sorting should be another default to not mess up overlaping items order.
+                // Initial sorting should be another default to not mess up overlapping items order.
                 _currentSortingType = ToolAssemblySortingType.Name;
                 _ascendingSorting = false;
             }
